@@ -1,0 +1,27 @@
+using JalleRen.ApiHub.Helper;
+using JalleRen.Core.Util;
+
+namespace JalleRen.ApiHub
+{
+    public class ApiClientFactory
+    {
+        /// <summary>
+        /// Launcher and CourseParser get their own helpers; every other client type falls back to
+        /// the JalleRen helper.
+        /// </summary>
+        public static ApiClientHelper BuildApiClient(ClientType clientType)
+        {
+            switch (clientType)
+            {
+                case ClientType.Launcher:
+                    return new LauncherApiClientHelper();
+
+                case ClientType.CourseParser:
+                    return new BeikeApiClientHelper();
+
+                default:
+                    return new JalleRenApiClientHelper();
+            }
+        }
+    }
+}

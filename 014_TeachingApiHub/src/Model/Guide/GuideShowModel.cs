@@ -1,0 +1,10 @@
+namespace Teaching.ApiHub.Model.Guide
+{
+    /// <summary>
+    /// Whether a guide should be shown.
+    /// </summary>
+    public class GuideShowModel
+    {
+        public bool Display { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+namespace JalleRen.FuncDraw
+{
+    /// <summary>
+    /// The default value of this enum is Released.
+    /// </summary>
+    public enum DeviceState
+    {
+        Released,
+        Pressed
+    }
+}

@@ -1,0 +1,30 @@
+using System;
+
+namespace JalleRen.FuncDraw
+{
+    /// <summary>
+    /// Registered under the name "tan".
+    /// </summary>
+    [Function]
+    internal class TanMathFunction : FunctionBase
+    {
+        public TanMathFunction() : base("tan")
+        {
+        }
+
+        private const string Tan = "tan";
+
+        public override FunctionExpressionBase BuildFunctionExpression()
+        {
+            var topFuc = new MonadicFunction
+            {
+                FunctionName = FunctionName,
+                ExecuteFunc = Math.Tan
+            };
+            // Resolves to FunctionHelper.Tan(double) by name; renaming that method leaves Method
+            // null.
+            topFuc.Method = typeof(FunctionHelper).GetMethod(ToMethodName("TanMathOpt"), new Type[] { typeof(double) });
+            return topFuc;
+        }
+    }
+}

@@ -1,0 +1,40 @@
+using System;
+using System.Runtime.Caching;
+
+namespace JalleRen.Repository.Cache
+{
+    public class LocalCacheHelper
+    {
+        private static readonly MemoryCache cache = MemoryCache.Default;
+
+        public static void SetCache(string key,object value)
+        {
+            // Entries have no expiry, so they stay in the process-wide default cache until
+            // RemoveCache is called or memory pressure trims them.
+            cache.Set(key,value,DateTimeOffset.MaxValue);
+        }
+
+        public static object GetCache(string key)
+        {
+            return cache.Get(key);
+        }
+        
+        public static T GetCache<T>(string key) where T:class
+        {
+            // A fresh instance is always created, so a missing key or a value of another type
+            // returns a new T rather than null; T needs a public parameterless constructor.
+            var result = Activator.CreateInstance<T>();
+            var resultCache = GetCache(key);
+            if (resultCache is T)
+            {
+                result = resultCache as T;
+            }
+            return result;
+        }
+
+        public static void RemoveCache(string key)
+        {
+            cache.Remove(key);
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace JalleRen.Model.Testing.Enum
+{
+    /// <summary>
+    /// Whether a report carries an image.
+    /// </summary>
+    public enum ReportType
+    {
+        NoImage,
+        Image
+    }
+}

@@ -1,0 +1,15 @@
+using System;
+
+namespace BaseCore.Exceptions
+{
+    /// <summary>
+    /// Exception carrying a message only.
+    /// </summary>
+    public class BizException : Exception
+    {
+        public BizException(string message):base(message)
+        {
+
+        }
+    }
+}

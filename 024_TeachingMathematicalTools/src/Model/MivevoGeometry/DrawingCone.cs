@@ -1,0 +1,22 @@
+namespace Teaching.MathematicalTools.Model.MivevoGeometry
+{
+    using System.Windows;
+    using Geometry3D;
+    using Geometry3D.Cone;
+    using Subject;
+
+    /// <summary>
+    /// Cone with its default height raised before placement.
+    /// </summary>
+    public class DrawingCone : DrawingGeometry3D<ConeElement>
+    {
+        public override Geometry3DElement ToDefaultElement3D(Point center)
+        {
+            // The base size is multiplied on the field itself. From the base (2,2,2) the first
+            // call gives (2,5,2).
+            DefaultGeometrySize = new System.Windows.Media.Media3D.Size3D(
+                    DefaultGeometrySize.X, DefaultGeometrySize.Y * 2.5, DefaultGeometrySize.Z);
+            return base.ToDefaultElement3D(center);
+        }
+    }
+}

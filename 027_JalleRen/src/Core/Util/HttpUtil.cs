@@ -1,0 +1,33 @@
+using JalleRen.Core.Extensions;
+using System.Collections.Generic;
+using System.Text;
+
+namespace JalleRen.Core.Util
+{
+    public static class HttpUtil
+    {
+        /// <summary>
+        /// 构造请求体
+        /// </summary>
+        /// <param name="formData"></param>
+        /// <returns></returns>
+        public static string GetWebStyleFormData(Dictionary<string, string> formData)
+        {
+            var formDataString = new StringBuilder();
+            var first = true;
+            foreach (var kp in formData)
+            {
+                if (first)
+                {
+                    first = false;
+                    formDataString.AppendFormat("{0}={1}", kp.Key, kp.Value);
+                }
+                else
+                {
+                    formDataString.AppendFormat("&{0}={1}", kp.Key, kp.Value);
+                }
+            }
+            return formDataString.ToString();
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace JalleRen.Update.Model
+{
+    public class ProcessDto
+    {
+        public string ProcessName { get; set; }
+
+        public string Path { get; set; }
+    }
+}
