@@ -24,7 +24,12 @@ namespace WrapperPlayer
 		Vid_Sts = 0,
 		Vid_Auth,
 		Vid_Mps,
-		Vid_Url
+		Vid_Url,
+		/// <summary>
+		/// The names 016 plays by: a URL, or a video id with its play auth.
+		/// </summary>
+		EVP_URL = Vid_Url,
+		EVP_VID = Vid_Auth
 	}
 
 	/// <summary>
@@ -119,6 +124,82 @@ namespace WrapperPlayer
 			PlayerProgressPositionDelegate handler = PlayerProgressPisitionEvent;
 			if (handler != null)
 				handler(value0);
+		}
+
+		public Player()
+		{
+			psc = onPlayerStatusChanged;
+			ppp = onPlayerProgressPosition;
+		}
+
+		/// <summary>
+		/// Creates the engine, which shows its picture in the window hwnd and reports to this Player.
+		/// </summary>
+		public void init(IntPtr hwnd)
+		{
+			m_player = NativeMethods.NewPlayer();
+			alivc_player.PlayerEngine engine = NativeMethods.Engine(m_player);
+			engine.SetView(hwnd);
+			engine.StatusChanged += (oldStatus, newStatus) => psc(m_player, (alivc_player._AVPStatus)oldStatus, (alivc_player._AVPStatus)newStatus);
+			engine.PositionChanged += position => ppp(m_player, position);
+		}
+
+		/// <summary>
+		/// Gives the engine its source (a URL, or a video id with its play auth) and plays it.
+		/// </summary>
+		public void start(PlayOption option, PlayerSource source)
+		{
+			alivc_player.PlayerEngine engine = NativeMethods.Engine(m_player);
+			switch (option)
+			{
+				case PlayOption.Vid_Url:
+					engine.SetUrlSource(source.Url);
+					break;
+				case PlayOption.Vid_Auth:
+					engine.SetVidAuthSource(source.Vid, source.PlayAuth, source.Region, source.PlayConfig);
+					break;
+			}
+			engine.Prepare();
+			engine.Start();
+		}
+
+		public void start()
+		{
+			NativeMethods.Engine(m_player).Start();
+		}
+
+		public void pause()
+		{
+			NativeMethods.Engine(m_player).Pause();
+		}
+
+		/// <summary>
+		/// 视频总时长(毫秒)
+		/// </summary>
+		public int getDuration()
+		{
+			return (int)NativeMethods.Engine(m_player).Duration;
+		}
+
+		/// <summary>
+		/// 音量 0..1
+		/// </summary>
+		public void setVolume(float volume)
+		{
+			NativeMethods.Engine(m_player).Volume = volume;
+		}
+
+		public void setMute(bool mute)
+		{
+			NativeMethods.Engine(m_player).Mute = mute;
+		}
+
+		/// <summary>
+		/// Seeks to time (ms); mode picks an accurate or a key-frame seek, which the stand-in engine does not tell apart.
+		/// </summary>
+		public void seekToTime(int time, int mode)
+		{
+			NativeMethods.Engine(m_player).SeekTo(time);
 		}
 
 		private void ReleaseNative()
