@@ -5,6 +5,7 @@ namespace Teaching.MathematicalTools.Model.MivevoGeometry.Geometry3D
     using System.Windows.Data;
     using System.Windows.Media;
     using System.Windows.Media.Media3D;
+    using Teaching.Core.Core.Exceptions;
     using Teaching.MathematicalTools.Windows;
 
     /// <summary>
@@ -134,6 +135,41 @@ namespace Teaching.MathematicalTools.Model.MivevoGeometry.Geometry3D
             // With a null Target the binding has no source and the group gets no transform from
             // it.
             BindingOperations.SetBinding(_resizing, Visual3D.TransformProperty, new Binding("Transform") { Source = Target });
+        }
+
+        /// <summary>
+        /// 将尺寸大小应用到调整器
+        /// </summary>
+        private void ApplySizeToManipulators()
+        {
+            double x = Size.X / 2;
+            // The tolerance check keeps a value that came from a handle from being written back to
+            // it. Without it, each drag step would raise LengthChanged again and start a loop. For
+            // example, Size.X = 3 gives a length of 1.5, and a current length of 1.500001 is left
+            // as it is.
+            if (!Nearly.Equals(_resizingX.Length, x, 1e-05))
+            {
+                _resizingX.Length = x;
+            }
+            if (!Nearly.Equals(_resizingY.Length, Size.Y, 1e-05))
+            {
+                _resizingY.Length = Size.Y;
+            }
+            x = Size.Z / 2;
+            if (!Nearly.Equals(_resizingZ.Length, x, 1e-05))
+            {
+                _resizingZ.Length = x;
+            }
+            // The handles start at the bottom face, half the height below the centre. With Size.Y
+            // = 2 they are moved to y = -1.
+            _resizingX.Transform = new TranslateTransform3D(0, -Size.Y / 2, 0);
+            _resizingY.Transform = new TranslateTransform3D(0, -Size.Y / 2, 0);
+            // When the Z handle is turned off, its offset is not updated, so it can fall out of
+            // step until it is turned on and Size changes again.
+            if (IsZVisibile)
+            {
+                _resizingZ.Transform = new TranslateTransform3D(0, -Size.Y / 2, 0);
+            }
         }
 
         #endregion
