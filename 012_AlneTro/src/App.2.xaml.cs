@@ -1,6 +1,6 @@
 using JalleRen.Check.CheckCore.TimingTrigger.Core;
 using JalleRen.Check.Web;
-using JalleRen.Common.Utils;
+using JalleRen.Core.Util;
 using JalleRen.Controls.Resources;
 using JalleRen.Core.Enums;
 using JalleRen.Core.Helpers;

@@ -52,9 +52,8 @@ using CefSharp.Wpf;
 using System.Windows.Media;
 using AlneTro.View.Loading;
 using JalleRen.Controls.Core.Enums;
-using JalleRen.Common.Constant;
 using JalleRen.Service.Manager;
-using JalleRen.Common.Extensions;
+using JalleRen.Core.Extensions;
 using IWin32Window = System.Windows.Forms.IWin32Window;
 
 namespace AlneTro

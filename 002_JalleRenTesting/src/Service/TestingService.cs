@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using JalleRen.Common.Utils;
 using JalleRen.Core.Helpers;
 using JalleRen.Core.Model.Result;
 using JalleRen.Core.Util;

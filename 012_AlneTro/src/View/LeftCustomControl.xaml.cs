@@ -124,7 +124,7 @@ namespace AlneTro.View
                             // The progress callback can arrive off the UI thread, so the tip is
                             // marshalled.
                             this.Dispatcher.Invoke(() => {
-                                new TipWindow(TipOptions.GetTipOption(TipType.warning, JalleRen.Common.Extensions.EnumExtension.GetDescription(status), Theme.Default, 2500)).Show(IclassMainWindow.Inst);
+                                new TipWindow(TipOptions.GetTipOption(TipType.warning, JalleRen.Core.Extensions.EnumExtension.GetDescription(status), Theme.Default, 2500)).Show(IclassMainWindow.Inst);
                             });
                         }
                     });

@@ -1,5 +1,4 @@
-using JalleRen.Common.Extensions;
-using JalleRen.Common.Utils;
+using JalleRen.Core.Extensions;
 using JalleRen.Core.Exceptions;
 using JalleRen.Core.Util;
 using JalleRen.Logger;

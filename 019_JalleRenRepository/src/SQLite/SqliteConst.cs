@@ -1,4 +1,4 @@
-using JalleRen.Common.Attributes;
+using JalleRen.Core.Attributes;
 
 namespace JalleRen.Repository.SQLite
 {

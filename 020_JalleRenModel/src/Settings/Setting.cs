@@ -1,4 +1,4 @@
-using JalleRen.Common.Utils;
+using JalleRen.Core.Util;
 using JalleRen.Model.Testing.Enum;
 
 namespace JalleRen.Model.Settings

@@ -1,4 +1,3 @@
-using JalleRen.Common.Utils;
 using JalleRen.Core.Helpers;
 using JalleRen.Core.Util;
 using JalleRen.Model;

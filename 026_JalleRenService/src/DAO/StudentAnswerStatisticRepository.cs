@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data.SQLite;
 using System.Linq;
-using JalleRen.Common.Utils;
+using JalleRen.Core.Util;
 using JalleRen.Core.Helpers;
 using JalleRen.Model;
 using JalleRen.Model.Testing;

@@ -6,7 +6,7 @@ using System.ComponentModel;
 using System.Diagnostics;
 using System.IO;
 using System.Timers;
-using JalleRen.Common.Extensions;
+using JalleRen.Core.Extensions;
 using JalleRen.Core.Configuration;
 using JalleRen.Service.Properties;
 using JalleRen.Core.Exceptions;

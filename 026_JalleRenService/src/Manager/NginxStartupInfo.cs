@@ -1,5 +1,5 @@
 using System.ComponentModel;
-using JalleRen.Common.Extensions;
+using JalleRen.Core.Extensions;
 
 namespace JalleRen.Service.Manager
 {

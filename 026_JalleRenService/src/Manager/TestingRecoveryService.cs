@@ -1,5 +1,5 @@
-using JalleRen.Common.Extensions;
-using JalleRen.Common.Utils;
+using JalleRen.Core.Extensions;
+using JalleRen.Core.Util;
 using JalleRen.Model;
 using JalleRen.Model.Settings;
 using JalleRen.Model.Testing;

@@ -184,7 +184,7 @@ namespace JalleRen.Core
             // yields an empty string, never null.
             switch (source)
             {
-                case ClientSource.Leture:
+                case ClientSource.LAUNCHER:
                     return LectureUrl + relativeUrl;
                 case ClientSource.JALLEREN:
                     return ApiUrl + relativeUrl;

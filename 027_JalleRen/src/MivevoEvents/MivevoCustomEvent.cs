@@ -1,4 +1,3 @@
-using JalleRen.Core.Common;
 using JalleRen.Core.Model;
 using System.Windows;
 using System.Windows.Input;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using JalleRen.Common.Utils;
+using JalleRen.Core.Util;
 using JalleRen.Model;
 using JalleRen.Model.Testing;
 using JalleRen.Model.Testing.Behavior;

@@ -1,4 +1,3 @@
-using JalleRen.Common.Utils;
 using JalleRen.Core;
 using JalleRen.Core.Helpers;
 using JalleRen.Core.Util;

@@ -12,7 +12,6 @@ using JalleRen.Model.Testing;
 using JalleRen.Model.Testing.Enum;
 using JalleRen.Model;
 using JalleRen.Model.Config;
-using JalleRen.Common.Const;
 using JalleRen.Core.Helpers;
 using JalleRen.Model.FileService;
 using JalleRen.Service.DAO;

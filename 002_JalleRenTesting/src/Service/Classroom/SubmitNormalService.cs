@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using JalleRen.Common.Extensions;
+using JalleRen.Core.Extensions;
 using JalleRen.Core.Helpers;
 using JalleRen.Model;
 using JalleRen.Model.Testing;

@@ -1,5 +1,4 @@
 using JalleRen.ApiHub;
-using JalleRen.Common.Utils;
 using JalleRen.Core.Util;
 using JalleRen.Model;
 using JalleRen.Model.Testing;

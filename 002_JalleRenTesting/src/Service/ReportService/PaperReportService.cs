@@ -1,4 +1,4 @@
-using JalleRen.Common.Utils;
+using JalleRen.Core.Util;
 using JalleRen.Core.Helpers;
 using JalleRen.Model.Testing;
 using JalleRen.Model.Testing.Enum;

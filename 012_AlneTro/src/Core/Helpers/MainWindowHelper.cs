@@ -1,5 +1,5 @@
 using JalleRen.Check.ViewModel;
-using JalleRen.Common.Utils;
+using JalleRen.Core.Util;
 using JalleRen.Controls.MessageTips;
 using JalleRen.Core.Constants;
 using JalleRen.Core.Constants.UserService;

@@ -1,4 +1,4 @@
-using JalleRen.Common.Utils;
+using JalleRen.Core.Util;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 

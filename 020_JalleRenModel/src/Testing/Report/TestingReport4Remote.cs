@@ -1,4 +1,3 @@
-using JalleRen.Common.Dtos;
 using JalleRen.Model.Testing.Enum;
 using System.Collections.Generic;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System.Text;
-using JalleRen.Common.Utils;
 using JalleRen.Core.Helpers;
 using JalleRen.Core.Model.Network;
 using JalleRen.Core.Util;

@@ -167,6 +167,14 @@ public static class MathUtil
         return v2;
     }
 
+    /// <summary>
+    /// 四舍五入保留 digits 位小数，如 87.25 保留 1 位为 87.3
+    /// </summary>
+    public static double RoundToNegative(this double value, int digits = 1)
+    {
+        return Math.Round(value, digits, MidpointRounding.AwayFromZero);
+    }
+
     static bool IsValidRect(Rect rc)
     {
         if (rc.IsEmpty)

@@ -1,4 +1,4 @@
-using JalleRen.Common.Extensions;
+using JalleRen.Core.Extensions;
 using JalleRen.Core.Helpers;
 using JalleRen.Core.Managers;
 using Newtonsoft.Json;

@@ -24,7 +24,7 @@ namespace JalleRen.Core.Model.Network
             {
                 switch (NetworkAdapterType)
                 {
-                    case NetworkAdapterType.Wired:
+                    case NetworkAdapterType.Ethernet:
                         return "有线网：" + IPV4;
                     case NetworkAdapterType.Wireless:
                         return SSID;

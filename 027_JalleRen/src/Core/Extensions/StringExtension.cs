@@ -1,6 +1,6 @@
 using System.Linq;
 
-namespace Teaching.Core.Extensions
+namespace JalleRen.Core.Extensions
 {
     /// <summary>
     /// <see cref="string"/> 的扩展方法

@@ -1,6 +1,6 @@
 using System;
 
-namespace BaseCore.Exceptions
+namespace JalleRen.Core.Exceptions
 {
     /// <summary>
     /// Exception carrying a message only.

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 
-namespace BaseCore.Core.Exceptions
+namespace JalleRen.Core.Core.Exceptions
 {
     /// <summary>
     /// 2D helpers that work in screen coordinates, where Y grows downward.

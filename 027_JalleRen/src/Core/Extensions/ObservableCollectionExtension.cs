@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 
-namespace Teaching.Core.Extensions
+namespace JalleRen.Core.Extensions
 {
     /// <summary>
     /// 负责 ObservableCollection 的额外方法

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 
-namespace Teaching.Core.Extensions
+namespace JalleRen.Core.Extensions
 {
     /// <summary>
     /// <see cref="IEnumerable"/>扩展方法

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Text;
 
-namespace Teaching.Core.Extensions
+namespace JalleRen.Core.Extensions
 {
     /// <summary>
     /// 负责 Dictionary 的额外方法

@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 
-namespace Teaching.Core.Extensions
+namespace JalleRen.Core.Extensions
 {
 	/// <summary>
 	/// <see cref="Viewbox"/>的扩展方法

@@ -1,0 +1,56 @@
+// Stand-in for RestSharp.Serializers.NewtonsoftJson 106 (served only at 108, which needs RestSharp 108):
+// UseNewtonsoftJson() makes a RestSharp 106 client read and write JSON with Newtonsoft.Json.
+using Newtonsoft.Json;
+using Newtonsoft.Json.Serialization;
+using RestSharp.Serialization;
+
+namespace RestSharp.Serializers.NewtonsoftJson
+{
+    public class JsonNetSerializer : IRestSerializer
+    {
+        public static readonly JsonSerializerSettings DefaultSettings = new JsonSerializerSettings
+        {
+            ContractResolver = new CamelCasePropertyNamesContractResolver(),
+            DefaultValueHandling = DefaultValueHandling.Include,
+            TypeNameHandling = TypeNameHandling.None,
+            NullValueHandling = NullValueHandling.Ignore,
+            Formatting = Formatting.None,
+            ConstructorHandling = ConstructorHandling.AllowNonPublicDefaultConstructor
+        };
+
+        private readonly JsonSerializerSettings settings;
+
+        public JsonNetSerializer() : this(DefaultSettings)
+        {
+        }
+
+        public JsonNetSerializer(JsonSerializerSettings settings)
+        {
+            this.settings = settings;
+        }
+
+        public string[] SupportedContentTypes { get; } =
+        {
+            "application/json", "text/json", "text/x-json", "text/javascript", "*+json"
+        };
+
+        public string ContentType { get; set; } = "application/json";
+
+        public DataFormat DataFormat => DataFormat.Json;
+
+        public string Serialize(object obj) => obj == null ? null : JsonConvert.SerializeObject(obj, settings);
+
+        public string Serialize(Parameter parameter) => Serialize(parameter.Value);
+
+        public T Deserialize<T>(IRestResponse response) =>
+            response.Content == null ? default : JsonConvert.DeserializeObject<T>(response.Content, settings);
+    }
+
+    public static class RestClientExtensions
+    {
+        public static IRestClient UseNewtonsoftJson(this IRestClient client) => client.UseSerializer(() => new JsonNetSerializer());
+
+        public static IRestClient UseNewtonsoftJson(this IRestClient client, JsonSerializerSettings settings) =>
+            client.UseSerializer(() => new JsonNetSerializer(settings));
+    }
+}
