@@ -4,7 +4,7 @@ using System.IO;
 using ICSharpCode.SharpZipLib.Checksum;
 using ICSharpCode.SharpZipLib.Zip;
 
-namespace Teaching.Core.Helpers
+namespace JalleRen.Core.Helpers
 {
 	/// <summary>
 	/// 压缩文件

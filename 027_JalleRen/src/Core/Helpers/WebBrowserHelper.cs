@@ -1,6 +1,6 @@
-using Teaching.Core.Util;
+using JalleRen.Core.Util;
 
-namespace Teaching.Core.Helpers
+namespace JalleRen.Core.Helpers
 {
 	/// <summary>
 	/// 启动系统默认浏览器相关
