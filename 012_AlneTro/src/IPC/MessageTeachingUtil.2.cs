@@ -77,13 +77,13 @@ namespace AlneTro.IPC
 
         /// <summary>
         /// Runs the action at once if the channel is ready, otherwise once on the first
-        /// ChannelReady status change.
+        /// Ready status change.
         /// </summary>
         public static void Send2TeachingWhenTeachingReady(Action action)
         {
             void ConnectedAction(IPCChannelStatus status)
             {
-                if (status == IPCChannelStatus.ChannelReady)
+                if (status == IPCChannelStatus.Ready)
                 {
                     action?.Invoke();
                     // Unsubscribes after the first ready signal so a later reconnect does not run
@@ -92,7 +92,7 @@ namespace AlneTro.IPC
                 }
             }
 
-            if (Teaching2PrepareLessonChannel.TeachingStatus == IPCChannelStatus.ChannelReady) action?.Invoke();
+            if (Teaching2PrepareLessonChannel.TeachingStatus == IPCChannelStatus.Ready) action?.Invoke();
             else Teaching2PrepareLessonChannel.TeachingStatusChangedEvent += ConnectedAction;
         }
     }

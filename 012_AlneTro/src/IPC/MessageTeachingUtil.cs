@@ -78,7 +78,7 @@ namespace AlneTro.IPC
         public static void Send2TeachingWhenTeachingReady(Action action)
         {
             // When the channel is already open the action runs right away and synchronously.
-            if (Teaching2PrepareLessonChannel.TeachingStatus == IPCChannelStatus.Open)
+            if (Teaching2PrepareLessonChannel.TeachingStatus == IPCChannelStatus.Ready)
             {
                 action?.Invoke();
                 return;
@@ -87,11 +87,11 @@ namespace AlneTro.IPC
             Action<IPCChannelStatus> statusChangedHandler = null;
             statusChangedHandler = (status) =>
             {
-                if (status == IPCChannelStatus.Open)
+                if (status == IPCChannelStatus.Ready)
                 {
                     action?.Invoke();
-                    // The handler unsubscribes after its first Open, so the action runs only once;
-                    // if Open never arrives it stays subscribed.
+                    // The handler unsubscribes after its first Ready, so the action runs only once;
+                    // if Ready never arrives it stays subscribed.
                     Teaching2PrepareLessonChannel.TeachingStatusChangedEvent -= statusChangedHandler;
                 }
             };

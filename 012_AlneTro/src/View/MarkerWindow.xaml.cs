@@ -204,7 +204,7 @@ namespace AlneTro.View
                     CurriculumApi.Inst.EndCurriculumAsync().ConfigureAwait(false);
                 }
 
-                if (Teaching2PrepareLessonChannel.TeachingStatus == IPCChannelStatus.Connection)
+                if (Teaching2PrepareLessonChannel.TeachingStatus == IPCChannelStatus.Ready)
                 {
                     // Blocks the UI thread until the teaching info returns.
                     var data = MessageTeachingUtil.GetTeachingInfo().ConfigureAwait(false).GetAwaiter().GetResult();

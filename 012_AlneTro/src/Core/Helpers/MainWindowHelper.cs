@@ -694,7 +694,7 @@ namespace AlneTro.Core.Helpers
 
             // The poll stops only when the IPC channel is connected and the teaching client
             // returns its info; otherwise it ticks again.
-            if (JalleRen.IPC.Teaching2PrepareLessonChannel.TeachingStatus == IPCChannelStatus.Connectted)
+            if (JalleRen.IPC.Teaching2PrepareLessonChannel.TeachingStatus == IPCChannelStatus.Ready)
             {
                 var teachingClientModel = MessageTeachingUtil.GetTeachingInfo(null).ConfigureAwait(false).GetAwaiter().GetResult();
                 if (teachingClientModel != null)

@@ -1,7 +1,7 @@
 using System.ServiceModel;
-using JalleRenIPC.Model;
+using JalleRen.IPC.Model;
 
-namespace JalleRenIPC
+namespace JalleRen.IPC
 {
     /// <summary>
     /// 授课——>备课
