@@ -16,7 +16,7 @@ namespace JalleRen.Repository.SQLite
         /// </summary>
         private static readonly ConcurrentDictionary<SqliteInstanceEnum, SQLiteFacade> instances = new ConcurrentDictionary<SqliteInstanceEnum, SQLiteFacade>();
 
-        public static SQLiteFacade GetInstance(SqliteInstanceEnum instanceEnum)
+        public static SQLiteFacade GetInstance(SqliteInstanceEnum instanceEnum = SqliteInstanceEnum.Classroom)
         {
             try
             {

@@ -33,7 +33,7 @@ namespace JalleRen.Repository.SQLite
             }
         }
 
-        private SqliteClassroom()
+        private SqliteClassroom() : base(null)
         {
             try
             {
@@ -43,8 +43,8 @@ namespace JalleRen.Repository.SQLite
                 {
                     Directory.CreateDirectory(folder);
                 }
-                _dbConnection = new SQLiteConnection("data source= " + folder + @"\iclass_classroom.db");
-                _dbConnection.Open();
+                DbConnection = new SQLiteConnection("data source= " + folder + @"\iclass_classroom.db");
+                DbConnection.Open();
             }
             catch (Exception e)
             {

@@ -31,12 +31,12 @@ namespace JalleRen.Repository.SQLite
             }
         }
 
-        private SqlitePoetry(string dbPath)
+        private SqlitePoetry(string dbPath) : base(null)
         {
             try
             {
-                _dbConnection = new SQLiteConnection("data source= " + dbPath);
-                _dbConnection.Open();
+                DbConnection = new SQLiteConnection("data source= " + dbPath);
+                DbConnection.Open();
             }
             catch (Exception e)
             {

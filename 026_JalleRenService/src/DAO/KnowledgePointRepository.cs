@@ -36,7 +36,7 @@ namespace JalleRen.Service.DAO
                 data.Add("IsSubmitted", false.ToString());
                 values.Add(data);
             }
-            SqlHelper sqlHelper = SqlHelper.GetInstance(SqliteInstanceEnum.JALLEREN);
+            SqlHelper sqlHelper = SqlHelper.GetInstance(SqliteInstanceEnum.Classroom);
             sqlHelper.BatchInsertValues("student_knowledge_point", values);
         }
 
@@ -65,7 +65,7 @@ namespace JalleRen.Service.DAO
                 }
                 // Quotes are doubled so an Id containing an apostrophe stays inside the literal.
                 sql = $"{sql} WHERE Id='{EscapeSqlLiteral(item)}'";
-                SqlHelper sqlHelper = SqlHelper.GetInstance(SqliteInstanceEnum.JALLEREN);
+                SqlHelper sqlHelper = SqlHelper.GetInstance(SqliteInstanceEnum.Classroom);
                 sqlHelper.ExecuteNoneQuery(sql);
             }
         }
@@ -86,7 +86,7 @@ namespace JalleRen.Service.DAO
                 $"\r\n            FROM student_knowledge_point" +
                 $"\r\n            WHERE HomeworkId = '{EscapeSqlLiteral(homeworkId)}'  AND StudentId='{EscapeSqlLiteral(studentId)}';";
 
-            SQLiteDataReader dataReader = SqlHelper.GetInstance(SqliteInstanceEnum.JALLEREN).ExecuteQuery(sql);
+            SQLiteDataReader dataReader = SqlHelper.GetInstance(SqliteInstanceEnum.Classroom).ExecuteQuery(sql);
             while (dataReader.Read())
             {
                 // 百分比取小数点后2位
@@ -117,7 +117,7 @@ namespace JalleRen.Service.DAO
                 $"\r\n            FROM student_knowledge_point" +
                 $"\r\n            WHERE HomeworkId = '{EscapeSqlLiteral(homeworkId)}' AND IsSubmitted = 'True';";
 
-            SQLiteDataReader dataReader = SqlHelper.GetInstance(SqliteInstanceEnum.JALLEREN).ExecuteQuery(sql);
+            SQLiteDataReader dataReader = SqlHelper.GetInstance(SqliteInstanceEnum.Classroom).ExecuteQuery(sql);
             while (dataReader.Read())
             {
                 KnowledgePointStatistics4Remote knowledgePointStatistics4Remote = new KnowledgePointStatistics4Remote();

@@ -17,7 +17,7 @@ namespace JalleRen.Service.DAO
             Dictionary<string, string> values = new Dictionary<string, string>();
             values.Add("Key", setting.Key);
             values.Add("Value", setting.Value);
-            _ = SqlHelper.GetInstance(SqliteInstanceEnum.JALLEREN).InsertValues("settings", values.Values.ToArray());
+            _ = SqlHelper.GetInstance(SqliteInstanceEnum.Classroom).InsertValues("settings", values.Values.ToArray());
         }
 
         public static void UpdateSetting(Setting setting)
@@ -25,21 +25,21 @@ namespace JalleRen.Service.DAO
             // Rows whose Key does not match are left unchanged and no row is added; use AddSetting
             // for a new key.
             string sql = "UPDATE settings SET Value='" + EscapeSqlLiteral(setting.Value) + "'" + "  WHERE Key='" + EscapeSqlLiteral(setting.Key) + "';";
-            SqlHelper sqlHelper = SqlHelper.GetInstance(SqliteInstanceEnum.JALLEREN);
+            SqlHelper sqlHelper = SqlHelper.GetInstance(SqliteInstanceEnum.Classroom);
             sqlHelper.ExecuteNoneQuery(sql);
         }
 
         public static IEnumerable<Setting> GetSettings()
         {
             string sql = "SELECT * FROM settings;";
-            return SqlHelper.GetInstance(SqliteInstanceEnum.JALLEREN).ExecuteQuery<Setting>(sql);
+            return SqlHelper.GetInstance(SqliteInstanceEnum.Classroom).ExecuteQuery<Setting>(sql);
         }
 
         public static IEnumerable<Setting> GetSettings(string keywords)
         {
             // Only quotes are escaped, so % or _ in keywords still act as LIKE wildcards.
             string sql = "SELECT * FROM settings WHERE Key LIKE '%" + EscapeSqlLiteral(keywords) + "%';";
-            return SqlHelper.GetInstance(SqliteInstanceEnum.JALLEREN).ExecuteQuery<Setting>(sql);
+            return SqlHelper.GetInstance(SqliteInstanceEnum.Classroom).ExecuteQuery<Setting>(sql);
         }
 
         /// <summary>
@@ -49,7 +49,7 @@ namespace JalleRen.Service.DAO
         public static Setting GetSetting(Setting setting)
         {
             string sql = "SELECT * FROM settings WHERE Key='" + EscapeSqlLiteral(setting.Key) + "';";
-            IEnumerable<Setting> result = SqlHelper.GetInstance(SqliteInstanceEnum.JALLEREN).ExecuteQuery<Setting>(sql);
+            IEnumerable<Setting> result = SqlHelper.GetInstance(SqliteInstanceEnum.Classroom).ExecuteQuery<Setting>(sql);
             if (result == null)
             {
                 return null;

@@ -18,6 +18,8 @@ namespace JalleRen.Core.Util
         Jalleren,
         Launcher,
         Beike,
+        LECTURE,
+        TEACHING,
     }
 
     public enum PortType
