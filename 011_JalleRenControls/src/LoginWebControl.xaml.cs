@@ -104,6 +104,13 @@ namespace JalleRen.Controls
             Loaded += UserControl_Loaded;
         }
 
+        /// <summary>
+        /// Nothing is due on load: the account list and saved choice are read in InitData, and the
+        /// web login page is loaded by BtnReload (as in the 013 copy, whose Loaded handler is empty).
+        /// </summary>
+        private void UserControl_Loaded(object sender, RoutedEventArgs e)
+        {
+        }
 
 
         private void InitData()

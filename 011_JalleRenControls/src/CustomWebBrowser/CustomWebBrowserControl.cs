@@ -423,7 +423,7 @@ namespace JalleRen.Controls.CustomWebBrowser
             // navigating. For example, Address "a%20b" matches url "a b".
             if (Address == url || System.Web.HttpUtility.UrlDecode(Address) == url)
             {
-                Reload();
+                this.Reload();
                 return;
             }
             // Address is updated right away so the next comparison sees the new URL. The actual

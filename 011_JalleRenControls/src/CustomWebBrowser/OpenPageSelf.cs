@@ -1,7 +1,7 @@
 using CefSharp;
 using CefSharp.Wpf;
 
-namespace JalleRenControlLibrary.Widgets.WebViews
+namespace JalleRen.Controls.CustomWebBrowser
 {
     /// <summary>
     /// ILifeSpanHandler implementation
@@ -15,7 +15,7 @@ namespace JalleRenControlLibrary.Widgets.WebViews
     /// own thread if performing any non-trivial operations.
     /// </remarks>
     /// 
-    internal class OpenPageSelf : ILifeSpanHandler
+    public class OpenPageSelf : ILifeSpanHandler
     {
         /// <summary>
         /// Returning false lets CEF close the browser the default way.

@@ -1,9 +1,9 @@
 using CefSharp;
 using CefSharp.Wpf;
 
-namespace JalleRenControlLibrary.Widgets.WebViews
+namespace JalleRen.Controls.CustomWebBrowser
 {
-    internal class WebBrowserMenuHandler : IContextMenuHandler
+    public class WebBrowserMenuHandler : IContextMenuHandler
     {
         void IContextMenuHandler.OnBeforeContextMenu(IWebBrowser chromiumWebBrowser, IBrowser browser, IFrame frame, IContextMenuParams parameters, IMenuModel model)
         {

@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Media;
 
-namespace JalleRenControlLibrary.MessageTips
+namespace JalleRen.Controls.MessageTips
 {
     /// <summary>
     /// Base for the per-kind tip settings. Subclasses choose the icon, and GetOptions copies the
@@ -21,7 +21,7 @@ namespace JalleRenControlLibrary.MessageTips
 
         public TipSize Size { get; set; } = Sizes.Small;
 
-        public const Theme THEME = JalleRenControlLibrary.MessageTips.Theme.LIGHT;
+        public const Theme THEME = JalleRen.Controls.MessageTips.Theme.LIGHT;
         /// <summary>
         /// Used as default parameter values, so they must stay compile-time constants.
         /// </summary>

@@ -1,6 +1,6 @@
 using System.Windows.Media;
 
-namespace JalleRenControlLibrary.MessageTips
+namespace JalleRen.Controls.MessageTips
 {
     /// <summary>
     /// Maps a Theme to the tip text colour. Any other value falls back to

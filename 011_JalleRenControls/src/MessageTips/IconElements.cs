@@ -4,9 +4,9 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using WpfAnimatedGif;
-using JalleRenControlLibrary.Controls;
+using JalleRen.Controls.Controls;
 
-namespace JalleRenControlLibrary.MessageTips
+namespace JalleRen.Controls.MessageTips
 {
     /// <summary>
     /// Every member builds a new element on each call, because a WPF element can have only one
@@ -22,7 +22,7 @@ namespace JalleRenControlLibrary.MessageTips
                 // The SVG is loaded from a pack URI and tinted with OverrideColor.
                 return new CustomSVGImage
                 {
-                    Source = "pack://application:,,,/JalleRenControlLibrary;component/MessageTips/icons/error.svg",
+                    Source = "pack://application:,,,/JalleRen.Controls;component/MessageTips/icons/error.svg",
                     OverrideColor = (Color)ColorConverter.ConvertFromString("#ed4216")
                 };
             }
@@ -35,7 +35,7 @@ namespace JalleRenControlLibrary.MessageTips
 
                 return new CustomSVGImage
                 {
-                    Source = "pack://application:,,,/JalleRenControlLibrary;component/MessageTips/icons/info.svg",
+                    Source = "pack://application:,,,/JalleRen.Controls;component/MessageTips/icons/info.svg",
                     OverrideColor = (Color)ColorConverter.ConvertFromString("#2b85e4")
                 };
             }
@@ -51,7 +51,7 @@ namespace JalleRenControlLibrary.MessageTips
             BitmapImage gif = new BitmapImage();
             // UriSource may only be set between BeginInit and EndInit.
             gif.BeginInit();
-            gif.UriSource = new Uri("/JalleRenControlLibrary;component/MessageTips/icons/loading.gif", UriKind.Relative);
+            gif.UriSource = new Uri("/JalleRen.Controls;component/MessageTips/icons/loading.gif", UriKind.Relative);
             gif.EndInit();
 
             ImageBehavior.SetAnimatedSource(loadingImage, gif);
@@ -65,7 +65,7 @@ namespace JalleRenControlLibrary.MessageTips
 
                 return new CustomSVGImage
                 {
-                    Source = "pack://application:,,,/JalleRenControlLibrary;component/MessageTips/icons/question.svg",
+                    Source = "pack://application:,,,/JalleRen.Controls;component/MessageTips/icons/question.svg",
                     OverrideColor = (Color)ColorConverter.ConvertFromString("#ff9901")
                 };
             }
@@ -77,7 +77,7 @@ namespace JalleRenControlLibrary.MessageTips
             {
                 return new CustomSVGImage
                 {
-                    Source = "pack://application:,,,/JalleRenControlLibrary;component/MessageTips/icons/success.svg",
+                    Source = "pack://application:,,,/JalleRen.Controls;component/MessageTips/icons/success.svg",
                     OverrideColor = (Color)ColorConverter.ConvertFromString("#39c0ba")
                 };
             }
@@ -89,7 +89,7 @@ namespace JalleRenControlLibrary.MessageTips
             {
                 return new CustomSVGImage
                 {
-                    Source = "pack://application:,,,/JalleRenControlLibrary;component/MessageTips/icons/warning.svg",
+                    Source = "pack://application:,,,/JalleRen.Controls;component/MessageTips/icons/warning.svg",
                     OverrideColor = (Color)ColorConverter.ConvertFromString("#ffa400")
                 };
             }

@@ -1,4 +1,4 @@
-namespace JalleRenControlLibrary.MessageTips
+namespace JalleRen.Controls.MessageTips
 {
     /// <summary>
     /// Shared instances, returned by reference on every read. Small is the default for

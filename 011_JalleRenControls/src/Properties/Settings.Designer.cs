@@ -1,4 +1,4 @@
-namespace JalleRenControlLibrary.Properties {
+namespace JalleRen.Controls.Properties {
     
     
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]

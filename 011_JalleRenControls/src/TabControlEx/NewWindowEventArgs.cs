@@ -2,7 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace JalleRenControlLibrary.TabControlEx
+namespace JalleRen.Controls.TabControlEx
 {
     /// <summary>
     /// Carries the URL a page asked to open in a new window.

@@ -2,8 +2,9 @@ using System;
 using System.Windows.Controls.Primitives;
 using System.Windows;
 using System.Windows.Interop;
+using JalleRen.Core.Util;
 
-namespace JalleRenControlLibrary.UI
+namespace JalleRen.Controls.UI
 {
     /// <summary>
     /// Popup placed at Point relative to the top-left of its containing window. While

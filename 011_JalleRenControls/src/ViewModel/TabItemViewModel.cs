@@ -1,4 +1,4 @@
-namespace JalleRenControlLibrary.ViewModel
+namespace JalleRen.Controls.ViewModel
 {
     public class TabItemViewModel : ViewModelBase
     {

@@ -1,6 +1,6 @@
 using System.ComponentModel;
 
-namespace JalleRenControlLibrary.ViewModel
+namespace JalleRen.Controls.ViewModel
 {
     public class ViewModelBase : INotifyPropertyChanged
     {

@@ -1,14 +1,14 @@
 using log4net;
 using Newtonsoft.Json;
-using BaseCore;
-using BaseCore.Model.Account;
-using BaseCore.Model.Result;
-using JalleRenControlLibrary;
-using JalleRenControlLibrary.Core;
+using JalleRen.Core;
+using JalleRen.Core.Model.Account;
+using JalleRen.Core.Model.Result;
+using JalleRen.Controls;
+using JalleRen.Controls.Core;
 using System;
 using System.Windows.Input;
 
-namespace JalleRenControlLibrary.ViewModel
+namespace JalleRen.Controls.ViewModel
 {
     public class WebLoginViewModel : ViewModelBase
     {
@@ -215,9 +215,9 @@ namespace JalleRenControlLibrary.ViewModel
             {
                 if (IsLecture)
                 {
-                    return "/JalleRenControlLibrary;component/Resources/Images/login/background-lecture.png";
+                    return "/JalleRen.Controls;component/Resources/Images/login/background-lecture.png";
                 }
-                return "/JalleRenControlLibrary;component/Resources/Images/login/background.png";
+                return "/JalleRen.Controls;component/Resources/Images/login/background.png";
             }
         }
 
@@ -239,9 +239,9 @@ namespace JalleRenControlLibrary.ViewModel
             {
                 if (IsLecture)
                 {
-                    return "/JalleRenControlLibrary;component/Resources/Images/login/logo-lecture.png";
+                    return "/JalleRen.Controls;component/Resources/Images/login/logo-lecture.png";
                 }
-                return "/JalleRenControlLibrary;component/Resources/Images/login/logo.png";
+                return "/JalleRen.Controls;component/Resources/Images/login/logo.png";
             }
         }
     }

@@ -1,6 +1,7 @@
-// Stand-in for the product's web API: sign-in (OAuth token), the user's details and services, guides and
-// the client version.
+// Stand-in for the product's web API: sign-in (account check, OAuth token, login record), the user's
+// details and services, guides and the client version.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 
 namespace Stubs.WebApi
@@ -9,12 +10,28 @@ namespace Stubs.WebApi
     {
         private void MapAccount()
         {
+            Map("POST", "ibook/user/validate", ValidateAccount, anonymous: true);
             Map("POST", "ibook/oauth/token", Token, anonymous: true);
+            Map("POST", "ibook/api/user/login-record", call => { LoginRecords.Add(call.User.Id); return Ok(); });
             Map("GET", "ibook/api/user/current-user/details", CurrentUser);
             Map("GET", "ibook/api/personal/product-details", call => Ok(call.User.Products));
             Map("GET", "ibook/api/vip/member/uc/asset-overview", AssetOverview);
             Map("GET", "ibook/api/guide/show", GuideShow);
             Map("GET", "ibook/version", call => new Reply(200, Data.Version), anonymous: true);
+        }
+
+        /// <summary>user id of each login recorded by the client (a sign-in with a saved refresh token)</summary>
+        public List<string> LoginRecords { get; } = new List<string>();
+
+        /// <summary>
+        /// The account check before a password sign-in (username, password). This stand-in asks for no
+        /// captcha, so a refusal carries none.
+        /// </summary>
+        private Reply ValidateAccount(Call call)
+        {
+            return Data.Users.Any(u => u.Username == call.Param("username") && u.Password == call.Param("password"))
+                ? Ok()
+                : Fail(1, "用户名或密码错误");
         }
 
         /// <summary>

@@ -1,4 +1,5 @@
 using System;
+using System.Windows.Media.Imaging;
 using JalleRen.Core.Util;
 
 namespace JalleRen.Core.Helpers
@@ -40,6 +41,14 @@ namespace JalleRen.Core.Helpers
         public static long TranslateDateTimeToMillseconds(string dateTime)
         {
             return TimeUtil.TranslateDateTimeToMillseconds(dateTime);
+        }
+
+        /// <summary>
+        /// 验证码图片（base64，可带 "data:image/...;base64," 前缀）转为图片
+        /// </summary>
+        public static BitmapImage GetVerificationBitmap(this string base64)
+        {
+            return ImageUtil.GetImageFromMemory(Convert.FromBase64String(base64.Substring(base64.IndexOf(',') + 1)));
         }
     }
 }

@@ -49,5 +49,8 @@ namespace JalleRen.Core.Util
 
         [DllImport("shell32.dll")]
         public static extern nint ShellExecute(nint hwnd, string lpOperation, string lpFile, string lpParameters, string lpDirectory, int nShowCmd);
+
+        [DllImport("user32.dll")]
+        public static extern bool SetWindowPos(IntPtr hWnd, int hWndInsertAfter, int x, int y, int cx, int cy, int uFlags);
     }
 }
