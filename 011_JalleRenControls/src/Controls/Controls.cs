@@ -1,9 +1,6 @@
 using CefSharp;
-using JalleRen.Controls.CustomAlertWindow;
-using JalleRen.Controls.CustomVideoPlayer;
 using JalleRen.Controls.CustomWebBrowser;
 using JalleRen.Controls.TabControlEx;
-using JalleRen.Controls.Util;
 using JalleRen.Controls.ViewModel;
 using Microsoft.Win32;
 using Newtonsoft.Json;
