@@ -30,6 +30,6 @@ namespace Lecture.Model.Curriculum
         /// <summary>
         /// 课节
         /// </summary>
-        public Curriculum Curriculum { get; set; }
+        public JalleRen.Model.Curriculum.Curriculum Curriculum { get; set; }
     }
 }

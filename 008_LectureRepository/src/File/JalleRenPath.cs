@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
-using Lecture.Core.Util;
+using JalleRen.Core.Util;
 
 namespace Lecture.Repository.File
 {
@@ -57,7 +57,7 @@ namespace Lecture.Repository.File
 
         public static string GetLocalWebPageDirectory(bool isLecture)
         {
-            var clientName = (isLecture ? ClientType.Lecture : ClientType.Classroom).ToString().ToLower();
+            var clientName = (isLecture ? ClientType.LECTURE : ClientType.Classroom).ToString().ToLower();
             return Path.Combine(EclassLocalDataDirectory, "local-data\\" + clientName);
         }
 

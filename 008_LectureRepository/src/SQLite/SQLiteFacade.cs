@@ -7,13 +7,13 @@ using System.Diagnostics;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
-using Lecture.Common.Extensions;
-using Lecture.Core.Exceptions;
-using Lecture.Core.Util;
+using JalleRen.Core.Extensions;
+using JalleRen.Core.Exceptions;
+using JalleRen.Core.Util;
 using Lecture.Repository.File;
 using Dapper;
 using System.Data.SQLite;
-using Lecture.Logger;
+using JalleRen.Logger;
 
 namespace Lecture.Repository.SQLite
 {
@@ -69,7 +69,7 @@ namespace Lecture.Repository.SQLite
                 // Dapper buffers all rows before returning, so the result can be enumerated after
                 // the call. On any error the exception is logged and an empty list comes back, so
                 // callers cannot tell a failure from no rows.
-                return DbConnection.Query<T>(queryString, null, null, true);
+                return DbConnection.Query<T>(queryString, null, null, buffered: true);
             }
             catch (Exception ex)
             {
@@ -82,7 +82,7 @@ namespace Lecture.Repository.SQLite
         {
             try
             {
-                return DbConnection.Query<T>(queryString, parameters, null, true);
+                return DbConnection.Query<T>(queryString, parameters, null, buffered: true);
             }
             catch (Exception ex)
             {

@@ -3,13 +3,13 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Data.Common;
 using System.IO;
-using Lecture.Common.Attributes;
-using Lecture.Common.Extensions;
-using Lecture.Core.Exceptions;
-using Lecture.Core.Util;
+using JalleRen.Core.Attributes;
+using JalleRen.Core.Extensions;
+using JalleRen.Core.Exceptions;
+using JalleRen.Core.Util;
 using Lecture.Repository.File;
 using Dapper;
-using Lecture.Logger;
+using JalleRen.Logger;
 using System.Data.SQLite;
 
 namespace Lecture.Repository.SQLite

@@ -1,4 +1,4 @@
-using Lecture.Core.Util;
+using JalleRen.Core.Util;
 using Lecture.Repository.File;
 using Lecture.Repository.SQLite;
 using System.Collections.Generic;

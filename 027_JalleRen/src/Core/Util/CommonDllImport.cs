@@ -20,6 +20,7 @@ namespace JalleRen.Core.Util
         Beike,
         LECTURE,
         TEACHING,
+        Classroom,
     }
 
     public enum PortType

@@ -34,6 +34,8 @@ public static class FileUtil
 
     public static string LocalApplicationData => Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
 
+    public static string ApplicationData => Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
+
     public static string ReplaceIllegalityCharacter(string fileName, string newChar)
     {
         return Regex.Replace(fileName, ILLEGALITY_CHARACTER_REGEX, newChar, RegexOptions.Multiline);
