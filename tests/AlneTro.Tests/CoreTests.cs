@@ -58,6 +58,7 @@ namespace AlneTro.Tests
         public void Dispose() => Listener.Close();
     }
 
+    [Collection("ApiServer")]
     public class CoreTests : IClassFixture<LoopbackApi>
     {
         public class Item

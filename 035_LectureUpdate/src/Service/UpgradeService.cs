@@ -127,7 +127,7 @@ namespace Lecture.Update.Service
         {
             ClientVersion versionModel = App.UpdateInfo;
             string fileType = versionModel.Url.Substring(versionModel.Url.LastIndexOf('/') + 1);
-            var targetPath = filePath + fileType;
+            var targetPath = Path.Combine(filePath, fileType);
             Messenger.Default.Send(new System.Collections.Generic.KeyValuePair<double, string>(0, "下载文件"), "ChangeProgressMessage");
             lock (_Lock)
             {

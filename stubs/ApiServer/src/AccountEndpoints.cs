@@ -14,7 +14,7 @@ namespace Stubs.WebApi
             Map("GET", "ibook/api/personal/product-details", call => Ok(call.User.Products));
             Map("GET", "ibook/api/vip/member/uc/asset-overview", AssetOverview);
             Map("GET", "ibook/api/guide/show", GuideShow);
-            Map("GET", "ibook/version", call => new Reply(200, Data.Version), anonymous: true);
+            Map("GET", "ibook/version", LatestVersion, anonymous: true);
         }
 
         /// <summary>

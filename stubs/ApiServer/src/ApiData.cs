@@ -19,6 +19,7 @@ namespace Stubs.WebApi
         public List<User> Users { get; set; } = new List<User>();
         public List<ClassInfo> Classes { get; set; } = new List<ClassInfo>();
         public List<Archive> Archives { get; set; } = new List<Archive>();
+        public List<UpdatePackage> UpdatePackages { get; set; } = new List<UpdatePackage>();
 
         public static ApiData Load(string path)
         {
@@ -150,6 +151,8 @@ namespace Stubs.WebApi
         public string PrivacyPolicyVersion { get; set; }
         public string Code { get; set; }
         public string UpdateDescription { get; set; }
+        /// <summary>None, Package or Difference.</summary>
+        public string UpdateType { get; set; }
     }
 
     public class Session

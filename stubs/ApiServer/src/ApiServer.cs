@@ -38,6 +38,7 @@ namespace Stubs.WebApi
             MapAccount();
             MapClassroom();
             MapFiles();
+            MapUpdate();
         }
 
         public string BaseUrl { get; }
@@ -183,11 +184,11 @@ namespace Stubs.WebApi
 
         private static void Write(HttpListenerResponse response, Reply reply)
         {
-            var bytes = reply.Text != null
+            var bytes = reply.Bytes ?? (reply.Text != null
                 ? Encoding.UTF8.GetBytes(reply.Text)
-                : reply.Json != null ? Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(reply.Json, JsonSettings)) : new byte[0];
+                : reply.Json != null ? Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(reply.Json, JsonSettings)) : new byte[0]);
             response.StatusCode = reply.Status;
-            response.ContentType = reply.Text != null ? "text/plain; charset=utf-8" : "application/json; charset=utf-8";
+            response.ContentType = reply.Bytes != null ? "application/octet-stream" : reply.Text != null ? "text/plain; charset=utf-8" : "application/json; charset=utf-8";
             response.ContentLength64 = bytes.Length;
             response.OutputStream.Write(bytes, 0, bytes.Length);
             response.Close();
@@ -308,5 +309,7 @@ namespace Stubs.WebApi
         public object Json { get; }
         /// <summary>Sent as plain text instead of Json when set.</summary>
         public string Text { get; set; }
+        /// <summary>Sent as they are (a file) instead of Text or Json when set.</summary>
+        public byte[] Bytes { get; set; }
     }
 }

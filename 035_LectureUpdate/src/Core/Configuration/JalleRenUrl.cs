@@ -1,3 +1,5 @@
+using JalleRen.Core.Configuration;
+
 namespace Lecture.Update.Core.Configuration
 {
     public class JalleRenUrl

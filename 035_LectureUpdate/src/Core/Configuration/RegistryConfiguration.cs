@@ -1,3 +1,4 @@
+using JalleRen.Core.Configuration;
 using Microsoft.Win32;
 
 namespace Lecture.Update.Core.Configuration

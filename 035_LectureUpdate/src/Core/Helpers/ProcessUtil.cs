@@ -53,7 +53,7 @@ namespace Lecture.Update.Core.Helpers
         /// <param name="command">所需参数，当为空时启动本exe</param>
         /// <param name="verbs">默认是打开应用程序，也可以设置为打开文件夹。通过这个参数可以调起注册表中注册过的方法，如open,print,这里用到的是runas</param>
         /// <returns></returns>
-        public static bool ExecuteCmd(string exeName, string command, string verbs, string workingDirectory = null)
+        public static bool ExecuteCmd(string exeName, string command, string verbs = null, string workingDirectory = null)
         {
             App.Log.Info("启动程序：" + exeName + ",参数：" + command);
             ProcessStartInfo startInfo = new ProcessStartInfo();
