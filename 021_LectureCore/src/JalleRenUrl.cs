@@ -1,7 +1,6 @@
-using Lecture.Core.Configuration;
-using Lecture.Core.Enums;
-using Lecture.Core.Util;
-using Lecture.Model.Param;
+using JalleRen.Core.Configuration;
+using JalleRen.Core.Enums;
+using JalleRen.Core.Util;
 using System;
 
 namespace Lecture.Core

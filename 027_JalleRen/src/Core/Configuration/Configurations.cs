@@ -19,6 +19,7 @@ namespace JalleRen.Core.Configuration
         Base,
         Common,
         JalleRenServer,
-        AlneTro
+        AlneTro,
+        AddIn
     }
 }

@@ -20,6 +20,7 @@ namespace JalleRen.Core.Configuration
         public static JalleRenConfiguration Common { get { return new JalleRenConfiguration(SubConfigurationType.Common); } }
         public static JalleRenConfiguration JalleRenServer { get { return new JalleRenConfiguration(SubConfigurationType.JalleRenServer); } }
         public static JalleRenConfiguration AlneTro { get { return new JalleRenConfiguration(SubConfigurationType.AlneTro); } }
+        public static JalleRenConfiguration AddIn { get { return new JalleRenConfiguration(SubConfigurationType.AddIn); } }
 
         /// <summary>
         /// JalleRen配置文件

@@ -104,6 +104,7 @@ namespace JalleRen.Core.Configuration
         private const string CommonSubKeyName = @"MIVEVO_Base\SET";
         private const string JalleRenServerSubKeyName = @"JalleRenServer\SET";
         private const string AlneTroSubKeyName = @"AlneTro\SET";
+        private const string AddInSubKeyName = @"PrepareLesson\SET";
 
         /// <summary>
         /// 创建子配置
@@ -125,6 +126,9 @@ namespace JalleRen.Core.Configuration
 
                 case SubConfigurationType.AlneTro:
                     return new RegistryConfiguration(BaseKeyName + AlneTroSubKeyName);
+
+                case SubConfigurationType.AddIn:
+                    return new RegistryConfiguration(BaseKeyName + AddInSubKeyName);
 
                 default:
                     return null;

@@ -191,7 +191,18 @@ namespace JalleRen.Core.Enums
     public enum ClientSource
     {
         LAUNCHER = 0,
-        JALLEREN = 1
+        JALLEREN = 1,
+        SMART_LECTURE = 2
+    }
+
+    /// <summary>
+    /// 运行环境（由接口地址判断）
+    /// </summary>
+    public enum EnvironmentType
+    {
+        Dev,
+        Pro,
+        Pre
     }
 
     /// <summary>

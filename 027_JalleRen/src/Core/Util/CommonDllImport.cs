@@ -18,6 +18,14 @@ namespace JalleRen.Core.Util
         Jalleren,
         Launcher,
         Beike,
+        Lecture,
+        Classroom,
+        /// <summary>
+        /// The same clients under the names the Lecture parts use.
+        /// </summary>
+        BEIKE = Beike,
+        LAUNCHER = Launcher,
+        JALLEREN = Jalleren,
     }
 
     public enum PortType

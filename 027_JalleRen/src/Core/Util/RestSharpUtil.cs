@@ -57,6 +57,16 @@ namespace JalleRen.Core.Util
             WithToken = withToken;
         }
 
+        /// <summary>
+        /// Which web API this client talks to.
+        /// </summary>
+        public ApiType ApiType { get; }
+
+        public RestSharpUtil(string baseUrl, bool withToken, ApiType apiType) : this(baseUrl, withToken)
+        {
+            ApiType = apiType;
+        }
+
         public RestSharpUtil(string baseUrl, Action<object, Exception> logErrorAction, Action<object> logDebugAction, bool withToken = true)
         {
             CreateClient(baseUrl);
@@ -463,6 +473,15 @@ namespace JalleRen.Core.Util
                 }
             });
         }
+    }
+
+    /// <summary>
+    /// 接口类型：备课接口（REST）或教学接口（TEACHING）
+    /// </summary>
+    public enum ApiType
+    {
+        REST,
+        TEACHING
     }
 
     /// <summary>
