@@ -8,6 +8,8 @@
 // Save() marks the presentation saved; it does not write the file, which stays as it was.
 // A picture's native size is read with System.Drawing, at the picture's own resolution (72 points
 // an inch), as PowerPoint does when no size is given.
+// Opening a presentation with a window makes that window active and raises WindowActivate; each
+// window has its own HWND number.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -23,8 +25,16 @@ namespace Microsoft.Office.Interop.PowerPoint
         ppLayoutBlank = 12
     }
 
-    public class Application
+    public delegate void EApplication_WindowActivateEventHandler(Presentation Pres, DocumentWindow Wn);
+
+    /// <summary>
+    /// The host application; it is also the service provider through which the host hands an
+    /// add-in its Application.
+    /// </summary>
+    public class Application : IServiceProvider
     {
+        private DocumentWindow _activeWindow;
+
         public Application()
         {
             Presentations = new Presentations(this);
@@ -33,7 +43,20 @@ namespace Microsoft.Office.Interop.PowerPoint
         public Presentations Presentations { get; }
 
         /// <summary>Null while no presentation window is open.</summary>
-        public DocumentWindow ActiveWindow { get; internal set; }
+        public DocumentWindow ActiveWindow
+        {
+            get => _activeWindow;
+            internal set
+            {
+                _activeWindow = value;
+                WindowActivate?.Invoke(value.Presentation, value);
+            }
+        }
+
+        /// <summary>Raised when a presentation window becomes the active window.</summary>
+        public event EApplication_WindowActivateEventHandler WindowActivate;
+
+        object IServiceProvider.GetService(Type serviceType) => serviceType == typeof(Application) ? this : null;
 
         public Presentation ActivePresentation => ActiveWindow?.Presentation;
 
@@ -95,8 +118,11 @@ namespace Microsoft.Office.Interop.PowerPoint
 
     public class DocumentWindow
     {
+        private static int _lastHwnd = 0x10000;
+
         internal DocumentWindow(Presentation presentation)
         {
+            HWND = System.Threading.Interlocked.Increment(ref _lastHwnd);
             Presentation = presentation;
             presentation.Window = this;
             View = new View { Slide = presentation.Slides.Count > 0 ? presentation.Slides[1] : null };
@@ -105,6 +131,9 @@ namespace Microsoft.Office.Interop.PowerPoint
         public Presentation Presentation { get; }
 
         public View View { get; }
+
+        /// <summary>The window's handle; each window gets its own number.</summary>
+        public int HWND { get; }
     }
 
     public class View

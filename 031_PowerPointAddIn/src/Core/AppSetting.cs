@@ -1,6 +1,6 @@
 using System.Configuration;
 using System.Runtime.CompilerServices;
-using Lecture.Core.Configuration;
+using JalleRen.Core.Configuration;
 
 namespace PowerPointAddIn.Core
 {

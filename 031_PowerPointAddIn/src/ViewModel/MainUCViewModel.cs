@@ -12,7 +12,7 @@ using System.Windows.Input;
 using Microsoft.Office.Core;
 using Microsoft.Office.Interop.PowerPoint;
 using Microsoft.Win32;
-using PowerPointAddIn.Annotations;
+using JetBrains.Annotations;
 using PowerPointAddIn.Core;
 using PowerPointAddIn.Core.Helper;
 using PowerPointAddIn.Fake;
@@ -1657,7 +1657,7 @@ namespace PowerPointAddIn.ViewModel
             }
             // The final path goes through FileHelper.GetLocalPptPath. Download code that builds
             // the path directly does not use it.
-            filePath = Lecture.Core.Helpers.FileHelper.GetLocalPptPath(filePath);
+            filePath = JalleRen.Core.Helpers.FileHelper.GetLocalPptPath(filePath);
             return filePath;
         }
 

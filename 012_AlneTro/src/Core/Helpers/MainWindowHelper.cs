@@ -38,6 +38,7 @@ using JalleRen.IPC;
 using JalleRen.IPC.Model;
 using JalleRen.Core.Model.UserService;
 using JalleRen.Core.Model.Result;
+using JalleRen.Core.Model;
 using JalleRen.ApiHub.Model.Guide;
 using JalleRen.Controls.GeneralWindow;
 using CourseInfo = JalleRen.Model.CurrentTeaching.CourseInfo;

@@ -27,6 +27,15 @@ namespace JalleRen.Core.Helpers
             }
         }
 
+        public static string SHA1File(string path)
+        {
+            using (var sha1 = SHA1.Create())
+            using (var stream = File.OpenRead(path))
+            {
+                return ToHexString(sha1.ComputeHash(stream));
+            }
+        }
+
         private static string ToHexString(byte[] buf)
         {
             return BitConverter.ToString(buf).Replace("-", "");

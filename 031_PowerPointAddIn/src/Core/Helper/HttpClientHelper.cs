@@ -16,7 +16,8 @@ using System.Net;
 using System.Net.Http;
 using System.Reflection;
 using System.Threading.Tasks;
-using Lecture.Core.Model.Authority;
+using JalleRen.Core.Model.Authority;
+using JalleRen.Core.Model;
 using Lecture.Model.Lecture;
 
 namespace PowerPointAddIn.Core.Helper
@@ -368,10 +369,10 @@ namespace PowerPointAddIn.Core.Helper
         /// <summary>
         ///  Get请求
         /// </summary>
-        public static ResultWrapper<TResult> Get<TResult>(string uri, object param, bool isFirst = true) where TResult : new()
+        public static ResultWrapper<TResult> Get<TResult>(string uri, object param, bool isFirst = true, bool needAuth = true) where TResult : new()
         {
             // 验证Token
-            ResultWrapper cheackToken = VerificationToken();
+            ResultWrapper cheackToken = needAuth ? VerificationToken() : new ResultWrapper(true, "成功");
             if (!cheackToken.Success)
             {
                 return new ResultWrapper<TResult>(false, "抱歉,处理您的请求时出错。")

@@ -10,7 +10,7 @@ using PowerPointAddIn.Windows;
 using _Application = Microsoft.Office.Interop.PowerPoint.Application;
 using _Shape = Microsoft.Office.Interop.PowerPoint.Shape;
 using RestSharp;
-using Lecture.Core.Helpers;
+using JalleRen.Core.Helpers;
 using System.IO;
 using PowerPointAddIn.Model;
 
@@ -277,7 +277,7 @@ namespace PowerPointAddIn.Core.Helper
                         }
                     }
                 };
-                var res = HttpClientHelper.Post<bool>("/ibook/upload/update-lecture", param, DataFormat.Json, true, true);
+                var res = HttpClientHelper.Post<bool>("/ibook/upload/update-lecture", param, RestSharp.DataFormat.Json, true, true);
                 if (!res.Success || !res.Body)
                 {
                     if (HttpClientHelper.HandleMessage(res.Success, res.Message))

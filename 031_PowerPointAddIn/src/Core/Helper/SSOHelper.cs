@@ -1,5 +1,4 @@
-using Lecture.Common.File;
-using Lecture.Core.Helpers;
+using JalleRen.Core.Helpers;
 using System;
 
 namespace PowerPointAddIn.Core.Helper

@@ -1,4 +1,5 @@
-using Lecture.Core.Configuration;
+using JalleRen.Core.Configuration;
+using JalleRen.Core.Extensions;
 using log4net;
 using Microsoft.Win32;
 using PowerPointAddIn.Proxy;

@@ -1,5 +1,5 @@
 using log4net;
-using Lecture.Core.Configuration;
+using JalleRen.Core.Configuration;
 using PowerPointAddIn.Core.Helper;
 using PowerPointAddIn.Core.Thread;
 using PowerPointAddIn.Model;

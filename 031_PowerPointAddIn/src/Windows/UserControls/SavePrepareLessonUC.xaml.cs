@@ -4,7 +4,7 @@ using System.IO;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
-using Lecture.Core.Helpers;
+using JalleRen.Core.Helpers;
 using Newtonsoft.Json;
 using PowerPointAddIn.Core.Helper;
 using PowerPointAddIn.Model;
@@ -126,7 +126,7 @@ namespace PowerPointAddIn.Windows.UserControls
             {
                 data = new { source = "LECTURE_PPT", courseId = mainUCViewModel.CurrSubject.CourseId, data = uploadFileData };
             }
-            var resultWrapper = HttpClientHelper.Post<object>("/ibook/upload/lecture", data);
+            var resultWrapper = HttpClientHelper.Post<object>("/ibook/upload/lecture", data, RestSharp.DataFormat.Json);
             // The body is parsed as a numeric id; a non-numeric body leaves r at 0.
             int.TryParse(resultWrapper.Body.ToString(), out var r);
             // A call is treated as failed only when Success is false and no positive id came back.

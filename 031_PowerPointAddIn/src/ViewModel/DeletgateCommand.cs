@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Input;
 
-namespace JalleRenControlLibrary.ViewModel
+namespace PowerPointAddIn.ViewModel
 {
     /// <summary>
     /// ICommand over a parameterless action. The command parameter is ignored.

@@ -2,7 +2,7 @@ using JalleRen.Core.Helpers;
 
 using System;
 
-namespace AlneTro.Model {
+namespace JalleRen.Core.Model {
     /// <summary>
     /// 归档数据模型
     /// </summary>
