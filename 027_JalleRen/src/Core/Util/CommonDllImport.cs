@@ -18,7 +18,8 @@ namespace JalleRen.Core.Util
         Jalleren,
         Launcher,
         Beike,
-        Lecture,
+        LECTURE,
+        TEACHING,
         Classroom,
         /// <summary>
         /// The same clients under the names the Lecture parts use.
