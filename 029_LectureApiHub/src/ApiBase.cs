@@ -1,4 +1,4 @@
-using Lecture.Core.Util;
+using JalleRen.Core.Util;
 
 namespace Lecture.ApiHub {
     public abstract class ApiBase {

@@ -1,5 +1,5 @@
 using Lecture.ApiHub.Helper;
-using Lecture.Core.Util;
+using JalleRen.Core.Util;
 
 namespace Lecture.ApiHub {
     public class ApiClientFactory {

@@ -1,13 +1,13 @@
-using Lecture.Core.Model.Result;
-using Lecture.Core.Model.Authority;
-using Lecture.Logger;
+using JalleRen.Core.Model.Result;
+using JalleRen.Core.Model.Authority;
+using JalleRen.Logger;
 using RestSharp;
 using System;
 using System.Threading.Tasks;
 
 namespace Lecture.ApiHub {
     public class AuthorityApi : ApiBase {
-        public AuthorityApi(Core.Util.RestSharpUtil restSharpUtil) : base(restSharpUtil) {
+        public AuthorityApi(JalleRen.Core.Util.RestSharpUtil restSharpUtil) : base(restSharpUtil) {
 
         }
         /// <summary>

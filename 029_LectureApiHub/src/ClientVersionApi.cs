@@ -1,11 +1,11 @@
 using Lecture.ApiHub.Model;
-using Lecture.Logger;
+using JalleRen.Logger;
 using System;
 using System.Threading.Tasks;
 
 namespace Lecture.ApiHub {
     public class ClientVersionApi : ApiBase {
-        public ClientVersionApi(Core.Util.RestSharpUtil restSharpUtil) : base(restSharpUtil) {
+        public ClientVersionApi(JalleRen.Core.Util.RestSharpUtil restSharpUtil) : base(restSharpUtil) {
 
         }
 

@@ -1,6 +1,6 @@
-using Lecture.Core.Model.Result;
-using Lecture.Core.Util;
-using Lecture.Logger;
+using JalleRen.Core.Model.Result;
+using JalleRen.Core.Util;
+using JalleRen.Logger;
 using Lecture.Model.Curriculum;
 using RestSharp;
 using System;

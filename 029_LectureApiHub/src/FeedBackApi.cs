@@ -1,5 +1,5 @@
-using Lecture.Core.Model.Result;
-using Lecture.Logger;
+using JalleRen.Core.Model.Result;
+using JalleRen.Logger;
 using System;
 using System.Threading.Tasks;
 
@@ -18,7 +18,7 @@ namespace Lecture.ApiHub {
         /// 构造函数
         /// </summary>
         /// <param name="restSharpUtil"></param>
-        public FeedBackApi(Core.Util.RestSharpUtil restSharpUtil) : base(restSharpUtil) {
+        public FeedBackApi(JalleRen.Core.Util.RestSharpUtil restSharpUtil) : base(restSharpUtil) {
 
         }
 
@@ -27,7 +27,7 @@ namespace Lecture.ApiHub {
         /// </summary>
         /// <param name="restSharpUtil"></param>
         /// <returns></returns>
-        public static FeedBackApi GetInstance(Core.Util.RestSharpUtil restSharpUtil) {
+        public static FeedBackApi GetInstance(JalleRen.Core.Util.RestSharpUtil restSharpUtil) {
             // The RestSharpUtil passed in is used only on the first call and ignored afterwards.
             if (feedBackApi == null) {
                 feedBackApi = new FeedBackApi(restSharpUtil);

@@ -1,7 +1,7 @@
-using Lecture.Core.Model.Result;
+using JalleRen.Core.Model.Result;
 using Lecture.Model.Document;
 using Lecture.Model.Lecture;
-using Lecture.Logger;
+using JalleRen.Logger;
 using System;
 using System.Threading.Tasks;
 
@@ -15,7 +15,7 @@ namespace Lecture.ApiHub {
         /// 构造函数
         /// </summary>
         /// <param name="restSharpUtil"></param>
-        public LectureApi(Core.Util.RestSharpUtil restSharpUtil) : base(restSharpUtil) {
+        public LectureApi(JalleRen.Core.Util.RestSharpUtil restSharpUtil) : base(restSharpUtil) {
 
         }
 

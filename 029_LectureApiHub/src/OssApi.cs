@@ -1,5 +1,6 @@
-using Lecture.Logger;
-using Lecture.Model;
+using JalleRen.Core.Model.Result;
+using JalleRen.Logger;
+using JalleRen.Model;
 using Newtonsoft.Json.Linq;
 using RestSharp;
 using System;
@@ -22,7 +23,7 @@ namespace Lecture.ApiHub {
         /// 构造函数
         /// </summary>
         /// <param name="restSharpUtil"></param>
-        public OssApi(Core.Util.RestSharpUtil restSharpUtil) : base(restSharpUtil) {
+        public OssApi(JalleRen.Core.Util.RestSharpUtil restSharpUtil) : base(restSharpUtil) {
 
         }
 
@@ -31,7 +32,7 @@ namespace Lecture.ApiHub {
         /// </summary>
         /// <param name="restSharpUtil"></param>
         /// <returns></returns>
-        public static OssApi GetInstance(Core.Util.RestSharpUtil restSharpUtil) {
+        public static OssApi GetInstance(JalleRen.Core.Util.RestSharpUtil restSharpUtil) {
             if (ossApi == null) {
                 ossApi = new OssApi(restSharpUtil);
             }
