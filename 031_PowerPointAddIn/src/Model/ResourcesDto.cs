@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Windows;
+using PowerPointAddIn.Core.Helper;
 
 namespace PowerPointAddIn.Model
 {
@@ -15,9 +16,9 @@ namespace PowerPointAddIn.Model
         public string Extension { get; set; }
 
         /// <summary>
-        /// 标准化格式，见 ExtensionUtil.GetNormExtension
+        /// 标准化格式，如 pptx 为 ppt
         /// </summary>
-        public string NormExtension { get; set; }
+        public string NormExtension => ExtensionUtil.GetNormExtension(Extension);
 
         public string Mime { get; set; }
 
