@@ -1,5 +1,6 @@
 using System;
 using System.Linq.Expressions;
+using Expression = System.Linq.Expressions.Expression;
 
 namespace JalleRen.FuncDraw
 {
@@ -99,7 +100,7 @@ namespace JalleRen.FuncDraw
                 dExpression = Expression.Constant(1.0);
             }
 
-            if (expression is ConstantExpression)
+            if (expression is System.Linq.Expressions.ConstantExpression)
             {
                 dExpression = Expression.Constant(0.0);
             }
@@ -167,18 +168,19 @@ namespace JalleRen.FuncDraw
             // method there breaks these rules at run time with a null method.
             if (methodCallExpression.Method.Name == AcosOpt)
             {
-                return Expression.Multiply(
-                    Expression.Negate(
-                        Expression.Call(typeof(FunctionHelper).GetMethod(AsinOpt),argument)),
-                    dexpression
+                return Expression.Divide(
+                    Expression.Negate(dexpression),
+                    Expression.Call(typeof(FunctionHelper).GetMethod(SqrtOpt),
+                        Expression.Subtract(Expression.Constant(1.0), Expression.Multiply(argument, argument)))
                 );
             }
 
             if (methodCallExpression.Method.Name == AsinOpt)
             {
-                return Expression.Multiply(
-                    Expression.Call(typeof(FunctionHelper).GetMethod(AcosOpt),argument),
-                    dexpression
+                return Expression.Divide(
+                    dexpression,
+                    Expression.Call(typeof(FunctionHelper).GetMethod(SqrtOpt),
+                        Expression.Subtract(Expression.Constant(1.0), Expression.Multiply(argument, argument)))
                 );
             }
 
@@ -259,12 +261,12 @@ namespace JalleRen.FuncDraw
                     methodCallExpression);
             }
 
-            // The root of a to degree b is treated as a^(1/b) and differentiated through the power
-            // rule.
+            // root(a, b), the root of b to degree a, is treated as b^(1/a) and differentiated through
+            // the power rule.
             if (methodCallExpression.Method.Name == RootOpt)
             {
-                return GetDerivativeExpression(Expression.Call(typeof(FunctionHelper).GetMethod(PowOpt),left,
-                    Expression.Divide(Expression.Constant(1.0), right)));
+                return GetDerivativeExpression(Expression.Call(typeof(FunctionHelper).GetMethod(PowOpt),right,
+                    Expression.Divide(Expression.Constant(1.0), left)));
             }
             return null;
         }
@@ -305,7 +307,7 @@ namespace JalleRen.FuncDraw
         /// </summary>
         private static bool IsConstantExpression(Expression expression)
         {
-            if (expression is ConstantExpression)
+            if (expression is System.Linq.Expressions.ConstantExpression)
             {
                 return true;
             }

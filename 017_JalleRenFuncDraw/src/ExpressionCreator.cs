@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq.Expressions;
+using Expression = System.Linq.Expressions.Expression;
 
 namespace JalleRen.FuncDraw
 {

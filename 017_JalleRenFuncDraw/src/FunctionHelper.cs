@@ -8,6 +8,13 @@ namespace JalleRen.FuncDraw
     /// </summary>
     public static class FunctionHelper
     {
+        /// <summary>
+        /// Names of the wrappers of the log and ^ operators, given as "XOpt" to FunctionBase.ToMethodName.
+        /// </summary>
+        public const string LogOpt = nameof(LogOpt);
+
+        public const string PowOpt = nameof(PowOpt);
+
         public static double Abs(double x)
         {
             return Math.Abs(x);

@@ -1,6 +1,7 @@
 namespace JalleRen.FuncDraw
 {
     using JalleRen.Core;
+    using JalleRen.Core.Core.Exceptions;
     using JalleRen.Core.Extensions;
     using System;
     using System.Linq;

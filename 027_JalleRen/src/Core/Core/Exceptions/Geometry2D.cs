@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
+using JalleRen.Core.Enums;
 
 namespace JalleRen.Core.Core.Exceptions
 {
@@ -88,6 +89,105 @@ namespace JalleRen.Core.Core.Exceptions
             return Midpoint(rect.TopLeft, rect.BottomRight);
         }
 
+        /// <summary>
+        /// Scales innerRect, keeping its aspect ratio, and centres it on outerRect; the result is a
+        /// new Rect.
+        /// </summary>
+        public static Rect FillInto(this Rect innerRect, Rect outerRect, RectStretch stretch = RectStretch.Uniform)
+        {
+            // Only the size of innerRect matters, since its position is always replaced.
+            if (!Finite.IsFinite(innerRect.Size))
+            {
+                throw new ArgumentException("innerRect 包含无效的宽高值", "innerRect");
+            }
+            // A zero width skips the outerRect check and the stretch switch and always takes
+            // UniformToFill.
+            if (!innerRect.Width.Equals(0))
+            {
+                if (!Finite.IsFinite(outerRect))
+                {
+                    throw new ArgumentException("outerRect 包含无效值", "outerRect");
+                }
+
+                switch (stretch)
+                {
+                    case RectStretch.Uniform:
+                        return FillIntoByUniform(innerRect, outerRect);
+
+                    case RectStretch.UniformToFill:
+                        return FillIntoByUniformToFill(innerRect, outerRect);
+
+                    default:
+                        throw new ArgumentOutOfRangeException("stretch");
+                }
+            }
+
+            return FillIntoByUniformToFill(innerRect, outerRect);
+        }
+
+        /// <summary>
+        /// Keeps the aspect ratio: a 4x2 size set to width 8 becomes 8x4.
+        /// </summary>
+        public static Size UniformSetWidth(this Size size, double width)
+        {
+            if (!Finite.IsFinite(width))
+            {
+                throw new ArgumentException("width值无效。", "width");
+            }
+
+            // A zero source width makes this divide by zero.
+            var height = width / size.Width * size.Height;
+            size.Width = width;
+            size.Height = height;
+            return size;
+        }
+
+        public static Rect UniformSetWidth(this Rect rect, double width)
+        {
+            if (!Finite.IsFinite(rect.Size))
+            {
+                throw new ArgumentException("rect值无效。", "rect");
+            }
+            if (!Finite.IsFinite(width))
+            {
+                throw new ArgumentException("width值无效。", "width");
+            }
+            var height = width / rect.Width * rect.Height;
+            rect.Width = width;
+            rect.Height = height;
+            return rect;
+        }
+        public static Size UniformSetHeight(this Size size, double height)
+        {
+            if (!Finite.IsFinite(size))
+            {
+                throw new ArgumentException("size值无效。", "size");
+            }
+            if (!Finite.IsFinite(height))
+            {
+                throw new ArgumentException("height值无效。", "height");
+            }
+            // Example: 4x2 with height 4 gives width 8.
+            var width = height / size.Height * size.Width;
+            size.Width = width;
+            size.Height = height;
+            return size;
+        }
+        public static Rect UniformSetHeight(this Rect rect, double height)
+        {
+            if (!Finite.IsFinite(rect.Size))
+            {
+                throw new ArgumentException("rect值无效。", "rect");
+            }
+            if (!Finite.IsFinite(height))
+            {
+                throw new ArgumentException("height值无效。", "height");
+            }
+            var width = height / rect.Height * rect.Width;
+            rect.Width = width;
+            rect.Height = height;
+            return rect;
+        }
 
         /// <summary>
         /// Scales inner to fit inside outer while keeping its aspect ratio, then centres it.

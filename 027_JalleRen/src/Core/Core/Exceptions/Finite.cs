@@ -1,6 +1,6 @@
 using System.Windows;
 
-namespace JalleRen.FuncDraw
+namespace JalleRen.Core.Core.Exceptions
 {
     /// <summary>
     /// 有限

@@ -1,0 +1,9 @@
+namespace JalleRen.FuncDraw
+{
+    /// <summary>
+    /// Imported by every file through GlobalUsings (using static).
+    /// </summary>
+    public static class Constants
+    {
+    }
+}
