@@ -2,7 +2,7 @@ namespace Teaching.MathematicalTools.Windows.Input
 {
     using System.Windows;
     using System.Windows.Input;
-    using Teaching.Core.Enums;
+    using JalleRen.Core.Enums;
 
     /// <summary>
     /// Wraps mouse, pen or touch input in one shape, so handlers can read device type, id, state
@@ -39,14 +39,14 @@ namespace Teaching.MathematicalTools.Windows.Input
                 DeviceId = MouseDeviceId;
                 Device = mouseEventArgs.MouseDevice;
                 DeviceType = DeviceType.Mouse;
-                // For mouse, only the left button counts as pressed. Other buttons report Up.
-                DeviceState = mouseEventArgs.LeftButton == MouseButtonState.Pressed ? DeviceState.Pressed : DeviceState.Up;
+                // For mouse, only the left button counts as pressed. Other buttons report Released.
+                DeviceState = mouseEventArgs.LeftButton == MouseButtonState.Pressed ? DeviceState.Pressed : DeviceState.Released;
             }
             else if (originalArgs is StylusEventArgs stylusEventArgs)
             {
                 DeviceId = stylusEventArgs.StylusDevice.Id;
                 Device = stylusEventArgs.StylusDevice;
-                DeviceType = DeviceType.Pen;
+                DeviceType = DeviceType.Stylus;
                 // Pen and touch events are always reported as Pressed, whatever the contact state.
                 DeviceState = DeviceState.Pressed;
             }
@@ -70,7 +70,7 @@ namespace Teaching.MathematicalTools.Windows.Input
                 return ((MouseEventArgs)OrignalArgs).GetPosition(relativElement);
             }
 
-            if (DeviceType == DeviceType.Pen)
+            if (DeviceType == DeviceType.Stylus)
             {
                 return ((StylusEventArgs)OrignalArgs).GetPosition(relativElement);
             }

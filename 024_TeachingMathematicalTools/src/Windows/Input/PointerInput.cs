@@ -1,6 +1,6 @@
 using System.Diagnostics;
 using System.Windows;
-using Teaching.Core.Enums;
+using JalleRen.Core.Enums;
 
 namespace Teaching.MathematicalTools.Windows.Input
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Windows;
 using System.Windows.Input;
-using Teaching.Core.Enums;
+using JalleRen.Core.Enums;
 
 namespace Teaching.MathematicalTools.Windows.Input
 {
@@ -479,7 +479,7 @@ namespace Teaching.MathematicalTools.Windows.Input
                         RoutedEvent = UIElement.MouseUpEvent,
                     });
             }
-            else if (orignalArgs.DeviceType == DeviceType.Pen)
+            else if (orignalArgs.DeviceType == DeviceType.Stylus)
             {
                 var stylusEvents = (StylusEventArgs)e;
                 element.RaiseEvent(

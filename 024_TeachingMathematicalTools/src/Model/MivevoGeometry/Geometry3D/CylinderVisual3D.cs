@@ -1,8 +1,7 @@
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Media3D;
-using Teaching.Core.Common;
-using Teaching.Core.Extensions;
+using JalleRen.Core.Extensions;
 using Point = System.Windows.Point;
 using Rect = System.Windows.Rect;
 using Teaching.MathematicalTools.Model.MivevoGeometry.Geometry3D.Builder;

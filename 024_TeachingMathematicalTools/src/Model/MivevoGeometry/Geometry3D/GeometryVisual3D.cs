@@ -5,11 +5,9 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Media3D;
-using Teaching.Controls.Controls.Primitives.MouseActions;
-using Teaching.Core.Extensions;
+using JalleRen.Core.Extensions;
 using Teaching.MathematicalTools.Model.MivevoGeometry.Geometry3D.Builder;
 using Teaching.MathematicalTools.Model.MivevoGeometry.Geometry3D.Helper;
-using Teaching.MathematicalTools.Model.MivevoGeometry.Geometry3D.Primitives;
 using Teaching.MathematicalTools.Windows;
 
 namespace Teaching.MathematicalTools.Model.MivevoGeometry.Geometry3D
@@ -696,18 +694,18 @@ namespace Teaching.MathematicalTools.Model.MivevoGeometry.Geometry3D
 
     public class Manipulation3DEventArgs : EventArgs
     {
-        public Teaching.Core.Enums.Manipulation3DType Type { get; set; }
+        public JalleRen.Core.Enums.Manipulation3DType Type { get; set; }
         public Vector3D Axis { get; set; }
         public double Delta { get; set; }
         public Point3D Center { get; set; }
 
         /// <summary>
-        /// Defaults are a Move with no delta about the X axis, centred at the origin.
+        /// Defaults are a Translate with no delta about the X axis, centred at the origin.
         /// </summary>
         public Manipulation3DEventArgs()
         {
             Center = new Point3D(0, 0, 0);
-            Type = Teaching.Core.Enums.Manipulation3DType.Move;
+            Type = JalleRen.Core.Enums.Manipulation3DType.Translate;
             Delta=0;
             Axis = new Vector3D(1,0,0);
         }

@@ -5,7 +5,7 @@ namespace Teaching.MathematicalTools.Model.MivevoGeometry.Geometry3D
     using System.Windows.Data;
     using System.Windows.Media;
     using System.Windows.Media.Media3D;
-    using Teaching.Core.Core.Exceptions;
+    using JalleRen.Core.Core.Exceptions;
     using Teaching.MathematicalTools.Windows;
 
     /// <summary>

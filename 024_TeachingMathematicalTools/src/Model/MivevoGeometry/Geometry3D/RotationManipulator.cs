@@ -2,7 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Media.Media3D;
 
-using Teaching.Controls.Converter;
+using JalleRen.Controls.Converter;
 using Teaching.MathematicalTools.Model.MivevoGeometry.Geometry3D.Builder;
 using Teaching.MathematicalTools.Model.MivevoGeometry.Geometry3D.Helper;
 using Teaching.MathematicalTools.Windows.Input;
@@ -161,7 +161,7 @@ namespace Teaching.MathematicalTools.Model.MivevoGeometry.Geometry3D
                 // Listeners get the same signed, scaled angle that was applied to the target.
                 this.OnManipulationDelta(new Manipulation3DEventArgs
                 {
-                    Type = Core.Enums.Manipulation3DType.Rotation,
+                    Type = JalleRen.Core.Enums.Manipulation3DType.Rotate,
                     Axis = Axis,
                     Delta = turningAngle,
                     Center = Center

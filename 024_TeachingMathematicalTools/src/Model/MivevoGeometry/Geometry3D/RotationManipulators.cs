@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Data;
 using System.Windows.Media.Media3D;
-using Teaching.Controls.Converter;
+using JalleRen.Controls.Converter;
 
 
 namespace Teaching.MathematicalTools.Model.MivevoGeometry.Geometry3D

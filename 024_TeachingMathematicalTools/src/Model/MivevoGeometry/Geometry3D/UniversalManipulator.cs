@@ -1,7 +1,7 @@
 using System;
 using System.Windows;
 using System.Windows.Media.Media3D;
-using Teaching.Core.Core.Exceptions;
+using JalleRen.Core.Core.Exceptions;
 using Teaching.MathematicalTools.Model.MivevoGeometry.Geometry3D.Builder;
 using Teaching.MathematicalTools.Model.MivevoGeometry.Geometry3D.Helper;
 using Teaching.MathematicalTools.Windows.Input;
@@ -94,7 +94,7 @@ namespace Teaching.MathematicalTools.Model.MivevoGeometry.Geometry3D
             // Subscribers receive the trackball axis in its unnormalised form and the signed,
             // scaled angle.
             OnManipulationDelta(new Manipulation3DEventArgs {
-                Type = Core.Enums.Manipulation3DType.Rotation,
+                Type = JalleRen.Core.Enums.Manipulation3DType.Rotate,
                 Axis = axis,
                 Delta = -angle*this.Sensitivity
             });

@@ -15,7 +15,7 @@ namespace JalleRen.Core.Core.Exceptions
         /// positive angle turns counter-clockwise as seen on screen. A zero vector is returned
         /// unchanged.
         /// </summary>
-        public static Vector Rotate(Vector vector, double angleInDegree)
+        public static Vector Rotate(this Vector vector, double angleInDegree)
         {
             if (vector.Length.Equals(0.0))
             {

@@ -9,7 +9,7 @@ namespace Teaching.MathematicalTools.Model.MivevoGeometry.Geometry3D.Builder
     using System.Windows.Media;
     using System.Windows.Media.Media3D;
     using Teaching.MathematicalTools.Model.MivevoGeometry.Geometry3D.Helper;
-    using Teaching.Core.Extensions;
+    using JalleRen.Core.Extensions;
     using Point = System.Windows.Point;
 
     /// <summary>

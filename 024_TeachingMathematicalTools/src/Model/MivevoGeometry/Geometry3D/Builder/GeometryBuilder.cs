@@ -8,7 +8,7 @@ using System.Windows.Media.Media3D;
 using Teaching.MathematicalTools.Model.MivevoGeometry.Geometry3D.Helper;
 using Teaching.MathematicalTools.Model.MivevoGeometry.Geometry3D.Util;
 using Teaching.MathematicalTools.Windows;
-using Teaching.Core.Extensions;
+using JalleRen.Core.Extensions;
 
 namespace Teaching.MathematicalTools.Model.MivevoGeometry.Geometry3D.Builder
 {

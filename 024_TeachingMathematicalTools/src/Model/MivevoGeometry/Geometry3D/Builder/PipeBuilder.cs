@@ -3,7 +3,7 @@ using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Media3D;
 using Teaching.MathematicalTools.Model.MivevoGeometry.Geometry3D.Helper;
-using Teaching.Core.Extensions;
+using JalleRen.Core.Extensions;
 
 namespace Teaching.MathematicalTools.Model.MivevoGeometry.Geometry3D.Builder
 {

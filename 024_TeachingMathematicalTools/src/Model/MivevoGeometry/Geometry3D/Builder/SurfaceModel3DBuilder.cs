@@ -1,4 +1,4 @@
-using Teaching.Core.Extensions;
+using JalleRen.Core.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Linq;

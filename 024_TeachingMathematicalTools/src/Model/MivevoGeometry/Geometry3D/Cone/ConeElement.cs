@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Data;
 using Teaching.MathematicalTools.Converter;
-using Teaching.MathematicalTools.Geometry3D;
 
 namespace Teaching.MathematicalTools.Model.MivevoGeometry.Geometry3D.Cone
 {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Media3D;
-using Teaching.Core.Extensions;
+using JalleRen.Core.Extensions;
 using Teaching.MathematicalTools.Model.MivevoGeometry.Geometry3D.Builder;
 
 namespace Teaching.MathematicalTools.Model.MivevoGeometry.Geometry3D.Cone

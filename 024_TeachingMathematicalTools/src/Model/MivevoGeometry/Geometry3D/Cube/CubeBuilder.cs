@@ -3,7 +3,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Media3D;
-using Teaching.Core.Extensions;
+using JalleRen.Core.Extensions;
 using Teaching.MathematicalTools.Model.MivevoGeometry.Geometry3D.Builder;
 using Teaching.MathematicalTools.Model.MivevoGeometry.Geometry3D.Helper;
 

@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Data;
-using Teaching.MathematicalTools.Geometry3D;
 
 namespace Teaching.MathematicalTools.Model.MivevoGeometry.Geometry3D.Cube
 {

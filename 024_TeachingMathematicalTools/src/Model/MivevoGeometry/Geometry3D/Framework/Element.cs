@@ -7,8 +7,8 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Effects;
-using Teaching.Core.Core.Exceptions;
-using Teaching.Core.Extensions;
+using JalleRen.Core.Core.Exceptions;
+using JalleRen.Core.Extensions;
 using Teaching.MathematicalTools.Windows;
 
 namespace Teaching.MathematicalTools.Model.MivevoGeometry.Geometry3D.Framework

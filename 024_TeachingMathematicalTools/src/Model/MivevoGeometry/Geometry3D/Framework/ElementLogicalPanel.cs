@@ -4,7 +4,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using Teaching.Core.Extensions;
+using JalleRen.Core.Extensions;
 using Teaching.MathematicalTools.Model.MivevoGeometry.Geometry3D.Framework;
 
 namespace Teaching.MathematicalTools.Model.MivevoGeometry.Geometry3D.Framework

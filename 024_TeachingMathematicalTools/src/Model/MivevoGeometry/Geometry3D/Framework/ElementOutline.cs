@@ -2,7 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Threading;
-using Teaching.Core.Core.Exceptions;
+using JalleRen.Core.Core.Exceptions;
 
 namespace Teaching.MathematicalTools.Model.MivevoGeometry.Geometry3D.Framework
 {

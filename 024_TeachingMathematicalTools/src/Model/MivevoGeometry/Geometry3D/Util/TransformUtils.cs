@@ -2,7 +2,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Media3D;
-using Teaching.Core.Extensions;
+using JalleRen.Core.Extensions;
 
 namespace Teaching.MathematicalTools.Model.MivevoGeometry.Geometry3D.Util
 {
