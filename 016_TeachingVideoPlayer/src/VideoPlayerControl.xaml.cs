@@ -1,4 +1,4 @@
-using Teaching.Core;
+using JalleRen.Core;
 using System;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
@@ -185,14 +185,14 @@ namespace Teaching.VideoPlayer
             Timer.Stop();
             StopHook();
             ToolBar.Visibility = Visibility.Hidden;
-            // After 500 ms the hook is restored on a thread-pool continuation, not on the
-            // dispatcher thread.
+            // After 500 ms the hook is restored on the dispatcher thread, whose message loop
+            // delivers the hook's callbacks.
             Task.Delay(500)
                 .ContinueWith(
                     (task) =>
                     {
                         StartHook();
-                    });
+                    }, TaskScheduler.FromCurrentSynchronizationContext());
         }
         #endregion
 

@@ -1,4 +1,4 @@
-using Teaching.Core;
+using JalleRen.Core;
 using System.Windows;
 
 namespace Teaching.VideoPlayer
