@@ -1,4 +1,4 @@
-using BaseCore.Enum;
+using JalleRen.Core.Util;
 using System.Net;
 using System.Net.NetworkInformation;
 

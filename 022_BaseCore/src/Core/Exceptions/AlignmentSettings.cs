@@ -1,4 +1,4 @@
-using BaseCore.Enums;
+using JalleRen.Core.Enums;
 
 namespace BaseCore.Core.Exceptions
 {

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using BaseCore.Enums;
+using JalleRen.Core.Model.Authority;
 
 namespace BaseCore.Model.Authority
 {

@@ -1,4 +1,5 @@
 using System;
+using JalleRen.Core.Model.Authority;
 
 namespace BaseCore.Model.Authority
 {
