@@ -2,7 +2,8 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Teaching.Core.Util;
+using JalleRen.Core.Extensions;
+using JalleRen.Core.Util;
 
 namespace Teaching.Core.Extensions
 {

@@ -1,5 +1,5 @@
 using System.IO;
-using Teaching.Logger;
+using JalleRen.Logger;
 using YamlDotNet.Serialization;
 using YamlDotNet.Serialization.NamingConventions;
 

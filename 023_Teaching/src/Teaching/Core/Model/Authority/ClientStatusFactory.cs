@@ -1,4 +1,5 @@
-using Teaching.Core.Enums;
+using BaseCore.Model.Authority;
+using JalleRen.Core.Model.Authority;
 using System;
 using System.Collections.Generic;
 
