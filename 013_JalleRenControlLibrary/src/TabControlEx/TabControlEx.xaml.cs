@@ -3,41 +3,12 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using JalleRenControlLibrary.ViewModel;
+using JalleRen.Controls.TabControlEx;
+using JalleRen.Controls.ViewModel;
+using CustomWebBrowser = JalleRen.Controls.CustomWebBrowser;
 
 namespace JalleRenControlLibrary.TabControlEx
 {
-    public class CloseTabItemEventArgs : EventArgs
-    {
-        private TabItem _TabItem;
-        public TabItem TabItem
-        {
-            get { return _TabItem; }
-            set { _TabItem = value; }
-        }
-
-        public CloseTabItemEventArgs(TabItem tabItem)
-        {
-            _TabItem = tabItem;
-        }
-    }
-
-    public class NewWindowEventArgs : EventArgs
-    {
-        private string _targetUrl;
-
-        public string TargetUrl
-        {
-            get { return _targetUrl; }
-            set { _targetUrl = value; }
-        }
-
-        public NewWindowEventArgs(string targetUrl)
-        {
-            _targetUrl = targetUrl;
-        }
-    }
-
     /// <summary>
     /// TabControlEx.xaml 的交互逻辑
     /// </summary>
