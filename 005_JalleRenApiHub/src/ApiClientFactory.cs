@@ -6,7 +6,7 @@ namespace JalleRen.ApiHub
     public class ApiClientFactory
     {
         /// <summary>
-        /// Launcher and CourseParser get their own helpers; every other client type falls back to
+        /// Launcher and Beike get their own helpers; every other client type falls back to
         /// the JalleRen helper.
         /// </summary>
         public static ApiClientHelper BuildApiClient(ClientType clientType)
@@ -16,7 +16,7 @@ namespace JalleRen.ApiHub
                 case ClientType.Launcher:
                     return new LauncherApiClientHelper();
 
-                case ClientType.CourseParser:
+                case ClientType.Beike:
                     return new BeikeApiClientHelper();
 
                 default:

@@ -20,7 +20,7 @@ namespace JalleRen.ApiHub
             // The response is ignored and nothing is returned, so callers cannot tell whether the
             // record was stored.
             var url = $"/ibook/api/classroom/behavior/trial/curriculum?courseId={courseId}";
-            await RestSharpUtil.GetAsync(url).ConfigureAwait(false);
+            await RestSharpUtil.GetAsync<ResponseResult>(url).ConfigureAwait(false);
         }
 
         /// <summary>

@@ -37,10 +37,10 @@ namespace JalleRen.ApiHub
         /// <returns>DocumentDownloadException</returns>
         public async Task<ResponseResult<DocumentDownloadInfo>> GetDocumetDownUrlAsync(String provider, String sourceId, string serviceType)
         {
-            // This fixed value is sent as userId on the XUN_FEI route.
+            // This fixed value is sent as userId on the IFLYTEK_ANHUI route.
             const string userId = "123"; 
             var url = "ibook/resource/" + serviceType + "-" + sourceId + "/download-url";
-            if (provider == ResourceProvider.XUN_FEI.ToString())
+            if (provider == ResourceProvider.IFLYTEK_ANHUI.ToString())
             {
                 url = "/ibook/download/iflytek?userId=" + userId + "&resId=" + sourceId;
             }
@@ -126,7 +126,7 @@ namespace JalleRen.ApiHub
         {
             const string userId = "123";
             var url = $"/ibook/resources/{service}-{id}/?provider={provider}&full={full}&svg=true";
-            if (provider == ResourceProvider.XUN_FEI.ToString())
+            if (provider == ResourceProvider.IFLYTEK_ANHUI.ToString())
             {
                 url = "/ibook/preview/iflytek?userId=" + userId + "&resId=" + id + "&provider=" + provider + "&svg=true";
             }

@@ -40,7 +40,7 @@ namespace JalleRen.ApiHub
         {
             // The mode goes in as its enum name in the query string.
             string url = $"/ibook/api/classroom/testing/publish/test/{paperId}?model={mode.ToString()}";
-            var resResult = await RestSharpUtil.PostAsJsonAsync<ResponseResult<JObject>>(url).ConfigureAwait(false);
+            var resResult = await RestSharpUtil.PostAsJsonAsync<ResponseResult<JObject>>(url, null).ConfigureAwait(false);
             if (resResult == null)
             {
                 return ResponseResult.CreateErrorResponseResult<JObject>("发布测验失败");
@@ -157,7 +157,7 @@ namespace JalleRen.ApiHub
         {
             var body = new
             {
-                behaviorType = VoteBehaviorType.VOTE_AGREE.ToString(),
+                behaviorType = VoteBehaviorType.VOTE_END.ToString(),
                 studentIds
             };
             string url = $"/ibook/api/classroom/behavior/class-activity?curriculumId={curriculumId}&classroomId={classroomId}";

@@ -30,7 +30,7 @@ namespace JalleRen.ApiHub.Helper
             // Shares the lecture base URL with the Beike helper; only the client-type header
             // differs.
             RestSharpUtil = new RestSharpUtil(JalleRenUrl.LectureUrl, true);
-            RestSharpUtil.AddHeader(ClientType.LauncherNet);
+            RestSharpUtil.AddHeader(ClientType.Launcher);
             Default = new ApiClient(RestSharpUtil);
         }
     }
@@ -42,7 +42,7 @@ namespace JalleRen.ApiHub.Helper
             // Unlike the other two helpers, this one targets the general API base URL rather than
             // the lecture URL.
             RestSharpUtil = new RestSharpUtil(JalleRenUrl.ApiUrl, true);
-            RestSharpUtil.AddHeader(ClientType.JalleRen);
+            RestSharpUtil.AddHeader(ClientType.Jalleren);
             Default = new ApiClient(RestSharpUtil);
         }
     }

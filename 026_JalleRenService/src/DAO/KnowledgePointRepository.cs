@@ -36,17 +36,17 @@ namespace JalleRen.Service.DAO
                 data.Add("IsSubmitted", false.ToString());
                 values.Add(data);
             }
-            SqlHelper sqlHelper = SqlHelper.GetInstance(SqliteInstanceEnum.Classroom);
+            SQLiteFacade sqlHelper = SqlHelper.GetInstance(SqliteInstanceEnum.Classroom);
             sqlHelper.BatchInsertValues("student_knowledge_point", values);
         }
 
         /// <summary>
-        /// Each Id gets its own UPDATE; DONE returns before any row is touched, so such answers
+        /// Each Id gets its own UPDATE; ANSWER returns before any row is touched, so such answers
         /// neither mark the row submitted nor change counts.
         /// </summary>
         public static void UpdateStudentKnowledgePointReport(List<string> kpointIds, AnswerStatus answerState)
         {
-            if (answerState == AnswerStatus.DONE)
+            if (answerState == AnswerStatus.ANSWER)
             {
                 return;
             }
@@ -55,17 +55,17 @@ namespace JalleRen.Service.DAO
                 // Any other status still marks the row submitted without raising a count, which
                 // lowers its level because ObjectiveQuestionCount stays the same.
                 string sql = $"UPDATE student_knowledge_point SET IsSubmitted='True'";
-                if (answerState == AnswerStatus.CORRECT)
+                if (answerState == AnswerStatus.PERFECT)
                 {
                     sql = $"{sql},CorrectObjectiveQuestionCount=CorrectObjectiveQuestionCount+1 ";
                 }
-                else if (answerState == AnswerStatus.PARTIAL_CORRECT)
+                else if (answerState == AnswerStatus.PARTIAL)
                 {
                     sql = $"{sql},PartialCorrectObjectiveQuestionCount=PartialCorrectObjectiveQuestionCount+1 ";
                 }
                 // Quotes are doubled so an Id containing an apostrophe stays inside the literal.
                 sql = $"{sql} WHERE Id='{EscapeSqlLiteral(item)}'";
-                SqlHelper sqlHelper = SqlHelper.GetInstance(SqliteInstanceEnum.Classroom);
+                SQLiteFacade sqlHelper = SqlHelper.GetInstance(SqliteInstanceEnum.Classroom);
                 sqlHelper.ExecuteNoneQuery(sql);
             }
         }

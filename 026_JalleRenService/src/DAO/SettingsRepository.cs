@@ -25,7 +25,7 @@ namespace JalleRen.Service.DAO
             // Rows whose Key does not match are left unchanged and no row is added; use AddSetting
             // for a new key.
             string sql = "UPDATE settings SET Value='" + EscapeSqlLiteral(setting.Value) + "'" + "  WHERE Key='" + EscapeSqlLiteral(setting.Key) + "';";
-            SqlHelper sqlHelper = SqlHelper.GetInstance(SqliteInstanceEnum.Classroom);
+            SQLiteFacade sqlHelper = SqlHelper.GetInstance(SqliteInstanceEnum.Classroom);
             sqlHelper.ExecuteNoneQuery(sql);
         }
 

@@ -1235,8 +1235,8 @@ namespace JalleRen.Service.DAO
                 result.FaultCount = dr["faultCount"] == null ? 0 : dr["faultCount"].ToString().ToInt();
                 bool online = dr["Online"] != null && dr["Online"].ToString() == "True";
                 // Offline takes precedence. An online student with no submitted answer is
-                // NOT_ANSWER, and any submitted answer makes it ANSWER.
-                result.AnswerState = !online ? ClassQuestionAnswerStatus.NOT_ONLINE : (result.AnswerCount == 0 ? ClassQuestionAnswerStatus.NOT_ANSWER : ClassQuestionAnswerStatus.ANSWER);
+                // NOTSUBMITED, and any submitted answer makes it CORRECT.
+                result.AnswerState = !online ? ClassQuestionAnswerStatus.OFFLINE : (result.AnswerCount == 0 ? ClassQuestionAnswerStatus.NOTSUBMITED : ClassQuestionAnswerStatus.CORRECT);
                 result.AnswerStartStamp = CommonUtils.TranslateDateTimeToMillseconds( dr["StartTime"].ToString());
                 // SubmiteTime stays empty until a hand-in or the end of the exercise, and that
                 // empty text is what gets converted.

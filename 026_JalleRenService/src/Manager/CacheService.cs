@@ -37,8 +37,8 @@ namespace JalleRen.Service.Manager
         {
             var questionArray = obj["paper"]?["questions"]?.ToObject<JArray>();
             // Exactly one question marks a single-point quiz; zero, several, or a missing question
-            // array all count as Minitest.
-            var testingType = questionArray?.Count == 1 ? TestingType.Point : TestingType.Minitest;
+            // array all count as ComplexTesting.
+            var testingType = questionArray?.Count == 1 ? TestingType.SingleTesting : TestingType.ComplexTesting;
             // The "testing" fields are read without null checks, so a missing field throws, and
             // Enum.Parse throws on a value not in TestingMode or PaperType.
             var classroomTesting = new SimpleTesting

@@ -34,7 +34,7 @@ namespace JalleRen.Service.Manager
         #endregion Public Events
 
         #region Properties
-        private static CurriculumApi CurriculumApi => ApiClientFactory.BuildApiClient(ClientType.JalleRen).Default.CurriculumApi;
+        private static CurriculumApi CurriculumApi => ApiClientFactory.BuildApiClient(ClientType.Jalleren).Default.CurriculumApi;
         public int CurriculumId
         {
             get { return curriculumId; }

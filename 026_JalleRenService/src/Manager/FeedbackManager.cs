@@ -47,7 +47,7 @@ namespace JalleRen.Service.Manager
             // An empty upload path means failure; the zip is then kept on disk and no feedback is
             // posted.
             var success = !string.IsNullOrEmpty(path);
-            progress?.Invoke(success ? FeedbackStatus.Completed : FeedbackStatus.Failed, "", success ? 1 : 0);
+            progress?.Invoke(success ? FeedbackStatus.Success : FeedbackStatus.Fail, "", success ? 1 : 0);
             if (success)
             {
                 //调用服务端接口
@@ -108,7 +108,7 @@ namespace JalleRen.Service.Manager
 
         private static ApiClient GetJalleRenApiClient()
         {
-            return ApiClientFactory.BuildApiClient(ClientType.JalleRen).Default;
+            return ApiClientFactory.BuildApiClient(ClientType.Jalleren).Default;
         }
     }
 }

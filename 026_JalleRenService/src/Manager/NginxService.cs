@@ -158,7 +158,7 @@ namespace JalleRen.Service.Manager
                 // and an exception is reported as None.
                 var content = new RestSharpUtil(url, true).Get(string.Empty).Content;
                 var success = !string.IsNullOrEmpty(content);
-                type = success ? NginxStartFailedType.None : NginxStartFailedType.StartFailed;
+                type = success ? NginxStartFailedType.None : NginxStartFailedType.CommunicationFailure;
                 return success;
             }
             catch (Exception)

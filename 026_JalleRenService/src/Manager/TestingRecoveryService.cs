@@ -66,12 +66,12 @@ namespace JalleRen.Service.Manager
         /// <param name="testingSource"></param>
         public static void RecoveryTesting(string jsonPath, TestingSource testingSource)
         {
-            // Any source other than Precreated or Testing is ignored without error.
-            if (testingSource == TestingSource.Precreated)
+            // Any source other than ClassQuestion or Classroom is ignored without error.
+            if (testingSource == TestingSource.ClassQuestion)
             {
                 RecoveryClassQuestion(jsonPath);
             }
-            else if (testingSource == TestingSource.Testing)
+            else if (testingSource == TestingSource.Classroom)
             {
                 RecoveryTesting(jsonPath);
             }
@@ -99,7 +99,7 @@ namespace JalleRen.Service.Manager
         /// <returns></returns>
         public static TestingMessengerDto GetTestingMessengerDto(TestingSource testingSource)
         {
-            if (testingSource == TestingSource.Testing)
+            if (testingSource == TestingSource.Classroom)
             {
                 // Expects RecoveryTesting or a live quiz to have cached the testing first; a null
                 // cache throws here.
