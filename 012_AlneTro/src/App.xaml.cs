@@ -2,7 +2,10 @@ namespace AlneTro;
 
 using CefSharp;
 using CefSharp.Wpf;
-using JalleRen.Core.Manager;
+using JalleRen.Controls.Resources;
+using JalleRen.Core.Managers;
+using JalleRen.Repository.SQLite;
+using JalleRen.Service.Manager;
 using JalleRen.IPC;
 using JalleRen.Core.Helpers;
 using JalleRen.Core.Util;
@@ -10,8 +13,10 @@ using AlneTro.Core;
 using AlneTro.IPC;
 using log4net;
 using log4net.Config;
+using System.Configuration;
 using System.IO;
 using System.Linq;
+using System.Runtime.ExceptionServices;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Threading;
@@ -39,12 +44,14 @@ public partial class App : Application, IDisposable
 
     public string[] StartupArgs { get; private set; }
     public bool isEmptyProgress = false;
+    private bool useUpdateClient = false;
 
+    [HandleProcessCorruptedStateExceptions]
     protected override void OnStartup(StartupEventArgs e)
     {
         Log.Debug("start up");
         StartupArgs = e.Args;
-        bool isExist = ApplicationManager.CreateAlneTroMutex();
+        bool isExist = MutexUtil.CreateMutex(MutexName.MIVEVO_AlneTro.ToString());
 
         DispatcherUnhandledException += App_DispatcherUnhandledException;
         TaskScheduler.UnobservedTaskException += TaskScheduler_UnobservedTaskException;
@@ -55,6 +62,8 @@ public partial class App : Application, IDisposable
         // 修改当前目录，比如clksvr和clkupd服务中，就需要将起源目录改为软件的主目录，
         // 否则，登录时会报无法定位服务无法注册等信息。
         Directory.SetCurrentDirectory(AppDomain.CurrentDomain.BaseDirectory);
+        // 设置驱动数据库
+        ApiStatisticsHelper.Inst.InvokeAction = SqliteApiStatistics.InvokeSaveApiLog();
 
         if (isExist)
         {
@@ -108,13 +117,40 @@ public partial class App : Application, IDisposable
         Cef.Initialize(setting);
         //解决备课播放器 和备课页面 cef视频无法正常显示问题
         Cef.EnableHighDPISupport();
-        NginxUtil.StartNginx();
+
+        // 是否使用远程升级程序
+        bool useUpdateClientRemote = false;
+        if (bool.TryParse(ConfigurationManager.AppSettings["UseUpdateClient"], out useUpdateClientRemote))
+        {
+            UseUpdateClient = useUpdateClientRemote;
+        }
+        else
+        {
+            UseUpdateClient = false;
+        }
+        NginxService.Start(IsLecture);
+
+        Fonts.AlibabaPuHuiTiFontStyle.SetGlobal();
     }
 
     public bool IsLogon
     {
         get { return LoginState == AppLoginState.Logon; }
     }
+
+    #region 远程升级程序
+    public bool UseUpdateClient
+    {
+        get
+        {
+            return this.useUpdateClient;
+        }
+        set
+        {
+            this.useUpdateClient = value;
+        }
+    }
+    #endregion
 
     /// <summary>
     /// 获取APP对象程序简洁写法
@@ -200,7 +236,7 @@ public partial class App : Application, IDisposable
 
     public void Dispose()
     {
-        ApplicationManager.ReleaseAlneTroMutex();
+        MutexUtil.ReleaseMutex(MutexName.MIVEVO_AlneTro.ToString());
     }
 
     #region 静态方法
@@ -259,8 +295,14 @@ public partial class App : Application, IDisposable
     {
         // 停止备课Nginx
         if (!isEmptyProgress)
-            NginxUtil.StopNginx();
+            NginxService.Stop();
+        ShutdownRepairTool();
         base.OnExit(e);
         Log.Info("===================Launcher Quit Now========================");
+    }
+
+    private void ShutdownRepairTool()
+    {
+        ProcessUtil.KillApplication("JalleRen.RepairTool");
     }
 }

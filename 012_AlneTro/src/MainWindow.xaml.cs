@@ -11,6 +11,10 @@ using CefSharp.Wpf;
 using JalleRen.Controls.CustomWebBrowser;
 using JalleRen.Controls.GeneralWindow;
 using JalleRen.Controls.MessageTips;
+using JalleRen.Controls.ViewModel;
+using JalleRen.Controls.Core.Enums;
+using JalleRen.Core.Extensions;
+using JalleRen.Service.Manager;
 using JalleRen.Core;
 using JalleRen.Core.Helpers;
 using JalleRen.Core.Managers;
@@ -21,7 +25,7 @@ using AlneTro.Core;
 using AlneTro.Core.Helpers;
 using AlneTro.IPC;
 using AlneTro.Managers;
-using AlneTro.Managers.DatabaseTunnel;
+using static AlneTro.Managers.DatabaseTunnel;
 using AlneTro.Model;
 using AlneTro.Model.CreateCurricum;
 using AlneTro.View;
@@ -57,6 +61,7 @@ namespace AlneTro
         private bool _IsLecture;
         private bool forceClose = false;
         private int ReloadCount = 0;
+        private static OperationTypeModel currOperationType;
 
         #endregion 字段
         #region 构造函数
@@ -72,6 +77,8 @@ namespace AlneTro
             InitialTray();
 
             Messenger.Default.Send<string>(string.Empty, "MainWindow_Init");
+            Messenger.Default.Register<WindowState>(this, "ChangeMainWindowState", ChangeWindowState);
+            Messenger.Default.Register<string>(this, "ShowTipWindow", ShowTipWindow);
 
             this.StateChanged += Window_StateChanged;
 
@@ -88,6 +95,7 @@ namespace AlneTro
             webView.JavascriptObjectRepository.Register("ITSJS", jsCallback);
 
             webView.FrameLoadEnd += WebView_FrameLoadEnd;
+            webView.LoadingStateChanged += WebView_LoadingStateChanged;
             webView.DialogHandler = new CustomFileDialog();
 
             // This is a watchdog for the first page load. If no FrameLoadEnd arrives within 15 s,
@@ -149,7 +157,26 @@ namespace AlneTro
                 DestroyCef();
                 Messenger.Default.Unregister(this);
             };
+
+            // Setting the index raises TypeList_SelectionChanged. That handler calls LoadUrl only
+            // when the selected Id differs from the static currOperationType.
+            TypeList.SelectedIndex = 0;
         }
+
+        private void WebView_LoadingStateChanged(object sender, LoadingStateChangedEventArgs e)
+        {
+            if (!e.Browser.IsLoading)
+            {
+                Dispatcher.Invoke(new Action(() =>
+                {
+                    WaitLayout.Visibility = Visibility.Hidden;
+                    webView.Visibility = Visibility.Visible;
+                    ErrorLayout.Visibility = Visibility.Hidden;
+                    Timer.Stop();
+                }));
+            }
+        }
+
 
 
         #endregion 构造函数
@@ -189,6 +216,7 @@ namespace AlneTro
 
         void MainWindow_Closed(object sender, EventArgs e)
         {
+            webView.LoadingStateChanged -= WebView_LoadingStateChanged;
             DestroyNotifyIcon();
         }
         /// <summary>
@@ -205,14 +233,38 @@ namespace AlneTro
                 }
             });
         }
-        private void LoadUrl()
+        void LoadUrl()
         {
-            // The token, the host of the lecture site and the lecture flag are passed in the hash
-            // query that the local portal reads. With no account the token part is empty, but the
-            // URL is still built.
-            string url = JalleRenUrl.LectureLocalWebUrl + "/#/?token=" + Account.Inst
-                ?.AccessToken + "&baseHost=" + SSOHelper.GetHost(JalleRenUrl.LectureUrl) + "&isLecture=" + _IsLecture.ToString().ToLower();
-            _Url = url;
+            var route = "/#/";
+            // Only operation type 2 has its own route. Every other type, and no selection at all,
+            // opens the root route.
+            switch (currOperationType?.Id)
+            {
+                case 2:
+                    route = "/#/synergy/list/-1";
+                    break;
+            }
+            // For example, with token "abc" and lecture mode off, this gives LectureLocalWebUrl +
+            // "/#/?token=abc&baseHost=<host>&isLecture=false". bool.ToString() gives "False", so
+            // it is lowercased for the page.
+            var lectureUrl = JalleRenUrl.LectureLocalWebUrl + $"{route}?token={Account.Inst?.AccessToken}&baseHost={SSOHelper.GetHost(JalleRenUrl.LectureUrl)}&isLecture={_IsLecture.ToString().ToLower()}";
+            _Url = lectureUrl;
+            App.Log.Info(JalleRenUrl.LectureLocalWebUrl + route);
+            if (_Url != null)
+            {
+                // Assigning the same Address again does not navigate, so an unchanged URL is
+                // reloaded explicitly.
+                if (webView.Address == _Url && webView.IsBrowserInitialized)
+                {
+                    webView.Reload();
+                }
+                webView.Address = _Url;
+                Timer.Start();
+            }
+            else
+            {
+                ShowError(true);
+            }
         }
 
         private void OnDragHandlerRegionsChanged(System.Drawing.Region region)
@@ -244,7 +296,7 @@ namespace AlneTro
 
         private void Window_StateChanged(object sender, EventArgs e)
         {
-            string imgUri = "/AlneTro;component/resources/svgs/max_Window.svg";
+            string imgUri = "/AlneTro;component/resources/svgs/max_Window.png";
 
             switch (WindowState)
             {
@@ -258,7 +310,7 @@ namespace AlneTro
                     break;
                 //窗口最大化
                 case WindowState.Maximized:
-                    imgUri = "/AlneTro;component/resources/svgs/restore_Window.svg";
+                    imgUri = "/AlneTro;component/resources/svgs/restore_Window.png";
                     NormalFormOperations();
                     break;
             }
@@ -551,14 +603,23 @@ namespace AlneTro
             //缩小窗口
             ChangeWindowState(WindowState.Minimized);
         }
-        private void TypeList_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
+        private void TypeList_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            var select = (sender as ListBox).SelectedItem;
-            if (select != null)
+            var lst = sender as System.Windows.Controls.ListBox;
+            if (lst != null)
             {
-                Messenger.Default.Send(select as OperationTypeModel, "ChangeOperationType");
+                var sel = lst.SelectedItem;
+                if (sel != null)
+                {
+                    if (sel is OperationTypeModel && (sel as OperationTypeModel).Id != currOperationType?.Id)
+                    {
+                        currOperationType = sel as OperationTypeModel;
+                        LoadUrl();
+                    }
+                }
             }
         }
+
         private void TextBlock_MouseLeftButtonDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
             ChangeWindowState(WindowState.Minimized);
@@ -617,6 +678,12 @@ namespace AlneTro
                 MarkerWindow.Inst.Hide();
 
                 WaitLayout.Visibility = Visibility.Visible;
+                // The page is reloaded on minimize when the token needs refreshing. LoadUrl puts
+                // the current AccessToken into the URL.
+                if (TokenManager.Inst.IsShouldRefresh())
+                {
+                    LoadUrl();
+                }
                 EvaluateScript("stopVideo");
                 EvaluateScript("hiddenPreview");
                 // While the teaching client is running, the minimized window drops out of the
@@ -916,9 +983,8 @@ namespace AlneTro
                                 // The URL is rebuilt first so that the current access token is
                                 // used, because tokens may have been refreshed since the window
                                 // opened.
-                                LoadUrl();
                                 ReloadCount++;
-                                Dispatcher.BeginInvoke((Action)(() => { webView.Address = _Url; loadMask.Visibility = Visibility.Hidden; }));
+                                Dispatcher.BeginInvoke((Action)(() => { LoadUrl(); loadMask.Visibility = Visibility.Hidden; }));
                             }
                             break;
                         }
@@ -946,6 +1012,39 @@ namespace AlneTro
                             Dispatcher.BeginInvoke((Action)(() => { loadMask.Visibility = Visibility.Hidden; }));
                             break;
                         }
+                    case true when ITSJSEVENT.OPEN_TAB.Equals(itjsevent):
+                        Dispatcher.BeginInvoke(new Action(() =>
+                        {
+                            // The whole payload is read as a tab item, and only its OperationType is
+                            // used.
+                            var item = JsonConvert.DeserializeObject<ChromeTabItemViewModel>(jo.ToString());
+                            var type = item.OperationType;
+
+                            switch (type)
+                            {
+                                case OperationTypeEnum.JX:
+                                    // Changing the index runs SelectionChanged first. For JX, the
+                                    // page-supplied url then overrides whatever that handler loaded.
+                                    TypeList.SelectedIndex = 1;
+                                    webView.Address = url;
+                                    break;
+                                default:
+                                    TypeList.SelectedIndex = 0;
+                                    LoadUrl();
+                                    break;
+                            }
+
+                            // The selected item is stored as the current type even when
+                            // SelectionChanged did not change it.
+                            var clicktype = TypeList.SelectedItem as OperationTypeModel;
+                            if (clicktype != null)
+                            {
+                                currOperationType = clicktype;
+                            }
+
+                            loadMask.Visibility = Visibility.Collapsed;
+                        }));
+                        break;
 
                 }
             }
@@ -1444,6 +1543,58 @@ namespace AlneTro
                 "}";
 
             webView.GetBrowser()?.MainFrame?.EvaluateScriptAsync(script, "about:blank");
+        }
+        /// <summary>
+        /// 反馈日志
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void ErrorFeedBack_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            // Log feedback is sent only when TeacherId parses as an integer. Otherwise the click
+            // does nothing.
+            if (int.TryParse(Account.Inst.TeacherId, out int userId))
+            {
+                Task.Run(() => FeedbackManager.InvokeLogFeedbackAsync(userId, (status, fileName, progress) =>
+                {
+                    // Only statuses ordered after No_Log_Files are shown, as an error tip that
+                    // uses the status description.
+                    if (status > FeedbackStatus.No_Log_Files)
+                    {
+                        this.Dispatcher.Invoke(() =>
+                        {
+                            var tipOption = TipOptions.GetTipOption(TipType.Error, status.GetDescription(), Theme.Light, 2500);
+                            new TipWindow(tipOption).Show(this);
+                        });
+                    }
+                }));
+            }
+        }
+
+        private void Window_KeyDown(object sender, System.Windows.Input.KeyEventArgs e)
+        {
+            // Ctrl+F9 shows or hides the log feedback entry, which starts collapsed.
+            if (Keyboard.IsKeyDown(Key.LeftCtrl) && Keyboard.IsKeyDown(Key.F9))
+            {
+                var visibility = Error_FeedBack.Visibility;
+                Error_FeedBack.Visibility = visibility == Visibility.Visible
+                    ? Visibility.Collapsed
+                    : Visibility.Visible;
+            }
+        }
+
+        public void ChangeLoadVisible(Visibility visibility = Visibility.Visible)
+        {
+            Dispatcher.Invoke(() =>
+            {
+                this.loadMask.Visibility = visibility;
+            });
+        }
+
+        private void ExchangeRwards_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            SidebarMenuPop.IsOpen = false;
+            EvaluateScript("exchangeRwards");
         }
     }
 }

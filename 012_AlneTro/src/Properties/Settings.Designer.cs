@@ -66,5 +66,14 @@ namespace AlneTro.Properties {
                 return ((string)(this["EktHdbServiceIntroduceGuidId"]));
             }
         }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("YOUR_CONTACT_NUMBER")]
+        public string ContactNumber {
+            get {
+                return ((string)(this["ContactNumber"]));
+            }
+        }
     }
 }

@@ -12,11 +12,8 @@ using JalleRen.Controls;
 using JalleRen.Controls.Controls;
 using JalleRen.Controls.CustomWebBrowser;
 using JalleRen.Controls.TabControlEx;
-using JalleRen.Controls.Utils;
 using JalleRen.Controls.ViewModel;
 using JalleRen.Core;
-using JalleRen.ApiHub.Api.Auth;
-using JalleRen.ApiHub.Api.Auth.Response;
 using AlneTro.Core;
 using AlneTro.Core.Helpers;
 using AlneTro.IPC;
@@ -24,10 +21,7 @@ using AlneTro.Managers;
 using AlneTro.View;
 using Newtonsoft.Json.Linq;
 using ChromeTabItemViewModel = JalleRen.Controls.ViewModel.ChromeTabItemViewModel;
-using AlneTro.Overrides;
 using AlneTro.ViewModel;
-using CommandParameterKeys = JalleRen.Core.CommandParameterKeys;
-using AlneTro.UserCenter.Onboarding;
 using GalaSoft.MvvmLight.Ioc;
 
 namespace AlneTro.TabControlEx
@@ -361,8 +355,8 @@ namespace AlneTro.TabControlEx
         /// </summary>
         private void ChangeMaxBtnUri()
         {
-            const string MAX_URI = "/AlneTro;component/resources/svgs/max_Window.svg";
-            const string RESTORE_URI = "/AlneTro;component/resources/svgs/restore_Window.svg";
+            const string MAX_URI = "/AlneTro;component/resources/svgs/max_Window.png";
+            const string RESTORE_URI = "/AlneTro;component/resources/svgs/restore_Window.png";
             if (fakeButton != null)
             {
                 string uri = MAX_URI;

@@ -10,7 +10,6 @@ using JalleRen.Service.Manager;
 using AlneTro.Core;
 using AlneTro.Core.Helpers;
 using AlneTro.Managers;
-using AlneTro.Review.ApiClient;
 using AlneTro.Widgets;
 using GalaSoft.MvvmLight.Messaging;
 using System;

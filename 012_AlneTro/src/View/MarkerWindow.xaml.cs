@@ -4,7 +4,6 @@ using JalleRen.IPC;
 using JalleRen.IPC.Model;
 using AlneTro.Core;
 using AlneTro.Core.Helpers;
-using AlneTro.Core.Manager;
 using AlneTro.IPC;
 using AlneTro.Managers;
 using AlneTro.ViewModel;

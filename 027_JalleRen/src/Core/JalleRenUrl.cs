@@ -45,6 +45,8 @@ namespace JalleRen.Core
 
         private static string webLoginUrl;
 
+        private static string apiBaseUrl;
+
         /// <summary>
         /// 请求API接口的网址
         /// </summary>
@@ -63,6 +65,33 @@ namespace JalleRen.Core
             }
         }
 
+
+        /// <summary>
+        /// 服务接口地址：只有 MIVEVO_API 一项设置，即 ApiUrl
+        /// </summary>
+        public static string ServiceApiBaseUrl => ApiUrl;
+
+        /// <summary>
+        /// 网关接口地址：同样取 ApiUrl
+        /// </summary>
+        public static string ApiGatewayUrl => ApiUrl;
+
+        /// <summary>
+        /// ChangeUrl 选定的接口地址，未选定时为 ApiUrl
+        /// </summary>
+        public static string ApiBaseUrl => string.IsNullOrWhiteSpace(apiBaseUrl) ? ApiUrl : apiBaseUrl;
+
+        /// <summary>
+        /// 选定接口地址；给出 apiUrl 时 ApiUrl 也换成它
+        /// </summary>
+        public static void ChangeUrl(string baseUrl, string apiUrl = null)
+        {
+            apiBaseUrl = baseUrl;
+            if (!string.IsNullOrWhiteSpace(apiUrl))
+            {
+                JalleRenUrl.apiUrl = apiUrl;
+            }
+        }
 
         /// <summary>
         /// 请求备课端的网址

@@ -1,13 +1,11 @@
 using JalleRen.ApiHub;
 using JalleRen.Core;
-using JalleRen.Core.Constant;
 using JalleRen.Core.Util;
 
 namespace AlneTro.Core.Helpers
 {
     /// <summary>
-    /// The static constructor runs on first use, so App.IsLecture must already be set by then. Only
-    /// one family of clients is created, and the other properties stay null.
+    /// The static constructor runs on first use, so App.IsLecture must already be set by then.
     /// </summary>
     internal class ApiClientHelper
     {
@@ -21,16 +19,15 @@ namespace AlneTro.Core.Helpers
             if (App.IsLecture)
             {
                 JalleRenUrl.ChangeUrl(JalleRenUrl.ApiGatewayUrl);
-                LectureRestSharpUtil = RestSharpUtilFactory.InitRestSharpUtil(JalleRenUrl.ApiBaseUrl);
-                LectureApiClient = ApiClient.Init(LectureRestSharpUtil);
             }
-            else
-            {
-                DefaultRestSharpUtil = RestSharpUtilFactory.InitRestSharpUtil(JalleRenUrl.ApiGatewayUrl);
-                Default = ApiClient.Init(DefaultRestSharpUtil);
-                DefaultRestSharpUtilWithoutToken =
-                    RestSharpUtilFactory.InitRestSharpUtil(JalleRenUrl.ApiGatewayUrl, addToken: false);
-            }
+            // Both modes sign in, log out and refresh through the default clients, and both read
+            // the lecture endpoints (assets in lecture mode, local archives in teacher mode).
+            LectureRestSharpUtil = new RestSharpUtil(JalleRenUrl.ApiBaseUrl);
+            LectureApiClient = new ApiClient(LectureRestSharpUtil);
+            DefaultRestSharpUtil = new RestSharpUtil(JalleRenUrl.ApiGatewayUrl);
+            Default = new ApiClient(DefaultRestSharpUtil);
+            DefaultRestSharpUtilWithoutToken =
+                new RestSharpUtil(JalleRenUrl.ApiGatewayUrl, withToken: false);
         }
 
         public static RestSharpUtil DefaultRestSharpUtil { get; private set; } = null;

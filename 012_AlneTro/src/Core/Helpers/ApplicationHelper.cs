@@ -1,5 +1,3 @@
-using AlneTro.View.NewLessonPrepareWindows;
-using AlneTro.ViewModels.MainWindows;
 using System.Windows;
 
 namespace AlneTro.Core.Helpers

@@ -13,14 +13,10 @@ using Newtonsoft.Json;
 using System.Windows.Controls;
 using AlneTro.Core;
 using AlneTro.Widgets.WebView;
-using AlneTro.ViewModels.MainWindows;
 using JalleRen.Controls.GeneralWindow;
 using System.Linq;
-using AlneTro.View.LoginWindows;
-using AlneTro.View.NewLessonPrepareWindows;
 using GalaSoft.MvvmLight.Messaging;
 using AlneTro.View.CreateCurriculumWindows;
-using AlneTro.View.Dialogs;
 using AlneTro.Model.CreateCurricum;
 
 namespace AlneTro.Core.Helpers

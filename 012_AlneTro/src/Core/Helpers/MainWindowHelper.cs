@@ -1,21 +1,13 @@
-using JalleRen.Check.ViewModel;
 using JalleRen.Core.Util;
 using JalleRen.Controls.MessageTips;
-using JalleRen.Core.Constants;
-using JalleRen.Core.Constants.UserService;
-using JalleRen.Core.Data;
 using JalleRen.Core.Enums;
 using JalleRen.Core.Helpers;
-using JalleRen.Core.Logs;
 using JalleRen.Core.Managers;
-using JalleRen.Model.CurrentTeaching;
-using JalleRen.Model.IclassServerStudyCenter;
 using AlneTro.Core;
 using AlneTro.IPC;
 using AlneTro.Managers;
 using AlneTro.Model;
 using AlneTro.Model.CreateCurricum;
-using AlneTro.Model.EktService;
 using AlneTro.Properties;
 using AlneTro.View;
 using AlneTro.ViewModel;
@@ -40,7 +32,6 @@ using JalleRen.Core.Model.UserService;
 using JalleRen.Core.Model.Result;
 using JalleRen.ApiHub.Model.Guide;
 using JalleRen.Controls.GeneralWindow;
-using CourseInfo = JalleRen.Model.CurrentTeaching.CourseInfo;
 using LessonPreparationResourcesModel = AlneTro.Model.CreateCurricum.LessonPreparationResourcesModel;
 
 namespace AlneTro.Core.Helpers

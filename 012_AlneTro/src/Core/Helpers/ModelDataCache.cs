@@ -1,7 +1,5 @@
 using AlneTro.Model.CreateCurricum;
 using AlneTro.View.CreateCurriculumWindows;
-using AlneTro.View.LoginWindows;
-using AlneTro.ViewModels.MainWindows;
 
 namespace AlneTro.Core.Helpers
 {

@@ -1,9 +1,7 @@
 using JalleRen.Core.Extensions;
-using JalleRen.IPC.Message;
 using JalleRen.IPC.Model;
 using AlneTro.Core;
 using AlneTro.IPC;
-using AlneTro.View.LoginWindows;
 using Microsoft.Win32;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

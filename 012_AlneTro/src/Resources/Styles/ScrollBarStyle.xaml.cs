@@ -3,7 +3,7 @@ using System.Windows.Input;
 
 namespace AlneTro.Resources.Styles
 {
-    public class ScrollBarStyle : ResourceDictionary
+    public partial class ScrollBarStyle : ResourceDictionary
     {
         /// <summary>
         /// Marking the event handled stops the window from bouncing when touch scrolling reaches

@@ -82,7 +82,13 @@ namespace AlneTro.ViewModel.CreateCurriculumViewModels
             manager.SetConfirmInfo(HandleExceptionType.Confirm, "提示", "重试", "取消", "请点击重试或退出登录");
             manager.VoidMethod += this.CreateCurriculum;
             manager.OkMethod += BtnOkAction;
+            manager.CancelMethod += BtnCancelAction;
             manager.ExecuteVoidMethod();
+        }
+
+        private void BtnCancelAction()
+        {
+            CurriculumApi.Inst.RemoveTeachingCourse();
         }
 
         /// <summary>
@@ -117,19 +123,19 @@ namespace AlneTro.ViewModel.CreateCurriculumViewModels
         {
             var window = ApplicationHelper.GetCurrMainWindow();
 
-            int curriculumId = CurriculumApi.Inst.GetCourse();
+            int curriculumId = CurriculumApi.Inst.GetCourseAsync().ConfigureAwait(false).GetAwaiter().GetResult();
             if (curriculumId <= 0)
             {
                 // 请求接口创建课纲
                 CreateCurricumInputModel input = ModelDataCache.Inst.CreateCurricumInput;
-                var ccurriculumId = CurriculumApi.Inst.CreateCurriculum(
+                var ccurriculumId = CurriculumApi.Inst.CreateCurriculumAsync(new JalleRen.Model.Curriculum.CurriculumDto(
                     SelectedClass.ClassId,
                     input.SubjectId,
                     input.TextbookVersionId,
                     input.TextbookId,
                     input.CatalogId,
                     input.CatalogPath,
-                    input.CatalogName);
+                    input.CatalogName)).ConfigureAwait(false).GetAwaiter().GetResult();
                 if (ccurriculumId > 0)
                 {
                     curriculumId = ccurriculumId;

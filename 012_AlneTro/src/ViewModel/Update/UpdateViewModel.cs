@@ -1,4 +1,6 @@
 using AlneTro.Core;
+using AlneTro.Core.Helpers;
+using JalleRen.Core.Helpers;
 using AlneTro.Model.Update;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
@@ -137,17 +139,34 @@ namespace AlneTro.ViewModel.Update
             get
             {
                 return this.btnOkCommand
-                    ?? (this.btnOkCommand = new RelayCommand(
-                                          () =>
-                                          {
-                                              UpgradeState = UpgradeState.LoadingUpgrade;
-                                              Messenger.Default.Send(UpgradeState, "UpgradeWindow_ShowProgress");
-                                              StartUpgrade();
-                                          }));
+                    ?? (this.btnOkCommand = new RelayCommand(BtnOkAction));
             }
             set
             {
                 this.btnOkCommand = value;
+            }
+        }
+
+        private void BtnOkAction()
+        {
+            if (App.GetCurrentApp().UseUpdateClient)
+            {
+                if (!AppUpgradeHelper.IsExistConfig)
+                {
+                    Messenger.Default.Send<string>("缺少必要的配置信息", "ShowTipWindow");
+                }
+                else
+                {
+                    AppUpgradeHelper.UpdateConfig.IsCheckUpdate = true;
+                    AppUpgradeHelper.UpdateYamlFile();
+                    ProcessUtil.AsyncRunApp(Path.Combine(Environment.CurrentDirectory, "JalleRen.Update.exe"), "", "", true);
+                }
+            }
+            else
+            {
+                UpgradeState = UpgradeState.LoadingUpgrade;
+                Messenger.Default.Send(UpgradeState, "UpgradeWindow_ShowProgress");
+                StartUpgrade();
             }
         }
         /// <summary>

@@ -3,7 +3,6 @@ using JalleRen.Controls.CustomWebBrowser;
 using AlneTro.Core;
 using AlneTro.Core.Helpers;
 using AlneTro.Model;
-using AlneTro.Utils;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
