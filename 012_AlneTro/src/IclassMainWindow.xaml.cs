@@ -594,7 +594,7 @@ namespace AlneTro
         {
             Dispatcher.Invoke(() =>
             {
-                TipOptions options = TipOptions.GetTipOption(MessageTips.TipType.INFORMATION, tipMessage, MessageTips.Sizes.Medium, MessageTips.Theme.LIGHT, 2500, false, true);
+                TipOption options = TipOptions.GetTipOption(MessageTips.TipType.INFO, tipMessage, MessageTips.Sizes.Medium, MessageTips.Theme.LIGHT, 2500, false, true);
                 TipWindow tipWindow = new TipWindow(options);
                 tipWindow.Show(this);
             });

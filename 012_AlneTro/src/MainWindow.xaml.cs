@@ -508,7 +508,7 @@ namespace AlneTro
         private void CheckCurriculum()
         {
             if (_IsLecture) return;
-            CurriculumApi.Inst.GetCourse();
+            CurriculumApi.Inst.GetCourseAsync().ConfigureAwait(false).GetAwaiter().GetResult();
             if (CurriculumApi.Inst.IsExistTeachingCourse)
             {
                 this.Dispatcher.BeginInvoke((Action)(() =>
@@ -518,7 +518,7 @@ namespace AlneTro
                         Owner = NewMainWindow.Inst
                     };
                     confirmWindow.ShowDialog();
-                    if (confirmWindow.RetCode == ConfirmWindowRetCode.OK)
+                    if (confirmWindow.RetCode == ConfirmWindowRetCode.ENSURE)
                     {
                         Messenger.Default.Send<bool>(false, "ChangeMarkerDetailState");
                         MarkerWindow.Inst.InitAndShow(this);
@@ -532,7 +532,7 @@ namespace AlneTro
                     }
                     else
                     {
-                        CurriculumApi.Inst.RemoveCurriculum();
+                        CurriculumApi.Inst.RemoveCurriculumAsync().ConfigureAwait(false);
                     }
                 }));
             }
@@ -688,7 +688,7 @@ namespace AlneTro
                 EvaluateScript("hiddenPreview");
                 // While the teaching client is running, the minimized window drops out of the
                 // taskbar, and the tray click routes the user back through JumpCurriculumAction.
-                ShowInTaskbar = !MessageUtil.ClientRunningStatusUtil.TeachingIsRuning();
+                ShowInTaskbar = !JalleRen.IPC.MessageUtil.ClientRunningStatusUtil.TeachingIsRuning();
             });
         }
 
@@ -1225,7 +1225,7 @@ namespace AlneTro
                     if (win.downOk)
                     {
                         App.Log.Info("下载完成");
-                        var toast = new TipWindow(TipOptions.GetTipOption(TipType.SUCCESS, "下载完成", Sizes.Medium, Theme.RGB, (double)2500));
+                        var toast = new TipWindow(TipOptions.GetTipOption(TipType.SUCCESS, "下载完成", Sizes.Medium, Theme.LIGHT, (double)2500));
                         toast.Show(this);
                     }
                 }
@@ -1290,7 +1290,7 @@ namespace AlneTro
         {
             this.Dispatcher.Invoke(() =>
             {
-                TipWindow toast = new TipWindow(TipOptions.GetTipOption(TipType.WARNING, tipMessage, Sizes.Medium, Theme.REGULAR, (double)2500));
+                TipWindow toast = new TipWindow(TipOptions.GetTipOption(TipType.WARNING, tipMessage, Sizes.Medium, Theme.LIGHT, (double)2500));
                 toast.Show(this);
             });
         }
@@ -1495,7 +1495,7 @@ namespace AlneTro
             }
 
             // The CXB type uses its own guide id, and every other parsed type uses the HDB guide.
-            var guidId = (ektServiceType == EKTServiceType.EKTCXB)
+            var guidId = (ektServiceType == EKTServiceType.EKT_CXB)
                 ? AlneTro.Properties.Settings.Default.EktCxbServiceIntroduceGuidId
                 : AlneTro.Properties.Settings.Default.EktHdbServiceIntroduceGuidId;
 
@@ -1557,13 +1557,13 @@ namespace AlneTro
             {
                 Task.Run(() => FeedbackManager.InvokeLogFeedbackAsync(userId, (status, fileName, progress) =>
                 {
-                    // Only statuses ordered after No_Log_Files are shown, as an error tip that
+                    // Only statuses ordered after Packaging are shown, as an error tip that
                     // uses the status description.
-                    if (status > FeedbackStatus.No_Log_Files)
+                    if (status > FeedbackStatus.Packaging)
                     {
                         this.Dispatcher.Invoke(() =>
                         {
-                            var tipOption = TipOptions.GetTipOption(TipType.Error, status.GetDescription(), Theme.Light, 2500);
+                            var tipOption = TipOptions.GetTipOption(TipType.ERROR, status.GetDescription(), Theme.LIGHT, 2500);
                             new TipWindow(tipOption).Show(this);
                         });
                     }

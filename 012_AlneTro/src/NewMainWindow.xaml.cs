@@ -956,7 +956,7 @@ namespace AlneTro
                     if (win.downOk)
                     {
                         App.Log.Info("下载完成");
-                        var tipWindow = new TipWindow(TipOptions.GetTipOption(TipType.Success, "下载完成", Sizes.Medium, Theme.Light, 2500, false, true));
+                        var tipWindow = new TipWindow(TipOptions.GetTipOption(TipType.SUCCESS, "下载完成", Sizes.Medium, Theme.LIGHT, 2500, false, true));
                         tipWindow.Show(this);
                     }
                 }
@@ -1158,7 +1158,7 @@ namespace AlneTro
         private void CheckCurriculum()
         {
             if (_IsLecture) return;
-            CurriculumApi.Inst.GetCourse();
+            CurriculumApi.Inst.GetCourseAsync().ConfigureAwait(false).GetAwaiter().GetResult();
             if (CurriculumApi.Inst.IsExistTeachingCourse)
             {
                 Dispatcher.BeginInvoke(new Action(() =>
@@ -1167,7 +1167,7 @@ namespace AlneTro
                     // stored course is removed.
                     var win = new JalleRen.Controls.GeneralWindow.ConfirmWindow("互动课堂遇到了点小问题，是否恢复您意外结束的课程？", "提示", "恢复课程", "不用了", true, true) { Owner = Inst };
                     win.ShowDialog();
-                    if (win.RetCode == JalleRen.Controls.GeneralWindow.ConfirmWindowRetCode.Yes)
+                    if (win.RetCode == JalleRen.Controls.GeneralWindow.ConfirmWindowRetCode.ENSURE)
                     {
                         Messenger.Default.Send(false, "ChangeMarkerDetailState");
                         AlneTro.View.MarkerWindow.Inst.InitAndShow(this);
@@ -1181,7 +1181,7 @@ namespace AlneTro
                     }
                     else
                     {
-                        CurriculumApi.Inst.RemoveCurriculum();
+                        CurriculumApi.Inst.RemoveCurriculumAsync().ConfigureAwait(false);
                     }
                 }));
             }
@@ -1193,7 +1193,7 @@ namespace AlneTro
             {
                 return;
             }
-            var ektService = userServices.FirstOrDefault(us => us.ProductType == JalleRen.Core.Model.UserService.UserServiceProductType.EktService.ToString());
+            var ektService = userServices.FirstOrDefault(us => us.ProductType == JalleRen.Core.Model.UserService.UserServiceProductType.EKT.ToString());
             if (ektService is null)
             {
                 return;
@@ -1230,7 +1230,7 @@ namespace AlneTro
             {
                 // CXB uses its own guide id, and every other parsed type uses the HDB guide id. A
                 // value that does not parse shows nothing.
-                var guideId = ektServiceType == JalleRen.Core.Model.UserService.EKTServiceType.CXB ? Properties.Settings.Default.EktCxbServiceIntroduceGuidId : Properties.Settings.Default.EktHdbServiceIntroduceGuidId;
+                var guideId = ektServiceType == JalleRen.Core.Model.UserService.EKTServiceType.EKT_CXB ? Properties.Settings.Default.EktCxbServiceIntroduceGuidId : Properties.Settings.Default.EktHdbServiceIntroduceGuidId;
                 var apiResp = await AlneTro.Core.Helpers.ApiClientHelper.Default.GuideApi.QueryUserGuideAsync(guideId, false, null).ConfigureAwait(false);
                 if (apiResp.BizSuccess && apiResp.Body != null && apiResp.Body.Display)
                 {
@@ -1253,7 +1253,7 @@ namespace AlneTro
             Dispatcher.Invoke(new Action(() =>
             {
                 //提示框
-                var options = TipOptions.GetTipOption(TipType.Error, tipMessage, Sizes.Medium, Theme.Dark, 2500, false, true);
+                var options = TipOptions.GetTipOption(TipType.ERROR, tipMessage, Sizes.Medium, Theme.DRAK, 2500, false, true);
                 var tipWindow = new TipWindow(options);
                 tipWindow.Show(this);
             }));

@@ -218,20 +218,20 @@ namespace AlneTro.Core
             {
                 // 通过用户授权查询个人/机构产品列表 接口获取用户信息
                 var userAuthoritiesResult = ApiClientHelper.DefaultRestSharpUtil
-                    .Get<ResponseResult<List<UserAuthority>>>("ibook/api/personal/product-details", requestParams);
+                    .Get<ResponseResult<List<JalleRen.Core.Model.UserService.UserService>>>("ibook/api/personal/product-details", requestParams);
                 if (userAuthoritiesResult == null) throw new Exception("获取用户权限异常");
                 if (!userAuthoritiesResult.BizSuccess || userAuthoritiesResult.Body == null)
                     throw new Exception(StringSplicing(new List<string>
                         { "获取用户权限异常", userAuthoritiesResult.Message }));
                 // Reset first so a user with neither product ends up Unknown rather than keeping
                 // an old value.
-                UserAsset.UserAuthorityType = AuthorityType.Unknown;
+                UserAsset.UserAuthorityType = AuthorityType.NoPermission;
                 // EKT_HDB is checked before EKT_CXB, so a user holding both gets Professinal.
                 var userAuthority = userAuthoritiesResult.Body.FirstOrDefault(u =>
                     u?.EktProductEnum is not null && u.EktProductEnum.Equals("EKT_HDB"));
                 if (userAuthority is not null)
                 {
-                    UserAsset.UserAuthorityType = AuthorityType.Professinal;
+                    UserAsset.UserAuthorityType = AuthorityType.Senior;
                     UserAsset.VipEndTime = userAuthority.EndDate;
                 }
                 else
@@ -242,7 +242,7 @@ namespace AlneTro.Core
                     });
                     if (userAuthority is not null)
                     {
-                        UserAsset.UserAuthorityType = AuthorityType.Basic;
+                        UserAsset.UserAuthorityType = AuthorityType.Normal;
                         UserAsset.VipEndTime = userAuthority.EndDate;
                     }
                 }
@@ -275,13 +275,13 @@ namespace AlneTro.Core
                     clientBenefitResult.Body.Value >
                     UserAsset.VipEndTime.Value) // 客户端特权的时间以服务的时间为准
                 {
-                    if (UserAsset.UserLevelNew < UserLevelType.VIP)
-                        UserAsset.UserLevelNew = UserLevelType.VIP;
+                    if (UserAsset.UserLevelNew < UserLevelType.Personal)
+                        UserAsset.UserLevelNew = UserLevelType.Personal;
                     UserAsset.VipEndTime = (long)clientBenefitResult.Body.Value;
                 }
                 else if (clientBenefitResult.Body.HasValue && !UserAsset.VipEndTime.HasValue)
                 {
-                    UserAsset.UserLevelNew = UserLevelType.VIP;
+                    UserAsset.UserLevelNew = UserLevelType.Personal;
                     UserAsset.VipEndTime = (long)clientBenefitResult.Body.Value;
                 }
             }

@@ -36,7 +36,7 @@ namespace AlneTro.IPC
                     // args has to parse as an int, or a FormatException stops the refresh; the
                     // parsed value itself is not used.
                     var _ = int.Parse(args);
-                    CurriculumApi.Inst.GetCourse();
+                    CurriculumApi.Inst.GetCourseAsync().ConfigureAwait(false).GetAwaiter().GetResult();
                     Messenger.Default.Send<bool>(true, "RefreshData");
                     break;
                 case "Active":

@@ -76,7 +76,7 @@ namespace AlneTro.Managers
             if (string.IsNullOrWhiteSpace(url))
                 return;
 
-            ProcessUtil.AsyncRunApp(url);
+            ProcessUtil.AsyncRunApp(url, "", "", true);
         }
 
         public event PropertyChangedEventHandler PropertyChanged = ((sender, e) => { });

@@ -192,11 +192,11 @@ namespace AlneTro.Managers
 
                 confirm.ShowDialog();
 
-                if (confirm.RetCode == ConfirmWindowRetCode.Ok)
+                if (confirm.RetCode == ConfirmWindowRetCode.ENSURE)
                 {
                     // On Ok a loading tip is shown and OkMethod is invoked. The tip stays open
                     // until a later successful ExecuteVoidMethod or the next confirm closes it.
-                    tip = new TipWindow(TipOptions.GetTipOption(TipType.Loading, "请求中", Sizes.Medium, Theme.Dark, 0));
+                    tip = new TipWindow(TipOptions.GetTipOption(TipType.LOADING, "请求中", Sizes.Medium, Theme.DRAK, 0));
                     tip.Show(mainWindow);
                     OkMethod?.Invoke();
                 }
@@ -205,7 +205,7 @@ namespace AlneTro.Managers
             }
             else if (_handleExceptionType == HandleExceptionType.Tips)
             {
-                new TipWindow(TipOptions.GetTipOption(TipType.Error, ExceptionDescription, Sizes.Medium, Theme.Dark, 2500)).Show(mainWindow);
+                new TipWindow(TipOptions.GetTipOption(TipType.ERROR, ExceptionDescription, Sizes.Medium, Theme.DRAK, 2500)).Show(mainWindow);
             }
         }
 

@@ -116,14 +116,14 @@ namespace AlneTro.View
                 {
                     return FeedbackManager.InvokeLogFeedbackAsync(userId, (status, fileName, progress) =>
                     {
-                        // The Start status is not shown; later statuses show their enum
+                        // The Packaging status is not shown; later statuses show their enum
                         // description as a tip.
-                        if(status>FeedbackStatus.Start)
+                        if(status>FeedbackStatus.Packaging)
                         {
                             // The progress callback can arrive off the UI thread, so the tip is
                             // marshalled.
                             this.Dispatcher.Invoke(() => {
-                                new TipWindow(TipOptions.GetTipOption(TipType.warning, JalleRen.Core.Extensions.EnumExtension.GetDescription(status), Theme.Default, 2500)).Show(IclassMainWindow.Inst);
+                                new TipWindow(TipOptions.GetTipOption(TipType.WARNING, JalleRen.Core.Extensions.EnumExtension.GetDescription(status), Theme.LIGHT, 2500)).Show(IclassMainWindow.Inst);
                             });
                         }
                     });

@@ -194,7 +194,7 @@ namespace AlneTro.View
             var win = new ConfirmWindow("退出客户端，授课中的课程也会跟着结束，确定退出吗？", "提示", "确定", "取消", true, true);
             win.Owner = vmainWin;
             win.ShowDialog();
-            if (win.RetCode == ConfirmWindowRetCode.Confirmed)
+            if (win.RetCode == ConfirmWindowRetCode.ENSURE)
             {
                 // The end-curriculum call runs only when IPCHelper reports no teaching in
                 // progress; it is not awaited.

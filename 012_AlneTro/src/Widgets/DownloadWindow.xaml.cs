@@ -38,7 +38,7 @@ namespace AlneTro.Widgets
             string msg = "网络异常";
             if (_ShowTips)
             {
-                new JalleRen.Controls.MessageTips.TipWindow(JalleRen.Controls.MessageTips.TipOptions.GetTipOption(JalleRen.Controls.MessageTips.TipType.error, msg, JalleRen.Controls.MessageTips.Theme.Default, 2500, false, true)).Show(this);
+                new JalleRen.Controls.MessageTips.TipWindow(JalleRen.Controls.MessageTips.TipOptions.GetTipOption(JalleRen.Controls.MessageTips.TipType.ERROR, msg, JalleRen.Controls.MessageTips.Theme.LIGHT, 2500, false, true)).Show(this);
 
             }
         }

@@ -110,7 +110,7 @@ namespace AlneTro.Core.Helpers
         public static void EndTeaching()
         {
             // Quit carries a rectangle at 0,0 the size of the primary screen's working area.
-            var workindArea = PrimaryScreen.WorkingArea;
+            var workindArea = System.Windows.Forms.Screen.PrimaryScreen.WorkingArea;
             var windowLocation = new WindowLocation
             {
                 Top = 0,
@@ -183,7 +183,7 @@ namespace AlneTro.Core.Helpers
         private static void CreateCurricum()
         {
             // A course id above 0 reuses that course; anything else goes to the creation flow.
-            var curCourseId = CurriculumApi.Inst.GetCourse();
+            var curCourseId = CurriculumApi.Inst.GetCourseAsync().ConfigureAwait(false).GetAwaiter().GetResult();
             if(curCourseId > 0)
             {
                 MessageTeachingCurriculumIdAndShowUI(curCourseId.ToString());
@@ -220,10 +220,10 @@ namespace AlneTro.Core.Helpers
                     // then throws on the dispatcher thread.
                     if (model == null)
                         throw new Exception("调用参数错误缺少model内容");
-                    ConfirmWindow confirmWindow = new ConfirmWindow($"该科目下您未设置任教，您可以继续授课或\n联系【{ContactHelper.ContactNumber}】设置任教，体验更多授课功能哦~~", "提示","继续授课","取消",leftBtnTextColor: true,center:true) { Owner = win };
+                    ConfirmWindow confirmWindow = new ConfirmWindow($"该科目下您未设置任教，您可以继续授课或\n联系【{ContactHelper.ContactNumber}】设置任教，体验更多授课功能哦~~", "提示","继续授课","取消") { Owner = win };
                     confirmWindow.SetTextAlignment(TextAlignment.Center);
                     confirmWindow.ShowDialog();
-                    if(confirmWindow.RetCode == ConfirmWindowRetCode.BtnLeft)
+                    if(confirmWindow.RetCode == ConfirmWindowRetCode.ENSURE)
                     {
                         // StartTeaching is sent either way; a document preview follows only when
                         // ResourcesId is positive.

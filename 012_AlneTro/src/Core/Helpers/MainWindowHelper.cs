@@ -1,5 +1,6 @@
 using JalleRen.Core.Util;
 using JalleRen.Controls.MessageTips;
+using JalleRen.Controls.Core.Enums;
 using JalleRen.Core.Enums;
 using JalleRen.Core.Helpers;
 using JalleRen.Core.Managers;
@@ -138,8 +139,8 @@ namespace AlneTro.Core.Helpers
                     if (downloadWindow.downOk == true)
                     {
                         App.Log.Info("下载完成");
-                        TipOptions options = TipOptions.GetTipOption(TipType.Success, "下载完成",
-                            Sizes.Medium, Theme.White, 2500, false, true);
+                        TipOption options = TipOptions.GetTipOption(TipType.SUCCESS, "下载完成",
+                            Sizes.Medium, Theme.LIGHT, 2500, false, true);
                         TipWindow tip = new TipWindow(options);
                         tip.Show(window);
                     }
@@ -160,7 +161,7 @@ namespace AlneTro.Core.Helpers
         private static void ChangeLoadVisible(Visibility visibility)
         {
             Window window = ApplicationHelper.GetCurrMainWindow();
-            (window as IclassMainWindow)?.ChangeLoadVisible(visibility, CustomLoadType.Default);
+            (window as IclassMainWindow)?.ChangeLoadVisible(visibility, CustomLoadType.DEFAULT);
             (window as MainWindow)?.ChangeLoadVisible(visibility);
         }
 
@@ -418,7 +419,7 @@ namespace AlneTro.Core.Helpers
             // Invoke blocks until the tip is shown, so this can be called from pool threads.
             MainWindow?.Dispatcher.Invoke(() =>
             {
-                TipOptions options = TipOptions.GetTipOption(TipType.Error, tipMessage, Sizes.Medium, Theme.Colour, 2500, false, true);
+                TipOption options = TipOptions.GetTipOption(TipType.ERROR, tipMessage, Sizes.Medium, Theme.LIGHT, 2500, false, true);
                 TipWindow tip = new TipWindow(options);
                 tip.Show(MainWindow);
             });
@@ -550,7 +551,7 @@ namespace AlneTro.Core.Helpers
                 return;
             }
 
-            var ektService = serviceList.FirstOrDefault(us => us.ProductType == UserServiceProductType.ENT_SERVICE.ToString());
+            var ektService = serviceList.FirstOrDefault(us => us.ProductType == UserServiceProductType.EKT.ToString());
             if (ektService == null)
             {
                 return;
@@ -584,8 +585,8 @@ namespace AlneTro.Core.Helpers
             var serviceType = EnumUtil.TryParseOrDefaultNull<EKTServiceType>(ektService.EktProductEnum);
             if (serviceType.HasValue)
             {
-                var guideId = serviceType == EKTServiceType.CXB ? Settings.Default.EktCxbServiceIntroduceGuidId : Settings.Default.EktHdbServiceIntroduceGuidId;
-                var response = await ApiClientHelper.Default.GuideApi.QueryUserGuideAsync(guideId).ConfigureAwait(false);
+                var guideId = serviceType == EKTServiceType.EKT_CXB ? Settings.Default.EktCxbServiceIntroduceGuidId : Settings.Default.EktHdbServiceIntroduceGuidId;
+                var response = await ApiClientHelper.Default.GuideApi.QueryUserGuideAsync(guideId, false).ConfigureAwait(false);
                 if (response.BizSuccess && response.Body != null && response.Body.Display)
                 {
                     new ServiceIntroduceWindow(serviceType.Value) { Owner = MainWindow }.ShowDialog();
@@ -614,7 +615,7 @@ namespace AlneTro.Core.Helpers
                         Owner = ApplicationHelper.GetCurrMainWindow()
                     };
                     window.ShowDialog();
-                    if (window.RetCode == ConfirmWindowRetCode.Confirm)
+                    if (window.RetCode == ConfirmWindowRetCode.ENSURE)
                     {
                         Messenger.Default.Send(false, "ChangeMarkerDetailState");
                         MarkerWindow.Inst.InitAndShow(ApplicationHelper.GetCurrMainWindow());

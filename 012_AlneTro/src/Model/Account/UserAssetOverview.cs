@@ -193,10 +193,10 @@ namespace AlneTro.Model.Account
                 // In lecture mode service exists when either level ranks above CheckOwe; otherwise
                 // any authority other than None counts.
                 if (App.IsLecture)
-                    exist = UserLevelNew > UserLevelType.CheckOwe
-                        || UserLevelOld > UserLevelType.CheckOwe;
+                    exist = UserLevelNew > UserLevelType.Common
+                        || UserLevelOld > UserLevelType.Common;
                 else
-                    exist = UserAuthorityType != AuthorityType.None;
+                    exist = UserAuthorityType != AuthorityType.NoPermission;
 
                 return exist;
             }
