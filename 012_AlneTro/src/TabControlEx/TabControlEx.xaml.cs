@@ -298,6 +298,7 @@ namespace AlneTro.TabControlEx
             personalDataWindow.WindowStartupLocation = WindowStartupLocation.CenterOwner;
             personalDataWindow.Owner = NewMainWindow.Inst;
             personalDataWindow.ShowDialog();
+            NewMainWindow.Inst.LayerMaskGrid.Visibility = Visibility.Collapsed;
         }
 
         private void SidebarMenu_Click(object sender, RoutedEventArgs e)
