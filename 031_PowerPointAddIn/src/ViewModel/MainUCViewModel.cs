@@ -12,7 +12,7 @@ using System.Windows.Input;
 using Microsoft.Office.Core;
 using Microsoft.Office.Interop.PowerPoint;
 using Microsoft.Win32;
-using PowerPointAddIn.Annotations;
+using JetBrains.Annotations;
 using PowerPointAddIn.Core;
 using PowerPointAddIn.Core.Helper;
 using PowerPointAddIn.Fake;
@@ -20,6 +20,7 @@ using PowerPointAddIn.Model;
 using PowerPointAddIn.Model.Enum;
 using PowerPointAddIn.TaskPane;
 using PowerPointAddIn.Windows;
+using JalleRen.Controls.ViewModel;
 using Application = System.Windows.Application;
 
 namespace PowerPointAddIn.ViewModel
@@ -1657,7 +1658,7 @@ namespace PowerPointAddIn.ViewModel
             }
             // The final path goes through FileHelper.GetLocalPptPath. Download code that builds
             // the path directly does not use it.
-            filePath = Lecture.Core.Helpers.FileHelper.GetLocalPptPath(filePath);
+            filePath = JalleRen.Core.Helpers.FileHelper.GetLocalPptPath(filePath);
             return filePath;
         }
 

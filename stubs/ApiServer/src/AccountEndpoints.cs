@@ -17,7 +17,7 @@ namespace Stubs.WebApi
             Map("GET", "ibook/api/personal/product-details", call => Ok(call.User.Products));
             Map("GET", "ibook/api/vip/member/uc/asset-overview", AssetOverview);
             Map("GET", "ibook/api/guide/show", GuideShow);
-            Map("GET", "ibook/version", call => new Reply(200, Data.Version), anonymous: true);
+            Map("GET", "ibook/version", LatestVersion, anonymous: true);
         }
 
         /// <summary>user id of each login recorded by the client (a sign-in with a saved refresh token)</summary>

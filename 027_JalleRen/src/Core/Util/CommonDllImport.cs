@@ -20,6 +20,13 @@ namespace JalleRen.Core.Util
         Beike,
         LECTURE,
         TEACHING,
+        Classroom,
+        /// <summary>
+        /// The same clients under the names the Lecture parts use.
+        /// </summary>
+        BEIKE = Beike,
+        LAUNCHER = Launcher,
+        JALLEREN = Jalleren,
     }
 
     public enum PortType
