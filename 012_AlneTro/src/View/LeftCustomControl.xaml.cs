@@ -10,7 +10,6 @@ using JalleRen.Service.Manager;
 using AlneTro.Core;
 using AlneTro.Core.Helpers;
 using AlneTro.Managers;
-using AlneTro.Review.ApiClient;
 using AlneTro.Widgets;
 using GalaSoft.MvvmLight.Messaging;
 using System;
@@ -117,14 +116,14 @@ namespace AlneTro.View
                 {
                     return FeedbackManager.InvokeLogFeedbackAsync(userId, (status, fileName, progress) =>
                     {
-                        // The Start status is not shown; later statuses show their enum
+                        // The Packaging status is not shown; later statuses show their enum
                         // description as a tip.
-                        if(status>FeedbackStatus.Start)
+                        if(status>FeedbackStatus.Packaging)
                         {
                             // The progress callback can arrive off the UI thread, so the tip is
                             // marshalled.
                             this.Dispatcher.Invoke(() => {
-                                new TipWindow(TipOptions.GetTipOption(TipType.warning, JalleRen.Core.Extensions.EnumExtension.GetDescription(status), Theme.Default, 2500)).Show(IclassMainWindow.Inst);
+                                new TipWindow(TipOptions.GetTipOption(TipType.WARNING, JalleRen.Core.Extensions.EnumExtension.GetDescription(status), Theme.LIGHT, 2500)).Show(IclassMainWindow.Inst);
                             });
                         }
                     });

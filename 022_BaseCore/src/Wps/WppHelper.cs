@@ -1,4 +1,4 @@
-using BaseCore.Util;
+using JalleRen.Core.Util;
 using System;
 using System.Collections.Generic;
 using System.IO;

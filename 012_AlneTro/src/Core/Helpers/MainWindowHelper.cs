@@ -1,21 +1,14 @@
-using JalleRen.Check.ViewModel;
 using JalleRen.Core.Util;
 using JalleRen.Controls.MessageTips;
-using JalleRen.Core.Constants;
-using JalleRen.Core.Constants.UserService;
-using JalleRen.Core.Data;
+using JalleRen.Controls.Core.Enums;
 using JalleRen.Core.Enums;
 using JalleRen.Core.Helpers;
-using JalleRen.Core.Logs;
 using JalleRen.Core.Managers;
-using JalleRen.Model.CurrentTeaching;
-using JalleRen.Model.IclassServerStudyCenter;
 using AlneTro.Core;
 using AlneTro.IPC;
 using AlneTro.Managers;
 using AlneTro.Model;
 using AlneTro.Model.CreateCurricum;
-using AlneTro.Model.EktService;
 using AlneTro.Properties;
 using AlneTro.View;
 using AlneTro.ViewModel;
@@ -41,7 +34,6 @@ using JalleRen.Core.Model.Result;
 using JalleRen.Core.Model;
 using JalleRen.ApiHub.Model.Guide;
 using JalleRen.Controls.GeneralWindow;
-using CourseInfo = JalleRen.Model.CurrentTeaching.CourseInfo;
 using LessonPreparationResourcesModel = AlneTro.Model.CreateCurricum.LessonPreparationResourcesModel;
 
 namespace AlneTro.Core.Helpers
@@ -148,8 +140,8 @@ namespace AlneTro.Core.Helpers
                     if (downloadWindow.downOk == true)
                     {
                         App.Log.Info("下载完成");
-                        TipOptions options = TipOptions.GetTipOption(TipType.Success, "下载完成",
-                            Sizes.Medium, Theme.White, 2500, false, true);
+                        TipOption options = TipOptions.GetTipOption(TipType.SUCCESS, "下载完成",
+                            Sizes.Medium, Theme.LIGHT, 2500, false, true);
                         TipWindow tip = new TipWindow(options);
                         tip.Show(window);
                     }
@@ -170,7 +162,7 @@ namespace AlneTro.Core.Helpers
         private static void ChangeLoadVisible(Visibility visibility)
         {
             Window window = ApplicationHelper.GetCurrMainWindow();
-            (window as IclassMainWindow)?.ChangeLoadVisible(visibility, CustomLoadType.Default);
+            (window as IclassMainWindow)?.ChangeLoadVisible(visibility, CustomLoadType.DEFAULT);
             (window as MainWindow)?.ChangeLoadVisible(visibility);
         }
 
@@ -428,7 +420,7 @@ namespace AlneTro.Core.Helpers
             // Invoke blocks until the tip is shown, so this can be called from pool threads.
             MainWindow?.Dispatcher.Invoke(() =>
             {
-                TipOptions options = TipOptions.GetTipOption(TipType.Error, tipMessage, Sizes.Medium, Theme.Colour, 2500, false, true);
+                TipOption options = TipOptions.GetTipOption(TipType.ERROR, tipMessage, Sizes.Medium, Theme.LIGHT, 2500, false, true);
                 TipWindow tip = new TipWindow(options);
                 tip.Show(MainWindow);
             });
@@ -560,7 +552,7 @@ namespace AlneTro.Core.Helpers
                 return;
             }
 
-            var ektService = serviceList.FirstOrDefault(us => us.ProductType == UserServiceProductType.ENT_SERVICE.ToString());
+            var ektService = serviceList.FirstOrDefault(us => us.ProductType == UserServiceProductType.EKT.ToString());
             if (ektService == null)
             {
                 return;
@@ -594,8 +586,8 @@ namespace AlneTro.Core.Helpers
             var serviceType = EnumUtil.TryParseOrDefaultNull<EKTServiceType>(ektService.EktProductEnum);
             if (serviceType.HasValue)
             {
-                var guideId = serviceType == EKTServiceType.CXB ? Settings.Default.EktCxbServiceIntroduceGuidId : Settings.Default.EktHdbServiceIntroduceGuidId;
-                var response = await ApiClientHelper.Default.GuideApi.QueryUserGuideAsync(guideId).ConfigureAwait(false);
+                var guideId = serviceType == EKTServiceType.EKT_CXB ? Settings.Default.EktCxbServiceIntroduceGuidId : Settings.Default.EktHdbServiceIntroduceGuidId;
+                var response = await ApiClientHelper.Default.GuideApi.QueryUserGuideAsync(guideId, false).ConfigureAwait(false);
                 if (response.BizSuccess && response.Body != null && response.Body.Display)
                 {
                     new ServiceIntroduceWindow(serviceType.Value) { Owner = MainWindow }.ShowDialog();
@@ -624,7 +616,7 @@ namespace AlneTro.Core.Helpers
                         Owner = ApplicationHelper.GetCurrMainWindow()
                     };
                     window.ShowDialog();
-                    if (window.RetCode == ConfirmWindowRetCode.Confirm)
+                    if (window.RetCode == ConfirmWindowRetCode.ENSURE)
                     {
                         Messenger.Default.Send(false, "ChangeMarkerDetailState");
                         MarkerWindow.Inst.InitAndShow(ApplicationHelper.GetCurrMainWindow());
