@@ -5,7 +5,8 @@
 // A slide file is not parsed. A .pptx (or .ppsx/.potx) is a zip: the slides of a file are counted
 // as its ppt/slides/slideN.xml entries. A file that is not such a zip (an old binary .ppt, say)
 // cannot be read by the stand-in, and opening or inserting it throws.
-// Save() marks the presentation saved; it does not write the file, which stays as it was.
+// Save() writes the presentation's slides back to its file, as that many ppt/slides/slideN.xml entries
+// (what a slide holds is not kept; the file's other entries stay), and marks it saved.
 // A picture's native size is read with System.Drawing, at the picture's own resolution (72 points
 // an inch), as PowerPoint does when no size is given.
 // Opening a presentation with a window makes that window active and raises WindowActivate; each
@@ -112,6 +113,20 @@ namespace Microsoft.Office.Interop.PowerPoint
 
         public void Save()
         {
+            using (var zip = new ZipArchive(File.Open(FullName, FileMode.Open), ZipArchiveMode.Update))
+            {
+                foreach (var entry in zip.Entries.Where(e => Slides.SlideEntry.IsMatch(e.FullName)).ToList())
+                {
+                    entry.Delete();
+                }
+                for (var i = 1; i <= Slides.Count; i++)
+                {
+                    using (var writer = new StreamWriter(zip.CreateEntry($"ppt/slides/slide{i}.xml").Open()))
+                    {
+                        writer.Write("<?xml version=\"1.0\" encoding=\"UTF-8\" standalone=\"yes\"?>");
+                    }
+                }
+            }
             Saved = MsoTriState.msoTrue;
         }
     }
@@ -144,7 +159,7 @@ namespace Microsoft.Office.Interop.PowerPoint
 
     public class Slides
     {
-        private static readonly Regex SlideEntry = new Regex(@"^ppt/slides/slide\d+\.xml$", RegexOptions.IgnoreCase);
+        internal static readonly Regex SlideEntry = new Regex(@"^ppt/slides/slide\d+\.xml$", RegexOptions.IgnoreCase);
 
         private readonly Presentation _presentation;
         private readonly List<Slide> _slides = new List<Slide>();

@@ -6,7 +6,7 @@ namespace AlneTro.Tests
 {
     /// <summary>
     /// The one web API stand-in of the test run (JalleRenUrl.ApiUrl is read once per process); the program's
-    /// setting MIVEVO_API points at it.
+    /// settings MIVEVO_API and Lecture (the add-in's) point at it.
     /// </summary>
     public static class ApiFixture
     {
@@ -14,6 +14,7 @@ namespace AlneTro.Tests
         {
             var started = ApiServer.StartOnFreePort();
             JalleRenConfiguration.JalleRenServer.SetValue("MIVEVO_API", started.BaseUrl.TrimEnd('/'));
+            JalleRenConfiguration.AlneTro.SetValue("Lecture", started.BaseUrl.TrimEnd('/'));
             return started;
         });
 

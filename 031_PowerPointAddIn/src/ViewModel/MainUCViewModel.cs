@@ -15,7 +15,6 @@ using Microsoft.Win32;
 using JetBrains.Annotations;
 using PowerPointAddIn.Core;
 using PowerPointAddIn.Core.Helper;
-using PowerPointAddIn.Fake;
 using PowerPointAddIn.Model;
 using PowerPointAddIn.Model.Enum;
 using PowerPointAddIn.TaskPane;

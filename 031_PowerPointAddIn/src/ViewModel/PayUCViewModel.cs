@@ -90,11 +90,7 @@ namespace PowerPointAddIn.ViewModel
         /// </summary>
         public ResultWrapper<PaymentStatusResponseDto> GetPaymentStatus(string orderNo, bool isQuestion)
         {
-            return HttpClientHelper.Get<PaymentStatusResponseDto>("/ibook/bk/api/lecture-pay-client/ppt/payment-status", new
-            {
-                orderNo = orderNo,
-                isQuestion = isQuestion
-            });
+            return PayApiHelper.GetPaymentStatus(orderNo, isQuestion);
         }
 
         private static ImageSource CreateQrCode(string text)

@@ -35,7 +35,7 @@ namespace Stubs.WebApi
         }
 
         /// <summary>
-        /// grant_type password (username, password) or refresh_token (refresh_token, or refreshToken as the
+        /// grant_type password (username, password; or the add-in's SMS sign-in, see SmsUser) or refresh_token (refresh_token, or refreshToken as the
         /// add-in sends it). A refresh token is good once.
         /// </summary>
         private Reply Token(Call call)
@@ -44,7 +44,8 @@ namespace Stubs.WebApi
             switch (call.Param("grant_type"))
             {
                 case "password":
-                    user = Data.Users.FirstOrDefault(u => u.Username == call.Param("username") && u.Password == call.Param("password"));
+                    user = Data.Users.FirstOrDefault(u => u.Username == call.Param("username") && u.Password == call.Param("password"))
+                           ?? SmsUser(call.Param("username"), call.Param("password"));
                     if (user == null)
                     {
                         return OAuthError("invalid_grant", "Bad username or password");

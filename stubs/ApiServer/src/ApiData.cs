@@ -12,7 +12,7 @@ namespace Stubs.WebApi
     /// What the stand-in holds from its data file. Tests may change it before or between calls
     /// (lock ApiServer.Gate while the server runs).
     /// </summary>
-    public class ApiData
+    public partial class ApiData
     {
         public int TokenLifetimeSeconds { get; set; } = 7200;
         public ClientVersionInfo Version { get; set; }

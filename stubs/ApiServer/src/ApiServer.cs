@@ -39,6 +39,7 @@ namespace Stubs.WebApi
             MapClassroom();
             MapFiles();
             MapUpdate();
+            MapAddIn();
         }
 
         public string BaseUrl { get; }

@@ -39,7 +39,7 @@ namespace Stubs.WebApi
         /// </summary>
         private Reply UploadSign(Call call)
         {
-            var dir = $"{(call.Param("bucketType") ?? "CLASSROOM").ToLowerInvariant()}/{call.User.Id}/{Guid.NewGuid():N}";
+            var dir = $"{(call.Param("bucketType") ?? call.Param("host") ?? "CLASSROOM").ToLowerInvariant()}/{call.User.Id}/{Guid.NewGuid():N}";
             var expire = DateTime.UtcNow.AddHours(1);
             var policyJson = JsonConvert.SerializeObject(new
             {

@@ -25,10 +25,15 @@ namespace Stubs.WebApi
         /// </summary>
         private Reply LatestVersion(Call call)
         {
-            var version = JObject.FromObject(Data.Version, JsonSerializer.Create(JsonSettings));
-            if (Data.Version.Url != null)
+            return VersionReply(Data.Version);
+        }
+
+        private Reply VersionReply(ClientVersionInfo latest)
+        {
+            var version = JObject.FromObject(latest, JsonSerializer.Create(JsonSettings));
+            if (latest.Url != null)
             {
-                version["url"] = new Uri(new Uri(BaseUrl), Data.Version.Url).ToString();
+                version["url"] = new Uri(new Uri(BaseUrl), latest.Url).ToString();
             }
             return new Reply(200, version);
         }

@@ -167,7 +167,7 @@ namespace PowerPointAddIn.Core.Helper
             {
                 // A non-2xx status throws here and is caught below, so only a plain OK counts as
                 // success.
-                HttpWebResponse webResponse = (HttpWebResponse)httpWebRequest.GetResponse();
+                using (HttpWebResponse webResponse = (HttpWebResponse)httpWebRequest.GetResponse())
                 if (webResponse.StatusCode == HttpStatusCode.OK)
                 {
                     ThreadCache.LogInfo.Info("上传文件成功！");

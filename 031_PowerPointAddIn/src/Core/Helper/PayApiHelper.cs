@@ -21,6 +21,20 @@ namespace PowerPointAddIn.Core.Helper
         }
 
         /// <summary>
+        /// 查询订单的支付状态
+        /// </summary>
+        /// <param name="orderNo">订单号</param>
+        /// <param name="isQuestion">是否试题订单</param>
+        public static ResultWrapper<PaymentStatusResponseDto> GetPaymentStatus(string orderNo, bool isQuestion)
+        {
+            return HttpClientHelper.Get<PaymentStatusResponseDto>("/ibook/bk/api/lecture-pay-client/ppt/payment-status", new
+            {
+                orderNo = orderNo,
+                isQuestion = isQuestion
+            });
+        }
+
+        /// <summary>
         /// 获取下载信息
         /// </summary>
         /// <param name="preview">资源预览对象</param>

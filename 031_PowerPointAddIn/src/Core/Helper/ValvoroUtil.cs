@@ -2,7 +2,6 @@ using JalleRen.Core.Configuration;
 using JalleRen.Core.Extensions;
 using log4net;
 using Microsoft.Win32;
-using PowerPointAddIn.Proxy;
 using System;
 using System.Collections.Generic;
 using System.IO;

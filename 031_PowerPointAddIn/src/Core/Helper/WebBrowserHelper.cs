@@ -5,7 +5,6 @@ using System.Security.Permissions;
 using System.Threading;
 using System.Windows.Controls;
 using PowerPointAddIn.Model;
-using PowerPointAddIn.Enum;
 using System.Drawing;
 using RestSharp;
 

@@ -1,7 +1,6 @@
 using log4net;
 using JalleRen.Core.Configuration;
 using PowerPointAddIn.Core.Helper;
-using PowerPointAddIn.Core.Thread;
 using PowerPointAddIn.Model;
 using PowerPointAddIn.Model.Enum;
 using PowerPointAddIn.Model.Result;

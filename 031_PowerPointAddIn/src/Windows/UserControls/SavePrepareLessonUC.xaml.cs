@@ -9,7 +9,6 @@ using Newtonsoft.Json;
 using PowerPointAddIn.Core.Helper;
 using PowerPointAddIn.Model;
 using PowerPointAddIn.Model.Enum;
-using PowerPointAddIn.Model.Office.Outline;
 using PowerPointAddIn.ViewModel;
 
 namespace PowerPointAddIn.Windows.UserControls
