@@ -17,7 +17,7 @@ using Xunit;
 namespace AlneTro.Tests
 {
     /// <summary>
-    /// A loopback web API set up by the tests; the program's setting MIVEVO_API points at it.
+    /// A loopback web API set up by the tests, answering every path with one result.
     /// </summary>
     public class LoopbackApi : IDisposable
     {
@@ -36,7 +36,6 @@ namespace AlneTro.Tests
             Listener.Prefixes.Add(Url + "/");
             Listener.Start();
             Task.Run(Serve);
-            JalleRenConfiguration.JalleRenServer.SetValue("MIVEVO_API", Url);
         }
 
         private async Task Serve()
@@ -58,6 +57,7 @@ namespace AlneTro.Tests
         public void Dispose() => Listener.Close();
     }
 
+    [Collection(ApiFixture.Name)]
     public class CoreTests : IClassFixture<LoopbackApi>
     {
         public class Item
@@ -76,8 +76,7 @@ namespace AlneTro.Tests
         [Fact]
         public void ApiUrlComesFromTheRegistrySetting()
         {
-            Assert.Equal(api.Url, JalleRenConfiguration.JalleRenServer.GetStringValue("MIVEVO_API"));
-            Assert.Equal(api.Url, JalleRenUrl.ApiUrl);
+            Assert.Equal(ApiFixture.Url, JalleRenUrl.ApiUrl);
         }
 
         [Fact]
@@ -87,7 +86,7 @@ namespace AlneTro.Tests
             var rows = new List<List<string>>();
             var logged = new ManualResetEventSlim();
             ApiStatisticsHelper.Inst.InvokeAction = row => { lock (rows) rows.Add(row); logged.Set(); };
-            var util = new RestSharpUtil(JalleRenUrl.ApiUrl);
+            var util = new RestSharpUtil(api.Url);
             util.AddHeader(ClientType.Jalleren);
 
             var result = await util.GetAsync<ResponseResult<Item>>("/ibook/api/grade", new { id = 7 });

@@ -59,6 +59,8 @@ namespace Stubs.WebApi
         public List<Feedback> Feedbacks { get; } = new List<Feedback>();
         /// <summary>object key → bytes of each file uploaded to the OSS host</summary>
         public Dictionary<string, byte[]> Uploads { get; } = new Dictionary<string, byte[]>();
+        /// <summary>keys of uploaded files whose visibility was opened</summary>
+        public HashSet<string> VisibleUploads { get; } = new HashSet<string>();
 
         /// <summary>
         /// Starts a server on a free loopback port; BaseUrl tells where.

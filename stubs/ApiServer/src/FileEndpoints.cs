@@ -20,6 +20,7 @@ namespace Stubs.WebApi
         {
             Map("GET", "ibook/api/alicallback/get", UploadSign);
             Map("POST", "oss", Upload, anonymous: true);
+            Map("POST", "ibook/api/classroom/behavior/url/visibility/open", OpenVisibility);
             Map("POST", "ibook/api/feedback", PostFeedback);
             Map("GET", "ibook/resource/local-archive/{materialId}", GetArchive);
             Map("POST", "ibook/resource/local-archive/update-hash/{id}", UpdateArchiveHash);
@@ -133,6 +134,20 @@ namespace Stubs.WebApi
                 }
             }
             return -1;
+        }
+
+        /// <summary>
+        /// Query: url, the key of an uploaded file, which is opened (kept in VisibleUploads).
+        /// </summary>
+        private Reply OpenVisibility(Call call)
+        {
+            var key = call.Param("url");
+            if (key == null || !Uploads.ContainsKey(key))
+            {
+                return Fail(404, $"No such file: {key}");
+            }
+            VisibleUploads.Add(key);
+            return Ok();
         }
 
         /// <summary>
