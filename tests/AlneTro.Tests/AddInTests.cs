@@ -28,7 +28,7 @@ namespace AlneTro.Tests
     /// (TypeLoadException); each job is followed through the layer under them, called as they call it: HttpClientHelper,
     /// PayApiHelper, OssHelper, ThreadCache and UpdateViewModel.
     /// </summary>
-    [Collection("ApiServer")]
+    [Collection(ApiFixture.Name)]
     public class AddInTests
     {
         private const string Teacher = "teacher";

@@ -40,7 +40,7 @@ namespace AlneTro.Tests
         }
     }
 
-    [Collection("ApiServer")]
+    [Collection(ApiFixture.Name)]
     public class UpdaterTests : IDisposable
     {
         private readonly ApiServer server = ApiFixture.Server;
