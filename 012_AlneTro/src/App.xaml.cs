@@ -2,6 +2,7 @@ namespace AlneTro;
 
 using CefSharp;
 using CefSharp.Wpf;
+using JalleRen.Check;
 using JalleRen.Controls.Resources;
 using JalleRen.Core.Managers;
 using JalleRen.Repository.SQLite;
@@ -68,6 +69,8 @@ public partial class App : Application, IDisposable
         if (isExist)
         {
             base.OnStartup(e);
+            // 环境自检，结果写入日志
+            CheckerFactory.CreateAlneTroChecker().CheckAsync();
             Task.Run(() =>
             {
                 new PrepareChannel().Create();
@@ -296,6 +299,8 @@ public partial class App : Application, IDisposable
         // 停止备课Nginx
         if (!isEmptyProgress)
             NginxService.Stop();
+        if (!isEmptyProgress)
+            Dispose();
         ShutdownRepairTool();
         base.OnExit(e);
         Log.Info("===================Launcher Quit Now========================");

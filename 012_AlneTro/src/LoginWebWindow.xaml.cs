@@ -4,6 +4,7 @@ using JalleRen.Controls.MessageTips;
 using JalleRen.Core;
 using JalleRen.Core.Model.Account;
 using AlneTro.Core;
+using AlneTro.View;
 
 namespace AlneTro
 {
@@ -21,7 +22,7 @@ namespace AlneTro
         }
 
         /// <summary>
-        /// 登录控件拿到token：初始化账户，标记已登录，打开主窗口（-lecture 时为 MainWindow，否则为 NewMainWindow）并关闭登录窗口
+        /// 登录控件拿到token：初始化账户，标记已登录，检查新版本，打开主窗口（-lecture 时为 MainWindow，否则为 NewMainWindow）并关闭登录窗口
         /// </summary>
         private void LoginControl_AccessTokenHandle(Token token)
         {
@@ -38,6 +39,9 @@ namespace AlneTro
                     return;
                 }
                 App.GetCurrentApp().Login();
+                // 登录后检查新版本，有新版本时先提示更新
+                AppVersion.GetNewVersionAsync().ConfigureAwait(false).GetAwaiter().GetResult();
+                if (AppVersion.LatestClientVersion != null) new UpdateWindow { Owner = this }.ShowDialog();
 
                 Window mainWindow = App.IsLecture ? new MainWindow() : new NewMainWindow();
                 Application.Current.MainWindow = mainWindow;

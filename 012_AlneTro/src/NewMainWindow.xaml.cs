@@ -1212,7 +1212,7 @@ namespace AlneTro
             }
             // Whether to show the dialog is decided by the guide service, keyed by the reminder id
             // and the service end date.
-            var apiResp = await AlneTro.Core.Helpers.ApiClientHelper.Default.GuideApi.QueryUserGuideAsync(Properties.Settings.Default.EktServiceExpirationReminderId, false, ektService.EndDate).ConfigureAwait(false);
+            var apiResp = await AlneTro.Core.Helpers.ApiClientHelper.Default.GuideApi.QueryUserGuideAsync(Properties.Settings.Default.EktServiceExpirationReminderId, false, ektService.EndDate);
             if (apiResp.BizSuccess && apiResp.Body != null && apiResp.Body.Display)
             {
                 ViewModel.ViewModelLocator.ServiceRenewalViewModel.SetData(AlneTro.Core.Account.Inst.TeacherName, ektService);
@@ -1231,7 +1231,7 @@ namespace AlneTro
                 // CXB uses its own guide id, and every other parsed type uses the HDB guide id. A
                 // value that does not parse shows nothing.
                 var guideId = ektServiceType == JalleRen.Core.Model.UserService.EKTServiceType.EKT_CXB ? Properties.Settings.Default.EktCxbServiceIntroduceGuidId : Properties.Settings.Default.EktHdbServiceIntroduceGuidId;
-                var apiResp = await AlneTro.Core.Helpers.ApiClientHelper.Default.GuideApi.QueryUserGuideAsync(guideId, false, null).ConfigureAwait(false);
+                var apiResp = await AlneTro.Core.Helpers.ApiClientHelper.Default.GuideApi.QueryUserGuideAsync(guideId, false, null);
                 if (apiResp.BizSuccess && apiResp.Body != null && apiResp.Body.Display)
                 {
                     var win = new View.ServiceIntroduceWindow(ektServiceType.Value)

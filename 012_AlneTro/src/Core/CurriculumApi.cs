@@ -72,9 +72,9 @@ namespace AlneTro.Core
         public async Task EndCurriculumAsync()
         {
             // Throws if no curriculum is current, so callers must check IsExistTeachingCourse
-            // first.
+            // first. The ended curriculum is dropped from memory.
             var id = CurriculumService.Inst.CurrentCurriculum.Id;
-            await CurriculumService.Inst.EndCurriculumAsync(id).ConfigureAwait(false);
+            await CurriculumService.Inst.EndCurriculumAsync(id, CurriculumService.Inst.RemoveCurrentCurriculum).ConfigureAwait(false);
         }
 
         /// <summary>
