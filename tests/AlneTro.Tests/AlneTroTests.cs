@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
+using System.Threading.Tasks;
 using AlneTro.Core;
 using AlneTro.Core.Helpers;
 using JalleRen.Check;
@@ -229,7 +230,7 @@ namespace AlneTro.Tests
         }
 
         [Fact]
-        public void SelfCheckRunsTheProgramsCheckItems()
+        public async Task SelfCheckRunsTheProgramsCheckItems()
         {
             // CreateAlneTroChecker scans AlneTro with GetTypes; under Mono that throws for the WPF windows, so the
             // check items are taken, as the factory takes them, from the types that load.
@@ -246,7 +247,7 @@ namespace AlneTro.Tests
                 .Select(t => (ICheckable)t.Assembly.CreateInstance(t.FullName)).ToList();
             var testFolder = AppParameters.GetDocDirectory() + "\\Test";
 
-            var result = new Checker(items).CheckAsync().GetAwaiter().GetResult().Single();
+            var result = (await new Checker(items).CheckAsync()).Single();
             Assert.Equal("文件目录", result.CheckItem.Name);
             Assert.True(result.IsSuccess, result.CheckItem.Message);
             Assert.True(File.Exists(testFolder + "\\Test.txt"));
@@ -256,7 +257,7 @@ namespace AlneTro.Tests
             File.WriteAllText(testFolder, "");
             try
             {
-                result = new Checker(items).CheckAsync().GetAwaiter().GetResult().Single();
+                result = (await new Checker(items).CheckAsync()).Single();
                 Assert.False(result.IsSuccess);
                 Assert.Equal(Level.Error, result.CheckItem.Level);
                 Assert.Equal("文件目录不可用，请在设置中更改", result.CheckItem.Message);
