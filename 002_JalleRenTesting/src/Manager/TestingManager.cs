@@ -14,7 +14,7 @@ namespace JalleRen.Testing.Manager
         /// <summary>
         /// 应用的测试场景类型：默认为课堂提问
         /// </summary>
-        private static TestingSource testingSource = TestingSource.CLASS_QUESTION;
+        private static TestingSource testingSource = TestingSource.ClassQuestion;
 
         /// <summary>
         /// 用于变更答题考试类型 - 不要与提问做合并 - 不同事情
@@ -26,7 +26,7 @@ namespace JalleRen.Testing.Manager
 
         public static void ResetTestingCategory()
         {
-            testingSource = TestingSource.CLASS_QUESTION;
+            testingSource = TestingSource.ClassQuestion;
         }
 
         /// <summary>
@@ -37,11 +37,11 @@ namespace JalleRen.Testing.Manager
             // Any source not listed falls back to the classroom factory.
             switch (testingSource)
             {
-                case TestingSource.LATEST_PAPER:
+                case TestingSource.LatestReport:
                     return new LatestTestingFactory();
-                case TestingSource.CLASS_QUESTION:
+                case TestingSource.ClassQuestion:
                     return new ClassQuestionFactory();
-                case TestingSource.CLASS_ROOM:
+                case TestingSource.Classroom:
                 default:
                     return new ClassroomTestingFactory();
             }

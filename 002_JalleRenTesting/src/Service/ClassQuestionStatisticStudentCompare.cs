@@ -8,7 +8,7 @@ namespace JalleRen.Testing.Service
     {
         /// <summary>
         /// Ordering: students with more perfect plus partial answers come first. On a tie, a
-        /// student who is not Commended comes before a Commended one. After that, students are
+        /// student who is not OFFLINE comes before an OFFLINE one. After that, students are
         /// ordered by the capitalized initial of the cached student.
         /// </summary>
         public class ClassQuestionStatisticStudentCompare : IComparer<ClassQuestionStatisticStudent>
@@ -23,11 +23,11 @@ namespace JalleRen.Testing.Service
                 {
                     return 1;
                 }
-                if (x.AnswerState != ClassQuestionAnswerStatus.Commended && y.AnswerState == ClassQuestionAnswerStatus.Commended)
+                if (x.AnswerState != ClassQuestionAnswerStatus.OFFLINE && y.AnswerState == ClassQuestionAnswerStatus.OFFLINE)
                 {
                     return -1;
                 }
-                if (x.AnswerState == ClassQuestionAnswerStatus.Commended && y.AnswerState != ClassQuestionAnswerStatus.Commended)
+                if (x.AnswerState == ClassQuestionAnswerStatus.OFFLINE && y.AnswerState != ClassQuestionAnswerStatus.OFFLINE)
                 {
                     return 1;
                 }

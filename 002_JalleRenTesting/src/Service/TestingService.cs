@@ -22,12 +22,12 @@ namespace JalleRen.Testing.Service
     public partial class TestingService
     {
         /// <summary>
-        /// Publishes through a client built for the Person client type; the result is passed back
+        /// Publishes through a client built for the Jalleren client type; the result is passed back
         /// unchanged, so an API failure reaches the caller in the returned ResponseResult.
         /// </summary>
         public static async Task<ResponseResult<JObject>> PublishTestingAsync(PublishTestingDto dto)
         {
-            var client = ApiClientFactory.BuildApiClient(ClientType.Person);
+            var client = ApiClientFactory.BuildApiClient(ClientType.Jalleren);
             return await client.Default.TestingApi.PublishTestingAsync(dto.PaperId, dto.TestingMode).ConfigureAwait(false);
         }
 
@@ -68,13 +68,13 @@ namespace JalleRen.Testing.Service
         }
 
         /// <summary>
-        /// A missing or blank "questionTag" counts as NULL and is not objective. A tag text that is
+        /// A missing or blank "questionTag" counts as UNDEFINE and is not objective. A tag text that is
         /// not a QuestionTag name makes Enum.Parse throw.
         /// </summary>
         public static bool IsObjective(JObject question)
         {
-            QuestionTag questionTag = !string.IsNullOrWhiteSpace(question["questionTag"]?.ToString()) ? (QuestionTag)Enum.Parse(typeof(QuestionTag), question["questionTag"].ToString()) : QuestionTag.NULL;
-            return questionTag == QuestionTag.JUDGE || questionTag == QuestionTag.MULTI_CHOICE || questionTag == QuestionTag.CHOICE || questionTag == QuestionTag.FILL_BLANK || questionTag == QuestionTag.SELF_VOTES;
+            QuestionTag questionTag = !string.IsNullOrWhiteSpace(question["questionTag"]?.ToString()) ? (QuestionTag)Enum.Parse(typeof(QuestionTag), question["questionTag"].ToString()) : QuestionTag.UNDEFINE;
+            return questionTag == QuestionTag.JUDGE || questionTag == QuestionTag.MULTI_CHOICE || questionTag == QuestionTag.CHOICE || questionTag == QuestionTag.BLANK_FILL || questionTag == QuestionTag.SELF_VOTES;
         }
 
         /// <summary>
@@ -194,23 +194,23 @@ namespace JalleRen.Testing.Service
         }
 
         /// <summary>
-        /// Any tag without its own case, including JUDGE and SELF_VOTES, is treated as single
-        /// select.
+        /// Any tag without its own case, including SELF_VOTES, is treated as single select; a
+        /// missing tag (UNDEFINE) is subjective.
         /// </summary>
         public static QuestionSmallType ConvertToQuestionType(QuestionTag questionTag)
         {
             switch (questionTag)
             {
-                case QuestionTag.NULL:
-                    return QuestionSmallType.Other;
+                case QuestionTag.UNDEFINE:
+                    return QuestionSmallType.SUBJECTIVE;
                 case QuestionTag.CHOICE:
-                    return QuestionSmallType.Single_Select;
+                    return QuestionSmallType.SINGLE;
                 case QuestionTag.MULTI_CHOICE:
-                    return QuestionSmallType.Multi_Select;
-                case QuestionTag.FILL_BLANK:
-                    return QuestionSmallType.Filling;
+                    return QuestionSmallType.MULTIPLE;
+                case QuestionTag.JUDGE:
+                    return QuestionSmallType.JUDGEMENT;
                 default:
-                    return QuestionSmallType.Single_Select;
+                    return QuestionSmallType.SINGLE;
             }
         }
     }

@@ -1,5 +1,4 @@
 using JalleRen.Testing.Manager.Factory;
-using JalleRen.Testing.Report.ClassQuestion;
 
 namespace JalleRen.Testing.Manager.ClassQuestion
 {

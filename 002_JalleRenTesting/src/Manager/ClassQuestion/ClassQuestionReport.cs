@@ -36,7 +36,7 @@ namespace JalleRen.Testing.Manager.ClassQuestion
         {
             // Question reports come from the invigilation-source report service, the same source
             // used when submitting and ending.
-            return QuestionReportServiceFactory.BuildQuestionReportService(TestingSource.Invigilation).GetQuestionReport(questionId, questionNo);
+            return QuestionReportServiceFactory.BuildQuestionReportService(TestingSource.ClassQuestion).GetQuestionReport(questionId, questionNo);
         }
 
         public static double GetAvgCorrectRate(string questionId, string standardAnswer)
@@ -105,10 +105,10 @@ namespace JalleRen.Testing.Manager.ClassQuestion
                var result = GetQuestionStatistic(classQuestion, q, useOldVersion);
                 uploadQuestionData.StatisticData = new QuestionStatistic(result);
 
-                // Uncommitted answers are left out of the uploaded list, though they still count
+                // NOTSUBMITED answers are left out of the uploaded list, though they still count
                 // in the statistic.
                 uploadQuestionData.StudentAnswers = result.StudentAnswers
-                    .Where(s => s.AnswerState != ClassQuestionAnswerStatus.Uncommitted)
+                    .Where(s => s.AnswerState != ClassQuestionAnswerStatus.NOTSUBMITED)
                     .Select(s => new StudentAnswerStatus(s)).ToList();
                 // The screen type is derived from the question tag, not from the class question's
                 // answer method.
@@ -137,7 +137,7 @@ namespace JalleRen.Testing.Manager.ClassQuestion
                ScreenQuestionUrl = questionUrl,
                Students = GetReport(classQuestion),
                ClassroomQuestions = classroomQuestions,
-               IsGroup = classQuestion.AnswerMethod == AnswerType.FreeGroup,
+               IsGroup = classQuestion.AnswerMethod == AnswerType.Group,
                ClassId = classQuestion.ClassId
            };
 
@@ -157,11 +157,11 @@ namespace JalleRen.Testing.Manager.ClassQuestion
            var questionAnswers = GetStudentAnswers(classQuestion.Id, question.Id);
             // Any answer method other than individual or free group leaves the list empty, which
             // yields no statistic data.
-            if (classQuestion.AnswerMethod == AnswerType.IndividualResponse)
+            if (classQuestion.AnswerMethod == AnswerType.Class)
             {
                 studentAnswers = questionAnswers;
             }
-            else if (classQuestion.AnswerMethod == AnswerType.FreeGroup)
+            else if (classQuestion.AnswerMethod == AnswerType.Group)
             {
                 // In group mode each group is represented by one member's answer, relabelled with
                 // the group id and name.
@@ -217,9 +217,9 @@ namespace JalleRen.Testing.Manager.ClassQuestion
            // FirstOrDefault gives null and the next assignment throws.
            var statisticData = studentAnswers.GroupBy(s => s.QuestionId).Select(g => new ClassQuestionBehaviorStatisticData
             {
-                PerfectStudentCount = g.Count(s => s.AnswerStatus == AnswerStatus.Perfect),
-                PartialStudentCount = g.Count(s => s.AnswerStatus == AnswerStatus.Partial),
-                FaultStudentCount = g.Count(s => s.AnswerStatus == AnswerStatus.Fault),
+                PerfectStudentCount = g.Count(s => s.AnswerStatus == AnswerStatus.PERFECT),
+                PartialStudentCount = g.Count(s => s.AnswerStatus == AnswerStatus.PARTIAL),
+                FaultStudentCount = g.Count(s => s.AnswerStatus == AnswerStatus.FAULT),
                 SubmittedCount = g.Count(s => s.IsSubmitted),
                 NotSubmittedCount = g.Count(s => !s.IsSubmitted),
 
@@ -250,9 +250,9 @@ namespace JalleRen.Testing.Manager.ClassQuestion
             // The option names depend on the tag and choice count; "离线" (offline) is always
             // appended last, so every question gets an offline bucket.
             var options = TestingService.GetOptionNames(false, question.QuestionTag.ToString(), null, question.ChoiceCount);
-            // In the old version, judge questions use correct, partially correct, wrong and
-            // unanswered buckets instead of the true and false choices.
-            if (useOldVersion && question.QuestionTag == QuestionTag.JudgeQuestion)
+            // In the old version, multi-choice questions use correct, partially correct, wrong and
+            // unanswered buckets instead of the option letters.
+            if (useOldVersion && question.QuestionTag == QuestionTag.MULTI_CHOICE)
             {
                 options = new List<string>() { "正确", "部分正确", "错误", "未作答" };
             }
@@ -271,15 +271,15 @@ namespace JalleRen.Testing.Manager.ClassQuestion
                 {
                     if (o == "正确")
                     {
-                        whereExpress = s => s.AnswerStatus == AnswerStatus.Perfect;
+                        whereExpress = s => s.AnswerStatus == AnswerStatus.PERFECT;
                     }
                     else if (o == "部分正确")
                     {
-                        whereExpress = s => s.AnswerStatus == AnswerStatus.Partial;
+                        whereExpress = s => s.AnswerStatus == AnswerStatus.PARTIAL;
                     }
                     else if (o == "错误")
                     {
-                        whereExpress = s => s.AnswerStatus == AnswerStatus.Fault;
+                        whereExpress = s => s.AnswerStatus == AnswerStatus.FAULT;
                     }
                 }
                 else if (o == "未作答")
@@ -339,11 +339,11 @@ namespace JalleRen.Testing.Manager.ClassQuestion
             // The sort happens before group selection, so the individual list keeps this order and
             // the group candidates are taken from it.
             students.Sort(new TestingService.ClassQuestionStatisticStudentCompare());
-            if (classQuestion.AnswerMethod == AnswerType.IndividualResponse)
+            if (classQuestion.AnswerMethod == AnswerType.Class)
             {
                 list = students;
             }
-            else if (classQuestion.AnswerMethod == AnswerType.FreeGroup)
+            else if (classQuestion.AnswerMethod == AnswerType.Group)
             {
                 var cacheGroups = CacheService.GetCacheGroups();
                 foreach (var item in cacheGroups)

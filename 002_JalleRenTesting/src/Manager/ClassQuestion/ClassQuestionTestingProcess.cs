@@ -47,12 +47,12 @@ namespace JalleRen.Testing.Manager.ClassQuestion
 
         public override void StudentSubmitTesting(string testingId, string studentId)
         {
-            TestingService.StudentSubmitTesting(testingId, studentId, TestingSource.Invigilation);
+            TestingService.StudentSubmitTesting(testingId, studentId, TestingSource.ClassQuestion);
         }
 
         public override void EndTesting(string testingId)
         {
-            TestingService.EndTesting(testingId, TestingSource.Invigilation);
+            TestingService.EndTesting(testingId, TestingSource.ClassQuestion);
         }
     }
 }

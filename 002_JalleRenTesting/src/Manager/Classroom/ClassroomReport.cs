@@ -34,7 +34,7 @@ namespace JalleRen.Testing.Manager.Classroom
 
         public QuestionVo GetQuestionReport(String questionId, int questionNo = 0)
         {
-            return QuestionReportServiceFactory.BuildQuestionReportService(TestingSource.RALLALIO).GetQuestionReport(questionId, questionNo);
+            return QuestionReportServiceFactory.BuildQuestionReportService(TestingSource.Classroom).GetQuestionReport(questionId, questionNo);
         }
 
         /// <summary>
@@ -54,9 +54,9 @@ namespace JalleRen.Testing.Manager.Classroom
         {
             SimpleTesting testing = CacheService.GetCacheTesting();
             var scoreDistribute = new List<ScoreDistribute>();
-            // Only FULL_AI_USER and the speaking modes get a score distribution. Other modes
+            // Only AI and the speaking modes get a score distribution. Other modes
             // serialize an empty list, never null.
-            if (testing.Model == TestingMode.FULL_AI_USER)
+            if (testing.Model == TestingMode.AI)
             {
                 scoreDistribute = StudentAnswerRepository.GetClassAIScoreDistribution(testingId);
             }
@@ -76,11 +76,11 @@ namespace JalleRen.Testing.Manager.Classroom
 
         private static bool IsSpeakingTesting(TestingMode mode)
         {
-            return mode == TestingMode.RECITE_WORD
-                || mode == TestingMode.ENGLISH_WORD
-                || mode == TestingMode.RAPID_READING
-                || mode == TestingMode.ARTICLE_RECITATION
-                || mode == TestingMode.AI_SPOKEN;
+            return mode == TestingMode.FOLLOW
+                || mode == TestingMode.WORD
+                || mode == TestingMode.CLASS_DIALOG
+                || mode == TestingMode.CLASS_PASSAGES
+                || mode == TestingMode.DIALOG;
         }
 
         private static List<NameAndValue<String>> GetClassAvgDimension(string testingId, int questionTotal)
@@ -115,9 +115,9 @@ namespace JalleRen.Testing.Manager.Classroom
 
             latestTestingReport.TestingReport = ComplexReportService.GetComplexReport(testingId);
 
-            // AI_SPOKEN reports use the paper report. Every other mode lists each cached
+            // DIALOG reports use the paper report. Every other mode lists each cached
             // question's report instead.
-            if (testing.Model == TestingMode.AI_SPOKEN)
+            if (testing.Model == TestingMode.DIALOG)
             {
                 var paperReport = PaperReportService.GetPaperReport(testingId);
                 latestTestingReport.PaperReport = paperReport;
@@ -135,7 +135,7 @@ namespace JalleRen.Testing.Manager.Classroom
             var questionReports = new List<QuestionVo>();
             CacheService.GetCacheQuestions().ForEach(q =>
             {
-                QuestionVo question = QuestionReportServiceFactory.BuildQuestionReportService(TestingSource.RALLALIO).GetQuestionReport(q.questionId, q.questionNo);
+                QuestionVo question = QuestionReportServiceFactory.BuildQuestionReportService(TestingSource.Classroom).GetQuestionReport(q.questionId, q.questionNo);
                 questionReports.Add(question);
             });
 
@@ -167,12 +167,12 @@ namespace JalleRen.Testing.Manager.Classroom
             // FirstOrDefault gives null when no questions are cached, and question.options would
             // then throw. A vote test is read as a single choice question.
             var question = CacheService.GetCacheQuestions().FirstOrDefault();
-            QuestionFactory.BuildQuestion(QuestionTag.CHOICE, false, ReviewType.RALLALIO)
+            QuestionFactory.BuildQuestion(QuestionTag.CHOICE, false, ReviewType.QUESTION_REVIEW)
                 .GetOptionNames(question.options).ForEach(o =>
                {
                    var optionReport = new OptionReport();
                    optionReport.optionName = o;
-                   var optionStudents = QuestionFactory.BuildQuestion(QuestionTag.CHOICE, false, ReviewType.RALLALIO).GetOptionStudents(studentAnswers, o);
+                   var optionStudents = QuestionFactory.BuildQuestion(QuestionTag.CHOICE, false, ReviewType.QUESTION_REVIEW).GetOptionStudents(studentAnswers, o);
                    optionReport.studentCount = optionStudents.Count;
                    // This is integer arithmetic, so the percentage is floored before rounding.
                    // Example: 1 vote out of 3 gives 100 / 3 = 33, not 33.3. The rate's denominator
@@ -198,9 +198,9 @@ namespace JalleRen.Testing.Manager.Classroom
         {
             var studentResult = new StudentReport4Mobile(testingId);
             var testing = CacheService.GetCacheTesting();
-            // Only NORMAL mode gets the per-question answer report. Every other mode is treated as
+            // Only DEFAULT mode gets the per-question answer report. Every other mode is treated as
             // speaking and gets scores, spend time and dimension evaluations.
-            if (testing.Model == TestingMode.NORMAL)
+            if (testing.Model == TestingMode.DEFAULT)
             {
                 return GetDefaultReport(testingId, studentId, studentResult);
 
@@ -263,9 +263,9 @@ namespace JalleRen.Testing.Manager.Classroom
             bool online = false;
             long start = 0L;
             long end = 0L;
-            // The full score is looked up once per test, and only in FULL_AI_USER mode. Every
+            // The full score is looked up once per test, and only in AI mode. Every
             // other mode reports 0.
-            int fullScore = simpleTesting.Model == TestingMode.FULL_AI_USER ? StudentAnswerRepository.GetAIQuestionFullScore(testingId) : 0;
+            int fullScore = simpleTesting.Model == TestingMode.AI ? StudentAnswerRepository.GetAIQuestionFullScore(testingId) : 0;
             StudentAnswerRepository.GetStudentAnswersByStuId(testingId, studentId).ForEach(sa =>
             {
                 online = sa.Online;
@@ -284,7 +284,7 @@ namespace JalleRen.Testing.Manager.Classroom
                 // The dimensions are looked up by a generated student-answer id, so it must match
                 // the id used when the statistics were stored.
                 answer.evaluations = GetEvaluations(studentAnswerId, simpleTesting.Model);
-                if (simpleTesting.Model == TestingMode.FULL_AI_USER)
+                if (simpleTesting.Model == TestingMode.AI)
                 {
                     answer.evaluations.Add(new NameAndValue<string>("wordNum", sa.WordNum.ToString()));
                 }
@@ -311,7 +311,7 @@ namespace JalleRen.Testing.Manager.Classroom
         static List<StandardAnswer> GetStudentAnswersText(string standardAnswer, string studentAnswer)
         {
             // A non-blank student answer is returned as stored. Otherwise the standard answer's
-            // slots are reused with blank values marked NO_ANSWER, so the client still sees one
+            // slots are reused with blank values marked UNANSWER, so the client still sees one
             // entry per blank. With no usable standard answer, a single slot named "1" is
             // returned.
             if (!String.IsNullOrWhiteSpace(studentAnswer))
@@ -321,19 +321,19 @@ namespace JalleRen.Testing.Manager.Classroom
 
             if (String.IsNullOrWhiteSpace(standardAnswer))
             {
-                return new List<StandardAnswer> { new StandardAnswer { name = "1", value = "", status = AnswerStatus.NO_ANSWER } };
+                return new List<StandardAnswer> { new StandardAnswer { name = "1", value = "", status = AnswerStatus.UNANSWER } };
             }
 
             List<StandardAnswer> standardAnswerText = JsonConvert.DeserializeObject<List<StandardAnswer>>(standardAnswer);
             if (standardAnswerText == null || standardAnswerText.Count == 0)
             {
-                return new List<StandardAnswer> { new StandardAnswer { name = "1", value = "", status = AnswerStatus.NO_ANSWER } };
+                return new List<StandardAnswer> { new StandardAnswer { name = "1", value = "", status = AnswerStatus.UNANSWER } };
             }
 
             standardAnswerText.ForEach(s =>
             {
                 s.value = "";
-                s.status = AnswerStatus.NO_ANSWER;
+                s.status = AnswerStatus.UNANSWER;
             });
 
             return standardAnswerText;
@@ -355,11 +355,11 @@ namespace JalleRen.Testing.Manager.Classroom
         static List<NameAndValue<string>> GetEmptyEvaluations(TestingMode testingMode)
         {
             var list = new List<NameAndValue<string>>();
-            if (testingMode == TestingMode.RECITE_WORD || testingMode == TestingMode.ENGLISH_WORD
-                || testingMode == TestingMode.ARTICLE_RECITATION || testingMode == TestingMode.RAPID_READING)
+            if (testingMode == TestingMode.FOLLOW || testingMode == TestingMode.WORD
+                || testingMode == TestingMode.CLASS_PASSAGES || testingMode == TestingMode.CLASS_DIALOG)
             {
                 // Enum values 10 to 13 of TestingDimensionType are the zero-filled dimensions for
-                // the reading and recitation modes, and 20 to 23 are those for FULL_AI_USER.
+                // the reading and recitation modes, and 20 to 23 are those for AI.
                 // Enum.GetName returns null for a missing value, and ToLower would then throw.
                 for (int i = 10; i < 14; i++)
                 {
@@ -370,7 +370,7 @@ namespace JalleRen.Testing.Manager.Classroom
                 return list;
             }
 
-            if (testingMode == TestingMode.FULL_AI_USER)
+            if (testingMode == TestingMode.AI)
             {
                 for (int i = 20; i < 24; i++)
                 {
@@ -381,7 +381,7 @@ namespace JalleRen.Testing.Manager.Classroom
                 return list;
             }
 
-            // Any other mode, AI_SPOKEN included, gets an empty evaluation list.
+            // Any other mode, DIALOG included, gets an empty evaluation list.
             return list;
         }
 

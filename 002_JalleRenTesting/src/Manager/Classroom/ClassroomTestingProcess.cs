@@ -8,7 +8,6 @@ using JalleRen.Core.Util;
 using JalleRen.Model;
 using JalleRen.Model.Testing;
 using JalleRen.Model.Testing.Enum;
-using JalleRen.Model.Testing.Request;
 using JalleRen.Testing.Manager.Factory;
 using JalleRen.Testing.Service;
 using JalleRen.Testing.Service.Classroom;
@@ -54,17 +53,17 @@ namespace JalleRen.Testing.Manager.Classroom
         }
 
         /// <summary>
-        /// Only SpeakingWord and AnswerSheet papers are changed; every other type passes through
+        /// Only SPEAKING_WORD and ANSWER_SHEET papers are changed; every other type passes through
         /// untouched.
         /// </summary>
         private static void ReviseTestingData(PaperType paperType, JObject obj)
         {
-            if (paperType == PaperType.SpeakingWord)
+            if (paperType == PaperType.SPEAKING_WORD)
             {
                 ReviseSpeakingWordData(obj);
             }
 
-            if (paperType == PaperType.AnswerSheet)
+            if (paperType == PaperType.ANSWER_SHEET)
             {
                 // The paper is converted and then assigned back, so the preview fields land on the
                 // response body itself.
@@ -95,7 +94,7 @@ namespace JalleRen.Testing.Manager.Classroom
                     var resourceId = resources[0]["resourceId"]?.ToString();
 
 
-                    var client = ApiHub.ApiClientFactory.BuildApiClient(ClientType.Student).Default;
+                    var client = ApiHub.ApiClientFactory.BuildApiClient(ClientType.Jalleren).Default;
                     // Blocks on the async call, since this method is synchronous and is only
                     // reached from inside Task.Run.
                     var h = client.DocumentApi.GetWordPdfPreviewInfoAsync(resourceId, service2, paperProvider).ConfigureAwait(false)
@@ -180,7 +179,7 @@ namespace JalleRen.Testing.Manager.Classroom
 
         public override void EndTesting(string testingId)
         {
-            TestingService.EndTesting(testingId, source: TestingSource.Classroom);
+            TestingService.EndTesting(testingId, testingSource: TestingSource.Classroom);
         }
     }
 }

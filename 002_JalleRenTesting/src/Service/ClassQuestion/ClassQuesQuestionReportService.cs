@@ -2,7 +2,6 @@ using System.Linq;
 using JalleRen.Model.Testing;
 using JalleRen.Model.Testing.Enum;
 using JalleRen.Repository.File;
-using JalleRen.Repository.DAO;
 using JalleRen.Repository.Cache;
 using JalleRen.Testing.Service.ReportService;
 using JalleRen.Testing.Service.QuestionService;
@@ -40,7 +39,7 @@ namespace JalleRen.Testing.Service.ClassQuestion
             };
 
             //创建题目
-            var service = QuestionFactory.BuildQuestion(questionVo.questionTag, false, ReviewType.AI);
+            var service = QuestionFactory.BuildQuestion(questionVo.questionTag, false, ReviewType.AI_WRITING);
             service.SetClassQuestionReport(classQuestion, questionVo, studentAnswerDicInCache);
 
             return questionVo;

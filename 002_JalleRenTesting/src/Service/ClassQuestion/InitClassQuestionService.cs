@@ -5,15 +5,12 @@ using JalleRen.Service.DAO;
 using JalleRen.Model.Testing;
 using JalleRen.Model.Testing.Enum;
 using JalleRen.Repository.File;
-using JalleRen.Repository.DAO;
 using JalleRen.Repository.Cache;
-using JalleRen.Model.FileService;
 using Newtonsoft.Json;
 using System;
 using Newtonsoft.Json.Linq;
 using System.IO;
 using JalleRen.Service.Manager;
-using JalleRen.Model.Config;
 
 namespace JalleRen.Testing.Service.ClassQuestion
 {
@@ -101,11 +98,11 @@ namespace JalleRen.Testing.Service.ClassQuestion
                 studentAnswer.IsSubmittedTesting = false;
                 studentAnswer.CorrectItem = 0;
                 //无批改类型的题目，工作量为0
-                studentAnswer.TotalItem = !IsObjective(question.QuestionTag) ? 0 : (question.QuestionTag == QuestionTag.SINGLE_CHOICE ? 2 : 1);
+                studentAnswer.TotalItem = !IsObjective(question.QuestionTag) ? 0 : (question.QuestionTag == QuestionTag.MULTI_CHOICE ? 2 : 1);
                 studentAnswer.QuestionTag = question.QuestionTag;
                 studentAnswer.Online = student.Online;
                 studentAnswer.StartTime = DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss");
-                studentAnswer.SubjectiveAnswerType = SubjectiveAnswerType.Normal;             
+                studentAnswer.SubjectiveAnswerType = SubjectiveAnswerType.Text;             
                 studentAnswers.Add(studentAnswer);
             }
             
@@ -113,14 +110,14 @@ namespace JalleRen.Testing.Service.ClassQuestion
         }
 
         /// <summary>
-        /// Only these four tags count as objective for class questions.
+        /// Only choice, multiple choice and judgement count as objective for class questions.
         /// </summary>
         private static bool IsObjective(QuestionTag questionTag)
         {
-            return questionTag == QuestionTag.MS_CHOICE  
+            return questionTag == QuestionTag.MULTI_CHOICE  
                 || questionTag == QuestionTag.CHOICE 
-                || questionTag == QuestionTag.TRUE_FALSE 
-                || questionTag == QuestionTag.SINGLE_CHOICE;
+                || questionTag == QuestionTag.JUDGE 
+                || questionTag == QuestionTag.MULTI_CHOICE;
         }
 
     }

@@ -9,7 +9,6 @@ using JalleRen.Repository.Cache;
 using JalleRen.Repository.File;
 using JalleRen.Testing.Service.QuestionService;
 using Newtonsoft.Json;
-using JalleRen.Repository.DAO;
 using JalleRen.Service.DAO;
 using JalleRen.Service.Manager;
 
@@ -39,13 +38,13 @@ namespace JalleRen.Testing.Service.ClassQuestion
                 
                 if (dto is SubmitClassQuestionAnswerDto submitClassQuestionAnswerDto)
                 {
-                    // Objective answers start as UNDO; only NONE-tagged (subjective) questions
-                    // become submitted-but-not-corrected.
-                    var status = AnswerStatus.UNDO;
+                    // Objective answers start as UNANSWER; only UNDEFINE-tagged (subjective) questions
+                    // become submitted-but-not-marked (UNMARK).
+                    var status = AnswerStatus.UNANSWER;
                     //主观题默认为：已提交未批改
-                    if (question.QuestionTag == QuestionTag.NONE)
+                    if (question.QuestionTag == QuestionTag.UNDEFINE)
                     {
-                        status = AnswerStatus.SUBMITTED_UN_CORRECT;
+                        status = AnswerStatus.UNMARK;
                     }
                     StudentAnswerRepository.UpdateStudentClassQuestionAnswer(submitClassQuestionAnswerDto.StudentAnswerText, studentAnswerId,submitClassQuestionAnswerDto.AnswerType,status);
                 }

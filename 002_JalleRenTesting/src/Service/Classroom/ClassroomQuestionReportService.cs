@@ -32,11 +32,11 @@ namespace JalleRen.Testing.Service.Classroom
             // changes the cached object's tag.
             if (QuestionHelper.IsNormalCompositeQuestion(questionVo.composite, questionVo.questionTag))
             {
-                questionVo.questionTag = QuestionTag.CompositeQuestion;
+                questionVo.questionTag = QuestionTag.NORMAL_COMPOSITE;
             }
-            // Preview mode is passed as the AI flag, so subjective questions use AI grading only
-            // in preview.
-            QuestionFactory.BuildQuestion(questionVo.questionTag, simpleTesting.Model == TestingMode.QuestionPreviewMode, questionVo.reviewType).SetQuestionReport(questionVo, cacheStudentAnswers, simpleTesting.Model);
+            // AI mode is passed as the AI flag, so writing questions use AI grading only in AI
+            // mode.
+            QuestionFactory.BuildQuestion(questionVo.questionTag, simpleTesting.Model == TestingMode.AI, questionVo.reviewType).SetQuestionReport(questionVo, cacheStudentAnswers, simpleTesting.Model);
             if (questionVo.composite)
             {
                 if (questionVo.children?.Count > 0)
@@ -45,7 +45,7 @@ namespace JalleRen.Testing.Service.Classroom
                     {
                         // Children are reported one by one with their own tag but the parent's
                         // reviewType.
-                        QuestionFactory.BuildQuestion(child.questionTag, simpleTesting.Model == TestingMode.QuestionPreviewMode, questionVo.reviewType).SetQuestionReport(child, cacheStudentAnswers, simpleTesting.Model);
+                        QuestionFactory.BuildQuestion(child.questionTag, simpleTesting.Model == TestingMode.AI, questionVo.reviewType).SetQuestionReport(child, cacheStudentAnswers, simpleTesting.Model);
                     }
                 }
             }

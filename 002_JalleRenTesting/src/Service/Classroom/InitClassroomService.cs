@@ -4,16 +4,13 @@ using System.IO;
 using System.Linq;
 using JalleRen.Testing.Manager.Factory;
 using JalleRen.Repository.File;
-using JalleRen.Repository.DAO;
 using JalleRen.Repository.Cache;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using JalleRen.Model.Testing;
 using JalleRen.Model.Testing.Enum;
 using JalleRen.Model;
-using JalleRen.Model.Config;
 using JalleRen.Core.Helpers;
-using JalleRen.Model.FileService;
 using JalleRen.Service.DAO;
 using JalleRen.Service.Manager;
 
@@ -122,7 +119,7 @@ namespace JalleRen.Testing.Service.Classroom
             // Start time is local time as text; every record in one publish gets nearly the same
             // value.
             studentAnswer.StartTime = DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss");
-            studentAnswer.SubjectiveAnswerType = SubjectiveAnswerType.Normal;
+            studentAnswer.SubjectiveAnswerType = SubjectiveAnswerType.Text;
 
             return studentAnswer;
         }
@@ -147,7 +144,7 @@ namespace JalleRen.Testing.Service.Classroom
             var questionTag = question["questionTag"]?.ToString();
             if (string.IsNullOrWhiteSpace(questionTag))
             {
-                return QuestionTag.NONE;
+                return QuestionTag.UNDEFINE;
             }
             // Enum.Parse throws on a tag that is not a QuestionTag name, which aborts the whole
             // initialisation.
@@ -155,7 +152,7 @@ namespace JalleRen.Testing.Service.Classroom
         }
 
         /// <summary>
-        /// Objective work items: a single choice counts 2, other objective questions count their
+        /// Objective work items: a multiple choice counts 2, other objective questions count their
         /// answers (e.g. 3 blanks gives 3), subjective questions count 0.
         /// </summary>
         private int GetQuestionTotalItem(JObject question)
@@ -167,8 +164,8 @@ namespace JalleRen.Testing.Service.Classroom
             JArray answers = question["answers"].ToObject<JArray>();
             if (isObjective)
             {
-                //单项选择
-                if(questionTag == QuestionTag.SINGLE_CHOICE)
+                //多项选择
+                if(questionTag == QuestionTag.MULTI_CHOICE)
                 {
                     return 2;
                 }

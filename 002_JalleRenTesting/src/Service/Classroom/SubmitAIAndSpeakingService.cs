@@ -20,7 +20,7 @@ namespace JalleRen.Testing.Service.Classroom
         {           
             dto.Id = TestingService.GenerateStudentAnswerId(dto.TestingId, dto.QuestionId, dto.QuestionNo, dto.StudentId);
             var standardAnswers = Newtonsoft.Json.JsonConvert.DeserializeObject<List<StandardAnswer>>(dto.StudentAnswerText);
-            var checkResult = QuestionFactory.BuildQuestion(dto.QuestionTag, dto.IsAIAnswer, ReviewType.AI).CheckAnswer((List<StandardAnswer>)null, standardAnswers);
+            var checkResult = QuestionFactory.BuildQuestion(dto.QuestionTag, dto.IsAIAnswer, ReviewType.AI_WRITING).CheckAnswer((List<StandardAnswer>)null, standardAnswers);
             // Only a SubmitSpecialAnswerDto is stored; any other dto is graded and then dropped.
             SubmitSpecialAnswerDto d = dto as SubmitSpecialAnswerDto;
             if(d != null)
@@ -28,7 +28,7 @@ namespace JalleRen.Testing.Service.Classroom
                 d.Status = checkResult.Status;
                 StudentAnswerRepository.UpdateStudentSpecialAnswer(d);
                 //如果是未答或客观题，则不修改维度统计数据
-                if( checkResult.Status == AnswerStatus.UNDO || dto.QuestionTag == QuestionTag.ObjectiveBlank)
+                if( checkResult.Status == AnswerStatus.UNANSWER || dto.QuestionTag == QuestionTag.BLANK_FILL)
                 {
                     return;
                 }

@@ -47,7 +47,7 @@ namespace JalleRen.Testing.Service.Classroom
             var checkResult = QuestionFactory.BuildQuestion(question.questionTag, dto.IsAIAnswer, dto.ReviewType).CheckAnswer(studentAnswer, question, standardAnswers);
             //更新 - 按内存缓冲中
             StudentAnswerRepository.UpdateStudentNormalAnswer(studentAnswerId, JsonConvert.SerializeObject(standardAnswers), checkResult.Status.ToString(), checkResult.CorrectItem,
-                checkResult.Status != AnswerStatus.UNDO);
+                checkResult.Status != AnswerStatus.UNANSWER);
                        
         }
 

@@ -19,7 +19,7 @@ namespace JalleRen.Testing.Service.QuestionService
 
         public override CheckResult CheckAnswerCorrect(List<StandardAnswer> standardAnswers, List<StandardAnswer> studentAnswers)
         {
-            return new CheckResult(AnswerStatus.AI, 0);
+            return new CheckResult(AnswerStatus.ANSWER, 0);
         }
 
         public override List<string> GetOptionNames(List<StandardAnswer> options = null)

@@ -56,27 +56,27 @@ namespace JalleRen.Testing.Service.QuestionService
         {
             // Results[0] is read before the count is tested, so an empty Results list throws here.
             var status = machineResult.Results[0].Status;
-            var correctCount = status == AnswerStatus.Correct ? 1 : 0;
+            var correctCount = status == AnswerStatus.PERFECT ? 1 : 0;
             // With one result, a multiple-choice correct count is graded in three steps: 2 for
             // correct, 1 for partly correct, 0 otherwise. For other tags it stays 1 for correct
             // and 0 otherwise.
             if (machineResult.Results.Count == 1)
             {
-                if (questionTag == QuestionTag.MultipleChoice)
+                if (questionTag == QuestionTag.MULTI_CHOICE)
                 {
-                    correctCount = machineResult.Results[0].Status == AnswerStatus.PartlyCorrect ? 1
-                        : machineResult.Results[0].Status == AnswerStatus.Correct ? 2
+                    correctCount = machineResult.Results[0].Status == AnswerStatus.PARTIAL ? 1
+                        : machineResult.Results[0].Status == AnswerStatus.PERFECT ? 2
                         : 0;
                 }
             }
             else
             {
                 // With several results, one per blank, the status is recomputed from the blanks.
-                // For example, 2 correct out of 3 gives PartlyCorrect with count 2, 3 of 3 gives
-                // Correct, and 0 of 3 gives Error.
-                correctCount = machineResult.Results.Count(r => r.Status == AnswerStatus.Correct);
-                status = correctCount > 0 && correctCount < machineResult.Results.Count ? AnswerStatus.PartlyCorrect
-                    : correctCount == machineResult.Results.Count ? AnswerStatus.Correct : AnswerStatus.Error;
+                // For example, 2 correct out of 3 gives PARTIAL with count 2, 3 of 3 gives
+                // PERFECT, and 0 of 3 gives FAULT.
+                correctCount = machineResult.Results.Count(r => r.Status == AnswerStatus.PERFECT);
+                status = correctCount > 0 && correctCount < machineResult.Results.Count ? AnswerStatus.PARTIAL
+                    : correctCount == machineResult.Results.Count ? AnswerStatus.PERFECT : AnswerStatus.FAULT;
             }
 
             return new CheckResult(status, correctCount);
@@ -94,11 +94,11 @@ namespace JalleRen.Testing.Service.QuestionService
             if (!IsAutoCheckBlankFill(ques.questionTag, ques.reviewType))
             {
                 CheckResult notMachineCheckAnswer = CheckAnswer(ques.answers, studentAnswers);
-                // A fill-blank question with a non-auto review type is marked SubjectivelyNoCheck
+                // A fill-blank question with a non-auto review type is marked UNMARK
                 // with count 0, whatever the local check returned. It waits for manual review.
-                if (ques.questionTag == QuestionTag.FillBlank)
+                if (ques.questionTag == QuestionTag.BLANK_FILL)
                 {
-                    notMachineCheckAnswer = new CheckResult(AnswerStatus.SubjectivelyNoCheck, 0);
+                    notMachineCheckAnswer = new CheckResult(AnswerStatus.UNMARK, 0);
                 }
 
                 // Every blank receives the overall status, so a single-blank question reports the
@@ -126,21 +126,21 @@ namespace JalleRen.Testing.Service.QuestionService
             for (int index = 0; index < studentAnswers.Count; index++)
             {
                 studentAnswers[index].status = machineResult.Results[index].Status;
-                //Machine returned Status is Error if answer text is empty, but it is ok for Untreated status in our case
+                //Machine returned Status is Error if answer text is empty, but it is ok for UNANSWER status in our case
                 if (string.IsNullOrWhiteSpace(studentAnswers[index].value))
                 {
-                    studentAnswers[index].status = AnswerStatus.Untreated;
+                    studentAnswers[index].status = AnswerStatus.UNANSWER;
                 }
             }
 
             // Status is set per blank before this test, so a question with all blanks empty counts
             // as unanswered even after machine checking.
-            if (studentAnswers.Count(sa => sa.status == AnswerStatus.Untreated) == studentAnswers.Count)
+            if (studentAnswers.Count(sa => sa.status == AnswerStatus.UNANSWER) == studentAnswers.Count)
             {
                 return CheckResult.Unanswer;
             }
 
-            // The overall result comes from the raw machine results. A blank reset to Untreated
+            // The overall result comes from the raw machine results. A blank reset to UNANSWER
             // above still counts by its machine status here.
             return GetCheckResult(machineResult, ques.questionTag);
         }
@@ -155,7 +155,7 @@ namespace JalleRen.Testing.Service.QuestionService
                 StandardAnswer = ques?.answers.FirstOrDefault(ss => ss.name == sa.name)?.value,
                 Desc = ques?.answers.FirstOrDefault(ss => ss.name == sa.name)?.desc,
                 Extra = ques?.answers.FirstOrDefault(ss => ss.name == sa.name)?.extra,
-                StudentAnswer = ques.questionTag.Equals(QuestionTag.TrueOrFalse.ToString()) ? sa.desc : sa.value
+                StudentAnswer = ques.questionTag.Equals(QuestionTag.JUDGE.ToString()) ? sa.desc : sa.value
             }).ToList();
             var checkAnswerDto = new CheckAnswerDto()
             {
@@ -168,13 +168,13 @@ namespace JalleRen.Testing.Service.QuestionService
 
             // The service call blocks synchronously on the async request. ConfigureAwait(false)
             // stops the continuation from needing the caller's synchronization context.
-            return ApiClientFactory.BuildApiClient(ClientType.TestingClient).Default.TestingApi
+            return ApiClientFactory.BuildApiClient(ClientType.Jalleren).Default.TestingApi
                 .MachineCheckAnswer(checkAnswerDto).ConfigureAwait(false).GetAwaiter().GetResult()?.Body;
         }
 
         private static bool IsAutoCheckBlankFill(QuestionTag questionTag, ReviewType reviewType)
         {
-            return questionTag == QuestionTag.FillBlank && reviewType == ReviewType.Auto;
+            return questionTag == QuestionTag.BLANK_FILL && reviewType == ReviewType.QUESTION_REVIEW;
         }
 
         public List<OptionReport> GetOptionReports(QuestionVo question, List<StudentAnswer> studentAnswers)
@@ -188,20 +188,20 @@ namespace JalleRen.Testing.Service.QuestionService
             {
                 var report = new OptionReport();
                 report.optionName = option;
-                if (question != null && question.questionTag == QuestionTag.SingleChoice)
+                if (question != null && question.questionTag == QuestionTag.CHOICE)
                 {
                     // For a single choice, an option is correct only when it equals the first
                     // standard answer's value exactly.
                     report.correctAnswer = option == question.answers[0].value;
                 }
-                else if (question != null && question.questionTag == QuestionTag.MultipleChoice)
+                else if (question != null && question.questionTag == QuestionTag.MULTI_CHOICE)
                 {
                     // For a multiple choice, this is a substring test on the first standard
                     // answer's value. An option counts as correct if its name appears anywhere in
                     // that text.
                     report.correctAnswer = question.answers[0].value.Contains(option);
                 }
-                else if (question != null && question.questionTag == QuestionTag.TrueOrFalse)
+                else if (question != null && question.questionTag == QuestionTag.JUDGE)
                 {
                     // For true/false, the key is in desc ("T" or "F"), not in value.
                     report.correctAnswer = (option == "正确" && question.answers[0].desc == "T") ||
@@ -242,7 +242,7 @@ namespace JalleRen.Testing.Service.QuestionService
             }
             else
             {
-                filterExpress = s => s.AnswerStatus == AnswerStatus.Untreated;
+                filterExpress = s => s.AnswerStatus == AnswerStatus.UNANSWER;
             }
 
             return filterExpress;
@@ -254,10 +254,10 @@ namespace JalleRen.Testing.Service.QuestionService
             var optionStudents = studentAnswers.Where(whereExpress).Select(s =>
             {
                 var answerStates = GetStudentAnswerStates(s.StudentAnswerText, s);
-                // The correct rate is the share of entries whose status is Correct, as a percent.
+                // The correct rate is the share of entries whose status is PERFECT, as a percent.
                 // For example, 1 of 4 gives 25. An empty list gives 0 rather than dividing by
                 // zero.
-                var correctRate = answerStates.Count == 0 ? 0 : answerStates.Count(sa => sa.status == AnswerStatus.Correct) * 100.0 / answerStates.Count;
+                var correctRate = answerStates.Count == 0 ? 0 : answerStates.Count(sa => sa.status == AnswerStatus.PERFECT) * 100.0 / answerStates.Count;
                 return new OptionStudent
                 {
                     studentId = s.StudentId,
@@ -266,7 +266,7 @@ namespace JalleRen.Testing.Service.QuestionService
                     studentAnswers = answerStates,
                     score = s.Score.RoundToNegative(),
                     correctRate = (s.Score > 0 ? s.Score : correctRate).RoundToNegative(),
-                    answered = s.AnswerStatus != AnswerStatus.Untreated
+                    answered = s.AnswerStatus != AnswerStatus.UNANSWER
                 };
             }).ToList();
 
@@ -411,12 +411,12 @@ namespace JalleRen.Testing.Service.QuestionService
         private List<DimensionReport> GetEmptyDimensionReports(TestingMode testingMode)
         {
             var dimensionReports = new List<DimensionReport>();
-            if (testingMode == TestingMode.Mutual)
+            if (testingMode == TestingMode.AI)
             {
                 foreach (TestingDimensionType type in Enum.GetValues(typeof(TestingDimensionType)))
                 {
                     // Only dimension types with an underlying value of 20 or more get a
-                    // placeholder, and only in Mutual mode.
+                    // placeholder, and only in AI mode.
                     if (Convert.ToInt32(type) >= 20)
                     {
                         dimensionReports.Add(new DimensionReport
@@ -434,7 +434,7 @@ namespace JalleRen.Testing.Service.QuestionService
 
         private List<OptionStudent> GetUnanswerStudents(List<StudentAnswer> studentAnswers)
         {
-            return studentAnswers.Where(s => s.Online && s.AnswerStatus == AnswerStatus.Untreated).GroupBy(s => s.StudentId)
+            return studentAnswers.Where(s => s.Online && s.AnswerStatus == AnswerStatus.UNANSWER).GroupBy(s => s.StudentId)
                 .Select(g => new OptionStudent
                 {
                     studentId = g.Key,
@@ -458,7 +458,7 @@ namespace JalleRen.Testing.Service.QuestionService
             return string.Empty;
         }
 
-        public void SetClassQuestionReport(ClassQuestion classQuestion, QuestionVo question, List<StudentAnswer> allAnswers)
+        public void SetClassQuestionReport(Model.Testing.ClassQuestion classQuestion, QuestionVo question, List<StudentAnswer> allAnswers)
         {
             var studentAnswers = allAnswers.Where(s => s.QuestionId.Equals(question.questionId)).ToList();
             if (!question.composite)
@@ -574,7 +574,7 @@ namespace JalleRen.Testing.Service.QuestionService
                 // check below never triggers. The latest submission stands for the group's answer.
                 var lastSubmitStudentAns = students.OrderByDescending(s => s.SubmitTime)
                     .First(s => g.Members.Exists(m => m.StudentId == s.StudentId));
-                optionStudent.subjectiveAnswerType = lastSubmitStudentAns == null ? SubjectiveAnswerType.InputText : lastSubmitStudentAns.SubjectiveAnswerType;
+                optionStudent.subjectiveAnswerType = lastSubmitStudentAns == null ? SubjectiveAnswerType.Text : lastSubmitStudentAns.SubjectiveAnswerType;
                 optionStudent.studentAnswers = new List<StudentAnswerState>()
                 {
                     new StudentAnswerState()

@@ -29,8 +29,8 @@ namespace JalleRen.Testing.Service.QuestionService
             }
 
             return correctNumber == standardAnswers.Count
-                ? new CheckResult(AnswerStatus.Perfect, correctNumber)
-                : new CheckResult(AnswerStatus.Partial, correctNumber);
+                ? new CheckResult(AnswerStatus.PERFECT, correctNumber)
+                : new CheckResult(AnswerStatus.PARTIAL, correctNumber);
         }
 
         public override List<string> GetOptionNames(List<StandardAnswer> options = null)
@@ -63,16 +63,16 @@ namespace JalleRen.Testing.Service.QuestionService
             }
             else if (optionName == FaultText)
             {
-                func = s => s.AnswerStatus == AnswerStatus.Fault ||
-                            (s.AnswerStatus == AnswerStatus.Unanswered && s.Online);
+                func = s => s.AnswerStatus == AnswerStatus.FAULT ||
+                            (s.AnswerStatus == AnswerStatus.UNANSWER && s.Online);
             }
             else if (optionName == CorrectText)
             {
-                func = s => s.AnswerStatus == AnswerStatus.Perfect;
+                func = s => s.AnswerStatus == AnswerStatus.PERFECT;
             }
             else if (optionName == PartialText)
             {
-                func = s => s.AnswerStatus == AnswerStatus.Partial;
+                func = s => s.AnswerStatus == AnswerStatus.PARTIAL;
             }
 
             return func;

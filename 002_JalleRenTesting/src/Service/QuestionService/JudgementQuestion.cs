@@ -41,7 +41,7 @@ namespace JalleRen.Testing.Service.QuestionService
                 return CheckResult.Fault;
             }
             // A right true/false answer carries the value 1 in the result.
-            return new CheckResult(AnswerStatus.AnswerRight, 1);
+            return new CheckResult(AnswerStatus.PERFECT, 1);
         }
 
         /// <summary>
@@ -79,7 +79,7 @@ namespace JalleRen.Testing.Service.QuestionService
             // unchanged.
             if (optionName == UnanswerText)
             {
-                selectCondition = s => s.AnswerStatus == AnswerStatus.Unanswer;
+                selectCondition = s => s.AnswerStatus == AnswerStatus.UNANSWER;
             }
             else
             {

@@ -17,7 +17,7 @@ namespace JalleRen.Testing.Service.QuestionService
             if (standardAnswers[0].value == studentAnswers[0].value)
             {
                 // Full match carries 2, a partial subset carries 1.
-                return new CheckResult(AnswerStatus.AnswerRight, 2);
+                return new CheckResult(AnswerStatus.PERFECT, 2);
             }
             else
             {
@@ -31,7 +31,7 @@ namespace JalleRen.Testing.Service.QuestionService
                 {
                     // A strict subset of the correct letters, e.g. "AB" against "ABD", counts as
                     // incomplete.
-                    return new CheckResult(AnswerStatus.AnswerUncompleted, 1);
+                    return new CheckResult(AnswerStatus.PARTIAL, 1);
                 }
             }
         }

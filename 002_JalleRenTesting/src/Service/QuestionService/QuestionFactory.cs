@@ -14,22 +14,22 @@ namespace JalleRen.Testing.Service.QuestionService
         /// <param name="isAiAnswer"></param>
         /// <param name="reviewType"></param>
         /// <returns></returns>
-        public static AbstractQuestion BuildQuestion(QuestionTag questionTag, bool isAiAnswer = false, ReviewType reviewType = ReviewType.Objective)
+        public static AbstractQuestion BuildQuestion(QuestionTag questionTag, bool isAiAnswer = false, ReviewType reviewType = ReviewType.QUESTION_REVIEW)
         {
             // Speaking tags are routed here before composite, so a composite of speaking items
             // keeps its speaking grading.
             switch (questionTag)
             {
-                case QuestionTag.SingleChoiceQuestion:
+                case QuestionTag.CHOICE:
                     return new SingleChoiceQuestion();
-                case QuestionTag.MultiChoiceQuestion:
+                case QuestionTag.MULTI_CHOICE:
                     return new MultipleChoiceQuestion();
-                case QuestionTag.JudgementQuestion:
+                case QuestionTag.JUDGE:
                     return new JudgementQuestion();
-                case QuestionTag.BlankFillQuestion:
+                case QuestionTag.BLANK_FILL:
                     // Fill-in questions reviewed subjectively are graded as subjective, so no
                     // auto-check is applied.
-                    if (reviewType == ReviewType.Subjective)
+                    if (reviewType == ReviewType.MANUAL)
                     {
                         return new SubjectiveQuestion();
                     }
@@ -37,7 +37,7 @@ namespace JalleRen.Testing.Service.QuestionService
                     {
                         return new BlankFillQuestion();
                     }
-                case QuestionTag.SubjectiveQuestion:
+                case QuestionTag.WRITING:
                     // isAiAnswer picks AI grading for subjective questions only; other tags ignore
                     // it.
                     if (isAiAnswer)
@@ -48,14 +48,14 @@ namespace JalleRen.Testing.Service.QuestionService
                     {
                         return new SubjectiveQuestion();
                     }
-                case QuestionTag.SpecialSpeakingQuestion:
-                case QuestionTag.FollowComprehensivelyQuestion:
-                case QuestionTag.FollowReadingCommunicationQuestion:
-                case QuestionTag.FollowReadingQuestion:
+                case QuestionTag.SPEAKING_DIALOG:
+                case QuestionTag.CLASS_SPEAKING_PASSAGES:
+                case QuestionTag.CLASS_SPEAKING_DIALOG:
+                case QuestionTag.SPEAKING_WORD:
                     return new SpeakingQuestion();
-                case QuestionTag.VoteQuestion:
+                case QuestionTag.SELF_VOTES:
                     return new VoteQuestion();
-                case QuestionTag.CompositeQuestion:
+                case QuestionTag.NORMAL_COMPOSITE:
                     return new NormalCompositeQuestion();
                 // Unknown tags fall back to subjective grading, which only records submission.
                 default:

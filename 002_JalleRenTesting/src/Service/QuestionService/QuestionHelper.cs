@@ -28,10 +28,10 @@ namespace JalleRen.Testing.Service.QuestionService
         public static bool IsSpeakingQuestion(QuestionTag questionTag)
         {
             // This set must match the speaking cases in QuestionFactory.BuildQuestion.
-            return questionTag == QuestionTag.FollowReadingQuestion 
-                || questionTag == QuestionTag.FollowReadingCommunicationQuestion
-                || questionTag == QuestionTag.SpecialSpeakingQuestion
-                || questionTag == QuestionTag.FollowComprehensivelyQuestion;
+            return questionTag == QuestionTag.SPEAKING_WORD 
+                || questionTag == QuestionTag.CLASS_SPEAKING_DIALOG
+                || questionTag == QuestionTag.SPEAKING_DIALOG
+                || questionTag == QuestionTag.CLASS_SPEAKING_PASSAGES;
         }
     }
 }

@@ -13,7 +13,7 @@ namespace JalleRen.Testing.Service.QuestionService
             // empty list or null standard value throws.
             if (standardAnswers.FirstOrDefault().value.ToLower().Equals(studentAnswers.FirstOrDefault().value?.ToLower()))
             {
-                return new CheckResult(AnswerStatus.AnswerRight, 1);
+                return new CheckResult(AnswerStatus.PERFECT, 1);
             }
             else
             {

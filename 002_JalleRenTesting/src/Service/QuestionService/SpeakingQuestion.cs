@@ -15,7 +15,7 @@ namespace JalleRen.Testing.Service.QuestionService
         private const string OfflineText = "离线";
         public override CheckResult CheckAnswerCorrect(List<StandardAnswer> standardAnswers, List<StandardAnswer> studentAnswers)
         {
-            return new CheckResult(AnswerStatus.Submitted, 0);
+            return new CheckResult(AnswerStatus.ANSWER, 0);
         }
 
         public override List<string> GetOptionNames(List<StandardAnswer> options = null)

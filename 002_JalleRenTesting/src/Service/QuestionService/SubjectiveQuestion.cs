@@ -22,7 +22,7 @@ namespace JalleRen.Testing.Service.QuestionService
         public override CheckResult CheckAnswerCorrect(List<StandardAnswer> standardAnswers, List<StandardAnswer> studentAnswers)
         {
             // No auto-grading; an answer is only marked as submitted with value 0.
-            return new CheckResult(AnswerStatus.Submitted, 0);
+            return new CheckResult(AnswerStatus.ANSWER, 0);
         }
 
         /// <summary>
@@ -59,12 +59,12 @@ namespace JalleRen.Testing.Service.QuestionService
             // Matching is by exact label text; any other name leaves the condition null.
             if (optionName == AnswerText)
             {
-                // Answered means status Submitted, which is what CheckAnswerCorrect assigns here.
-                selectCondition = s => s.AnswerStatus == AnswerStatus.Submitted;
+                // Answered means status ANSWER, which is what CheckAnswerCorrect assigns here.
+                selectCondition = s => s.AnswerStatus == AnswerStatus.ANSWER;
             }
             else if (optionName == UnanswerText)
             {
-                selectCondition = s => s.AnswerStatus == AnswerStatus.Unanswer;
+                selectCondition = s => s.AnswerStatus == AnswerStatus.UNANSWER;
             }
             // Null is returned for an unknown name; what happens next depends on
             // GetSingleQuestionOptionStudents.

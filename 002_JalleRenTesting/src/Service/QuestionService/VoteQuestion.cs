@@ -11,7 +11,7 @@ namespace JalleRen.Testing.Service.QuestionService
         /// </summary>
         public override CheckResult CheckAnswerCorrect(List<StandardAnswer> standardAnswers, List<StandardAnswer> studentAnswers)
         {
-            return new CheckResult(AnswerStatus.Submitted, 1);
+            return new CheckResult(AnswerStatus.ANSWER, 1);
         }
 
         public override List<string> GetOptionNames(List<StandardAnswer> options = null)

@@ -33,17 +33,16 @@ namespace JalleRen.Testing.Service.ReportService
                 // and is given null options, whatever the question types in the paper are.
                 paperReport.optionReports = QuestionFactory
                     .BuildQuestion(QuestionTag.SPEAKING_DIALOG, false,
-                        ReviewType.Mark)
+                        ReviewType.MANUAL)
                     .GetOptionReports(null, studentAnswers);
                 // Each question fills in its own report from all student answers, using a handler
-                // chosen by its tag, and whether it is a class question comes from the testing
-                // mode.
+                // chosen by its tag, and AI grading comes from the testing mode.
                 paperReport.questions.ForEach(q =>
                 {
                     QuestionFactory
                         .BuildQuestion(q.questionTag,
-                            testing.Model == TestingMode.ClassQuestion,
-                            ReviewType.Mark)
+                            testing.Model == TestingMode.AI,
+                            ReviewType.MANUAL)
                         .SetQuestionReport(q, studentAnswers, testing.Model);
                 });
                 // Counts distinct students, not answer rows, since a student has one row per

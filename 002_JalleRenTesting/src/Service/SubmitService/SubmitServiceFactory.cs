@@ -31,7 +31,7 @@ namespace JalleRen.Testing.Service.SubmitService
         private static bool IsAIOrSpeakinglAnswer(SubmitAnswerDto dto)
         {
             var isAIAnswerOrWriting = dto.IsAIAnswer;
-            var isSpeakingAnswer = dto.QuestionTag == QuestionTag.CLASS_SPEAKING_WORD ||
+            var isSpeakingAnswer = dto.QuestionTag == QuestionTag.CLASS_SPEAKING_PASSAGES ||
                                    dto.QuestionTag == QuestionTag.CLASS_SPEAKING_DIALOG ||
                                    dto.QuestionTag == QuestionTag.SPEAKING_WORD ||
                                    dto.QuestionTag == QuestionTag.SPEAKING_DIALOG;
