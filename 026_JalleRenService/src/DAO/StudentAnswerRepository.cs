@@ -5,7 +5,6 @@ using JalleRen.Model.Testing;
 using JalleRen.Model.Testing.Behavior;
 using JalleRen.Model.Testing.Enum;
 using JalleRen.Model.Testing.Report;
-using JalleRen.Model.Testing.Submit;
 using JalleRen.Repository;
 using JalleRen.Repository.Cache;
 using JalleRen.Repository.SQLite;
