@@ -1,4 +1,4 @@
-// Stands in for the native Aliyun player engine (alivc_player) under 025 WrapperPlayer: a renderer and sound device
+// Stands in for the native player engine (alivc_player) under 025 WrapperPlayer: a renderer and sound device
 // that can't be had here. It draws nothing and decodes nothing; it keeps the view, the source, the state, the volume,
 // the mute flag and the position, and raises the status and progress events the way a playing engine does.
 using System;
