@@ -17,7 +17,8 @@ using Xunit;
 namespace AlneTro.Tests
 {
     /// <summary>
-    /// A loopback web API set up by the tests; the program's setting MIVEVO_API points at it.
+    /// A loopback web API set up by the tests, called by its address (the program's setting MIVEVO_API points at
+    /// the shared stand-in, ApiFixture: JalleRenUrl.ApiUrl is read once per process).
     /// </summary>
     public class LoopbackApi : IDisposable
     {
@@ -36,7 +37,6 @@ namespace AlneTro.Tests
             Listener.Prefixes.Add(Url + "/");
             Listener.Start();
             Task.Run(Serve);
-            JalleRenConfiguration.JalleRenServer.SetValue("MIVEVO_API", Url);
         }
 
         private async Task Serve()
@@ -77,8 +77,9 @@ namespace AlneTro.Tests
         [Fact]
         public void ApiUrlComesFromTheRegistrySetting()
         {
-            Assert.Equal(api.Url, JalleRenConfiguration.JalleRenServer.GetStringValue("MIVEVO_API"));
-            Assert.Equal(api.Url, JalleRenUrl.ApiUrl);
+            var url = ApiFixture.Server.BaseUrl.TrimEnd('/');
+            Assert.Equal(url, JalleRenConfiguration.JalleRenServer.GetStringValue("MIVEVO_API"));
+            Assert.Equal(url, JalleRenUrl.ApiUrl);
         }
 
         [Fact]
@@ -88,7 +89,7 @@ namespace AlneTro.Tests
             var rows = new List<List<string>>();
             var logged = new ManualResetEventSlim();
             ApiStatisticsHelper.Inst.InvokeAction = row => { lock (rows) rows.Add(row); logged.Set(); };
-            var util = new RestSharpUtil(JalleRenUrl.ApiUrl);
+            var util = new RestSharpUtil(api.Url);
             util.AddHeader(ClientType.Jalleren);
 
             var result = await util.GetAsync<ResponseResult<Item>>("/ibook/api/grade", new { id = 7 });

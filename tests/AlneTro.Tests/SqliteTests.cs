@@ -10,16 +10,23 @@ namespace AlneTro.Tests
 {
     /// <summary>
     /// test.runsettings points HOME, and so the user's document folder, at a temp folder; the
-    /// databases the program opens there are removed once so that each run starts fresh.
+    /// databases the program opens there are removed once per run, before the first class that
+    /// uses them opens them, so that each run starts fresh.
     /// </summary>
     public class FreshUserDb
     {
-        public FreshUserDb()
+        private static readonly Lazy<bool> deleted = new Lazy<bool>(() =>
         {
             var folder = FileUtil.PersonalDirectory;
             Assert.StartsWith(Path.GetTempPath(), folder + "/");
             File.Delete(folder + "\\mivevo\\db\\iclass_classroom.db");
             File.Delete(folder + "\\mivevo\\db\\iclass_statistics.db");
+            return true;
+        });
+
+        public FreshUserDb()
+        {
+            Assert.True(deleted.Value);
         }
     }
 

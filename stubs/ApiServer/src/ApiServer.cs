@@ -40,6 +40,7 @@ namespace Stubs.WebApi
             MapFiles();
             MapUpdate();
             MapAddIn();
+            MapTesting();
         }
 
         public string BaseUrl { get; }
