@@ -17,7 +17,8 @@ using Xunit;
 namespace AlneTro.Tests
 {
     /// <summary>
-    /// A loopback web API set up by the tests, answering every path with one result.
+    /// A loopback web API set up by the tests, called by its address (the program's setting MIVEVO_API points at
+    /// the shared stand-in, ApiFixture: JalleRenUrl.ApiUrl is read once per process).
     /// </summary>
     public class LoopbackApi : IDisposable
     {
