@@ -109,6 +109,29 @@ namespace AlneTro.Tests
             };
         }
 
+        /// <summary>A lesson of the teacher's put into the stand-in's store for the test that uses it.</summary>
+        private Lesson NewLesson(int course, long folder, string title, string extension = "pptx", string modified = null)
+        {
+            lock (server.Gate)
+            {
+                var lesson = new Lesson
+                {
+                    Id = server.Data.Lessons.Max(l => l.Id) + 1,
+                    UserId = server.Data.Users.Single(u => u.Username == Teacher).Id,
+                    CourseId = course,
+                    FolderId = folder,
+                    Title = title,
+                    Extension = extension,
+                    MaterialId = server.Data.Lessons.Max(l => l.MaterialId) + 1,
+                    Slides = 3,
+                    CreateTime = modified ?? ApiServer.Now(),
+                    ModifyTime = modified ?? ApiServer.Now()
+                };
+                server.Data.Lessons.Add(lesson);
+                return lesson;
+            }
+        }
+
         private Archive ArchiveOf(int materialId)
         {
             lock (server.Gate)
@@ -172,31 +195,50 @@ namespace AlneTro.Tests
 
         /// <summary>
         /// MainUCViewModel.GetFolderDirectory and GetFolderData: the teacher's folders of the subject, and their ppt
-        /// lessons a page at a time, newest first, all of them at the root or those of one folder.
+        /// lessons a page at a time, newest first, all of them at the root or those of one folder. The folders and
+        /// lessons are the test's own, in a course of their own: lessons other tests add or save do not show.
         /// </summary>
         [Fact]
         public void TheFolderTreeAndThePagedLessonList()
         {
             SignIn();
-            var folders = HttpClientHelper.Get<List<FolderDto>>("/ibook/api/lecture/folders", new { courseId = Maths }, needAuth: true);
+            int course;
+            long chapter, section, functions;
+            lock (server.Gate)
+            {
+                course = server.Data.Lessons.Select(l => l.CourseId).Concat(server.Data.Folders.Select(f => f.CourseId)).Max() + 1;
+                var folderId = server.Data.Folders.Max(f => f.Id);
+                long Folder(long parent, string title)
+                {
+                    server.Data.Folders.Add(new LessonFolder { Id = ++folderId, ParentId = parent, UserId = server.Data.Users.Single(u => u.Username == Teacher).Id, CourseId = course, Title = title });
+                    return folderId;
+                }
+                chapter = Folder(0, "第一章 集合");
+                section = Folder(chapter, "1.1 集合的概念");
+                functions = Folder(0, "第二章 函数");
+            }
+            var ids = new[] { (section, "pptx"), (section, "pptx"), (chapter, "pptx"), (functions, "pptx"), (functions, "docx") }
+                .Select((l, i) => NewLesson(course, l.Item1, "课件" + i, l.Item2, $"2024-09-0{i + 1} 08:00:00").Id).ToList();
+
+            var folders = HttpClientHelper.Get<List<FolderDto>>("/ibook/api/lecture/folders", new { courseId = course }, needAuth: true);
             Assert.True(folders.Success, folders.Message);
             Assert.Equal(new[] { "第一章 集合", "第二章 函数" }, folders.Body.Select(f => f.Title));
-            Assert.Equal(12, folders.Body[0].Children.Single().Id);
+            Assert.Equal(section, folders.Body[0].Children.Single().Id);
 
             List<long> Page(int page, long folder)
             {
                 object query = folder > 0
-                    ? (object)new { courseId = Maths, curr = page, pageSize = 2, cateLog = folder, lectureType = "ppt", isAddOrg = false }
-                    : new { courseId = Maths, curr = page, pageSize = 2, lectureType = "ppt", isAddOrg = false };
+                    ? (object)new { courseId = course, curr = page, pageSize = 2, cateLog = folder, lectureType = "ppt", isAddOrg = false }
+                    : new { courseId = course, curr = page, pageSize = 2, lectureType = "ppt", isAddOrg = false };
                 var res = HttpClientHelper.Get<PageListWrapper<ResourcesDto>>("/ibook/api/prepareLessons/lecture-list", query, needAuth: true);
                 Assert.True(res.Success, res.Message);
                 Assert.Equal(folder > 0 ? 2 : 4, res.Body.TotalSize);
                 return res.Body.Items.Select(i => i.Id).ToList();
             }
 
-            Assert.Equal(new long[] { 504, 503 }, Page(1, 0));
-            Assert.Equal(new long[] { 502, 501 }, Page(2, 0));
-            Assert.Equal(new long[] { 502, 501 }, Page(1, 12));
+            Assert.Equal(new[] { ids[3], ids[2] }, Page(1, 0));
+            Assert.Equal(new[] { ids[1], ids[0] }, Page(2, 0));
+            Assert.Equal(new[] { ids[1], ids[0] }, Page(1, section));
         }
 
         /// <summary>MainUCViewModel.InsertPPT_ImplementIng: the downloaded deck after the slide shown, whole or one page.</summary>
@@ -219,16 +261,18 @@ namespace AlneTro.Tests
 
         /// <summary>
         /// A lesson opened from Documents\BkResources\{id}\ is known (ThreadCache.ActiveRunTimeInfo); once changed and
-        /// saved, PreservationHelper.SavePrepareLesson uploads it and the stand-in holds the file with its hash.
+        /// saved, PreservationHelper.SavePrepareLesson uploads it and the stand-in holds the file with its hash. The
+        /// lesson is the test's own, since saving changes it.
         /// </summary>
         [Fact]
         public void ASavedLessonIsHeldWithTheFilesHash()
         {
             SignIn();
-            var path = Download(501, "集合的概念");
+            var lesson = NewLesson(Maths, 12, "集合的概念");
+            var path = Download(lesson.Id, lesson.Title);
             var presentation = Open(path);
             var runTime = ThreadCache.CurrRunTime;
-            Assert.Equal(501, runTime.CurrLectureId);
+            Assert.Equal(lesson.Id, runTime.CurrLectureId);
             Assert.Equal(HashHelper.MD5File(path), runTime.CurrArchive.Hash);
 
             presentation.Slides.Add(2, PpSlideLayout.ppLayoutBlank);
@@ -243,10 +287,10 @@ namespace AlneTro.Tests
                 resources = new List<UpdatePrepareLessonDto> { new UpdatePrepareLessonDto { id = runTime.CurrLectureId, uploadFile = uploadFile } }
             }, DataFormat.Json, true, true);
             Assert.True(res.Success && res.Body, res.Message);
-            Assert.Equal(HashHelper.MD5File(path), ArchiveOf(9001).Hash);
+            Assert.Equal(HashHelper.MD5File(path), ArchiveOf(lesson.MaterialId).Hash);
             lock (server.Gate)
             {
-                Assert.Equal(File.ReadAllBytes(path), server.Uploads[server.Data.Lessons.Single(l => l.Id == 501).FileKey]);
+                Assert.Equal(File.ReadAllBytes(path), server.Uploads[lesson.FileKey]);
             }
         }
 
@@ -353,6 +397,7 @@ namespace AlneTro.Tests
         public void AnUpdateIsOfferedOnlyWhenTheServersVersionIsNewer()
         {
             GC.KeepAlive(server);
+            var installed = JalleRenConfiguration.AddIn.GetStringValue("Addin_Version");
             try
             {
                 JalleRenConfiguration.AddIn.SetValue("Addin_Version", "1.3.0");
@@ -365,7 +410,14 @@ namespace AlneTro.Tests
             }
             finally
             {
-                JalleRenConfiguration.AddIn.SetValue("Addin_Version", "1.3.0");
+                if (installed == null)
+                {
+                    JalleRenConfiguration.AddIn.DeleteValue("Addin_Version");
+                }
+                else
+                {
+                    JalleRenConfiguration.AddIn.SetValue("Addin_Version", installed);
+                }
             }
         }
     }

@@ -96,10 +96,11 @@ namespace AlneTro.Tests
         }
 
         /// <summary>
-        /// Url and Status of the rows of today's api_log for the stand-in at baseUrl, read through the
-        /// program's own connection (tests elsewhere on this machine may delete and make the file anew).
+        /// Url and Status of the rows of today's api_log for the stand-in at baseUrl written after the row afterId,
+        /// read through the program's own connection. The file outlives a run, and a stand-in of an earlier run may
+        /// have had the same port.
         /// </summary>
-        public List<string[]> ApiLogRows(string baseUrl)
+        public List<string[]> ApiLogRows(string baseUrl, long afterId)
         {
             var rows = new List<string[]>();
             var db = SqlHelper.GetInstance(SqliteInstanceEnum.ApiStatistics);
@@ -107,8 +108,8 @@ namespace AlneTro.Tests
             {
                 return rows;
             }
-            var parameters = new List<SQLiteParameter> { new SQLiteParameter("@url", baseUrl + "%") };
-            using (var reader = db.ExecuteQuery($"SELECT Url, Status FROM {SqliteTabelFactory.GetApiStatisticsTableName()} WHERE Url LIKE @url", parameters))
+            var parameters = new List<SQLiteParameter> { new SQLiteParameter("@url", baseUrl + "%"), new SQLiteParameter("@id", afterId) };
+            using (var reader = db.ExecuteQuery($"SELECT Url, Status FROM {SqliteTabelFactory.GetApiStatisticsTableName()} WHERE Url LIKE @url AND Id > @id", parameters))
             {
                 while (reader.Read())
                 {
@@ -272,6 +273,7 @@ namespace AlneTro.Tests
         public void EveryRequestLeavesARowInTheDaysApiLog()
         {
             var requests = new List<string>();
+            var lastId = SqliteTests.LastApiLogId();
             server.Log = line => requests.Add(line);
             AlneTroRun run;
             try
@@ -290,7 +292,7 @@ namespace AlneTro.Tests
             for (var i = 0; i < 100 && rows?.Count != requests.Count; i++)
             {
                 Thread.Sleep(100);
-                rows = run.ApiLogRows(server.BaseUrl);
+                rows = run.ApiLogRows(server.BaseUrl, lastId);
             }
             Assert.Equal(requests.Count, rows.Count);
             Assert.All(rows, row => Assert.Equal("OK", row[1]));

@@ -15,6 +15,16 @@ namespace AlneTro.Tests
     /// The web API stand-in that every test of this assembly shares: JalleRenUrl.ApiUrl is read
     /// once per process. Test classes that call it join this collection, so they do not run
     /// beside one another (they share TokenManager and the stand-in's records).
+    /// How a test uses it (so that tests of other branches can be merged beside it):
+    /// - Join [Collection(ApiFixture.Name)] when the class touches the stand-in, TokenManager, the
+    ///   add-in's ThreadCache, the registry settings or the databases and files under HOME.
+    /// - The stand-in's records are kept for the whole run, HOME and TEMP (the checkout's own, from
+    ///   obj/test.runsettings) from run to run: work on data of the test's own (a lesson, order,
+    ///   classroom, row or id made for it; add to Server.Data under Server.Gate) and assert on it or
+    ///   on counts taken before and after, never on the totals of a shared store.
+    /// - End or remove what the test opens, and put back what it changes: MIVEVO_API and Lecture,
+    ///   TokenManager's token (SignIn gives the stand-in's), the add-in's signed-in user,
+    ///   Environment.CurrentDirectory, ApiStatisticsHelper.Inst.InvokeAction.
     /// </summary>
     [CollectionDefinition(Name)]
     public class ApiFixture

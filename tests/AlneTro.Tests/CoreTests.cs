@@ -58,7 +58,7 @@ namespace AlneTro.Tests
     }
 
     [Collection(ApiFixture.Name)]
-    public class CoreTests : IClassFixture<LoopbackApi>
+    public class CoreTests : IClassFixture<LoopbackApi>, IDisposable
     {
         public class Item
         {
@@ -67,10 +67,19 @@ namespace AlneTro.Tests
         }
 
         private readonly LoopbackApi api;
+        // TokenManager is the process's one: each test puts back the token it found.
+        private readonly string accessToken = TokenManager.Inst.GetAccessToken();
+        private readonly string refreshToken = TokenManager.Inst.GetRefreshToken();
+        private readonly long expireTimeStamp = TokenManager.Inst.GetExpireTimeStamp();
 
         public CoreTests(LoopbackApi api)
         {
             this.api = api;
+        }
+
+        public void Dispose()
+        {
+            TokenManager.Inst.Init(accessToken, refreshToken, (int)(expireTimeStamp - TimeUtil.GetNowTimeSecond()), null);
         }
 
         [Fact]
@@ -85,11 +94,21 @@ namespace AlneTro.Tests
             TokenManager.Inst.Init("token-1", "refresh-1", 7200, _ => Task.FromResult<Token>(null));
             var rows = new List<List<string>>();
             var logged = new ManualResetEventSlim();
+            var saveApiLog = ApiStatisticsHelper.Inst.InvokeAction;
             ApiStatisticsHelper.Inst.InvokeAction = row => { lock (rows) rows.Add(row); logged.Set(); };
             var util = new RestSharpUtil(api.Url);
             util.AddHeader(ClientType.Jalleren);
 
-            var result = await util.GetAsync<ResponseResult<Item>>("/ibook/api/grade", new { id = 7 });
+            ResponseResult<Item> result;
+            try
+            {
+                result = await util.GetAsync<ResponseResult<Item>>("/ibook/api/grade", new { id = 7 });
+                Assert.True(logged.Wait(5000));
+            }
+            finally
+            {
+                ApiStatisticsHelper.Inst.InvokeAction = saveApiLog;
+            }
 
             Assert.True(result.BizSuccess);
             Assert.Equal("Grade 7", result.Body.Name);
@@ -98,14 +117,12 @@ namespace AlneTro.Tests
             Assert.Equal("token-1", api.LastHeaders["access-token"]);
             Assert.Equal("JALLEREN", api.LastHeaders["client-type"]);
             Assert.Equal("APP_VERSION_JALLEREN_PC", api.LastHeaders["client-info"]);
-            Assert.True(logged.Wait(5000));
             lock (rows)
             {
                 Assert.StartsWith(api.Url, rows[0][1]);
                 Assert.EndsWith("/ibook/api/grade", rows[0][1]);
                 Assert.Equal("OK", rows[0][3]);
             }
-            ApiStatisticsHelper.Inst.InvokeAction = null;
         }
 
         [Fact]

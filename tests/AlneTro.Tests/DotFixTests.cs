@@ -5,6 +5,14 @@ using Xunit;
 
 namespace AlneTro.Tests
 {
+    /// <summary>Console.Out is the process's: run alone, so that no other test writes into what is captured.</summary>
+    [CollectionDefinition(Name, DisableParallelization = true)]
+    public class ConsoleCollection
+    {
+        public const string Name = "console";
+    }
+
+    [Collection(ConsoleCollection.Name)]
     public class DotFixTests
     {
         [Fact]

@@ -48,18 +48,26 @@ namespace AlneTro.Tests
             Assert.False(service.IsExistTeachingCourse);
 
             Assert.True(await service.RemoveCurriculumAsync());
-            Assert.DoesNotContain(ApiFixture.Server.Classrooms, c => c.TeacherId == user.Id);
+            lock (ApiFixture.Server.Gate)
+            {
+                Assert.DoesNotContain(ApiFixture.Server.Classrooms, c => c.Curriculum.Id == id);
+            }
             await Assert.ThrowsAsync<Exception>(() => service.RemoveCurriculumAsync());
         }
 
         [Fact]
         public async Task CurriculumForAClassNotTaughtIsRefused()
         {
+            var course = await CurriculumService.Inst.GetCourseAsync();
+
             var id = await CurriculumService.Inst.CreateCurriculumAsync(new CurriculumDto(999, 2, 11, 12, 13, "11/12/13", "第一章"));
 
             Assert.Equal(-1, id);
-            Assert.Equal(-1, await CurriculumService.Inst.GetCourseAsync());
-            Assert.DoesNotContain(ApiFixture.Server.Classrooms, c => c.ClassId == 999);
+            Assert.Equal(course, await CurriculumService.Inst.GetCourseAsync());
+            lock (ApiFixture.Server.Gate)
+            {
+                Assert.DoesNotContain(ApiFixture.Server.Classrooms, c => c.ClassId == 999);
+            }
         }
 
         [Fact]
@@ -97,6 +105,7 @@ namespace AlneTro.Tests
             Directory.CreateDirectory(Path.Combine(JalleRenPath.LogFileFolder, "AlneTro_logs"));
             File.WriteAllText(Path.Combine(JalleRenPath.LogFileFolder, "AlneTro_logs", $"AlneTro_{DateTime.Now:yyyyMMdd}.log"), "launcher");
             var uploadsBefore = ApiFixture.Server.Uploads.Keys.ToList();
+            var feedbacksBefore = ApiFixture.Server.Feedbacks.Count;
             var statuses = new List<FeedbackStatus>();
 
             await FeedbackManager.InvokeLogFeedbackAsync(int.Parse(user.Id), (status, name, progress) => { lock (statuses) statuses.Add(status); });
@@ -109,7 +118,7 @@ namespace AlneTro.Tests
                 var names = zip.Cast<ZipEntry>().Select(e => e.Name).OrderBy(n => n);
                 Assert.Equal(new[] { $"AlneTro_{DateTime.Now:yyyyMMdd}.log", "error.log", "server.log" }, names);
             }
-            var feedback = ApiFixture.Server.Feedbacks.Last();
+            var feedback = Assert.Single(ApiFixture.Server.Feedbacks.Skip(feedbacksBefore));
             Assert.Equal(user.Id, feedback.AccountId);
             Assert.Equal(ApiFixture.Url + "/ibook/" + key, (string)feedback.Body["content"]);
             Assert.Equal(603, (int)feedback.Body["type"]);

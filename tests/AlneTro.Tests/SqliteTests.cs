@@ -9,22 +9,17 @@ using Xunit;
 namespace AlneTro.Tests
 {
     /// <summary>
-    /// test.runsettings points HOME, and so the user's document folder, at a temp folder; the
-    /// databases the program opens there are removed once so that each run starts fresh.
+    /// The databases the program keeps in the user's document folder, which test.runsettings points at a temp
+    /// folder. They outlive a run and other tests write them too: each test reads back only the rows it wrote.
     /// </summary>
-    public class FreshUserDb
+    [Collection(ApiFixture.Name)]
+    public class SqliteTests
     {
-        public FreshUserDb()
+        public SqliteTests()
         {
-            var folder = FileUtil.PersonalDirectory;
-            Assert.StartsWith(Path.GetTempPath(), folder + "/");
-            File.Delete(folder + "\\mivevo\\db\\iclass_classroom.db");
-            File.Delete(folder + "\\mivevo\\db\\iclass_statistics.db");
+            Assert.StartsWith(Path.GetTempPath(), FileUtil.PersonalDirectory + "/");
         }
-    }
 
-    public class SqliteTests : IClassFixture<FreshUserDb>
-    {
         [Fact]
         public void ReportTablesHoldStudentAnswersWrittenAndReadWithParameters()
         {
@@ -32,16 +27,17 @@ namespace AlneTro.Tests
             var db = SqlHelper.GetInstance(SqliteInstanceEnum.Classroom);
             Assert.Subset(db.GetTableNames(), new HashSet<string> { "student_answer", "student_knowledge_point", "student_answer_statistic", "settings" });
 
+            var homework = Guid.NewGuid().ToString("N");
             var answer = new string[25];
-            answer[0] = "h1-q1-s1";
-            answer[1] = "h1";
+            answer[0] = homework + "-q1-s1";
+            answer[1] = homework;
             answer[2] = "q1";
             answer[6] = "s1";
             answer[7] = "O'Neil";
             answer[8] = "it's B";
             db.InsertValues(SqliteTabelFactory.STUDENT_ANSWER_TABLE_NAME, answer);
 
-            var parameters = new List<SQLiteParameter> { new SQLiteParameter("@h", "h1"), new SQLiteParameter("@s", "s1") };
+            var parameters = new List<SQLiteParameter> { new SQLiteParameter("@h", homework), new SQLiteParameter("@s", "s1") };
             using (var reader = db.ExecuteQuery("SELECT StudentName, StudentAnswerText, AnswerStatus FROM student_answer WHERE HomeworkId = @h AND StudentId = @s", parameters))
             {
                 Assert.True(reader.Read());
@@ -52,20 +48,39 @@ namespace AlneTro.Tests
             }
         }
 
+        /// <summary>The Id of the last row of today's api_log, 0 if there is none.</summary>
+        public static long LastApiLogId()
+        {
+            var db = SqlHelper.GetInstance(SqliteInstanceEnum.ApiStatistics);
+            if (!db.ExistTable(SqliteTabelFactory.GetApiStatisticsTableName()))
+            {
+                return 0;
+            }
+            using (var reader = db.ExecuteQuery($"SELECT IFNULL(MAX(Id), 0) FROM {SqliteTabelFactory.GetApiStatisticsTableName()}"))
+            {
+                reader.Read();
+                return reader.GetInt64(0);
+            }
+        }
+
         [Fact]
         public void ApiLogRowGoesToTheTableOfTheDay()
         {
-            SqliteApiStatistics.InvokeSaveApiLog()(new List<string> { "md5-1", "http://127.0.0.1/ibook/api/grade", "35", "OK", null });
+            var lastId = LastApiLogId();
+            var md5 = Guid.NewGuid().ToString("N");
+
+            SqliteApiStatistics.InvokeSaveApiLog()(new List<string> { md5, "http://127.0.0.1/ibook/api/grade", "35", "OK", null });
 
             var db = SqlHelper.GetInstance(SqliteInstanceEnum.ApiStatistics);
-            var parameters = new List<SQLiteParameter> { new SQLiteParameter("@md5", "md5-1") };
+            var parameters = new List<SQLiteParameter> { new SQLiteParameter("@md5", md5) };
             using (var reader = db.ExecuteQuery($"SELECT Id, Url, Spent, Status FROM api_log_{DateTime.Now:yyyyMMdd} WHERE MD5 = @md5", parameters))
             {
                 Assert.True(reader.Read());
-                Assert.Equal(1L, reader.GetInt64(0));
+                Assert.Equal(lastId + 1, reader.GetInt64(0));
                 Assert.Equal("http://127.0.0.1/ibook/api/grade", reader.GetString(1));
                 Assert.Equal(35L, reader.GetInt64(2));
                 Assert.Equal("OK", reader.GetString(3));
+                Assert.False(reader.Read());
             }
         }
     }

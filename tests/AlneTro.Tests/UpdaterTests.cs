@@ -100,6 +100,12 @@ namespace AlneTro.Tests
         public void AnOlderVersionIsDownloadedBackedUpUnzippedAndApplied()
         {
             WriteUpdateYaml("1.0.0", "", true, server.BaseUrl + "ibook/version");
+            var package = Path.Combine(JalleRenPath.HistoryInstallationPackageDirectory, "AlneTro_1.0.1.zip");
+            if (File.Exists(package))
+            {
+                // Kept from an earlier run.
+                File.Delete(package);
+            }
 
             var message = InUpdater(run =>
             {
@@ -110,7 +116,7 @@ namespace AlneTro.Tests
 
             Assert.Equal("更新完成", message);
             Assert.Contains("CurVersion: 1.0.1", UpdateYaml());
-            Assert.True(File.Exists(Path.Combine(JalleRenPath.HistoryInstallationPackageDirectory, "AlneTro_1.0.1.zip")));
+            Assert.True(File.Exists(package));
             var backup = Path.Combine(Environment.GetEnvironmentVariable("TEMP"), "ApplicationRoot");
             Assert.Equal("AlneTro 1.0.0\n", File.ReadAllText(Path.Combine(backup, "AlneTro.exe")));
             Assert.True(File.Exists(Path.Combine(backup, "JalleRen.Old.dll")));
