@@ -89,11 +89,14 @@ namespace AlneTro.Tests
             viewModel.Init(view, Url);
             PlayerEngine engine = PlayerEngine.ForView(view);
 
-            // The engine reports its position every 500 ms; the duration is read with it.
-            Assert.True(SpinWait.SpinUntil(() => viewModel.Position > 0, 5000));
+            // The engine reports its position every 500 ms; the duration is read with it, after it.
+            Assert.True(SpinWait.SpinUntil(() => viewModel.Duration > 0, 5000));
+            Assert.True(viewModel.Position > 0);
             Assert.Equal((int)PlayerEngine.MediaDuration, viewModel.Duration);
 
             viewModel.StartCommand.Execute(null); // pause, so the position holds
+            // A report under way when the engine paused still comes in.
+            Assert.True(SpinWait.SpinUntil(() => viewModel.Position == engine.Position, 5000));
             viewModel.ProgressValue = 0.5;
             Assert.Equal(30000, viewModel.Position);
             Assert.True(SpinWait.SpinUntil(() => engine.Position == 30000, 5000));
