@@ -15,9 +15,11 @@ namespace AlneTro.Tests
     /// </summary>
     public sealed class NamedPipeFactAttribute : FactAttribute
     {
+        public static readonly bool OnMono = Type.GetType("Mono.Runtime") != null;
+
         public NamedPipeFactAttribute()
         {
-            if (Type.GetType("Mono.Runtime") != null) Skip = "Mono's WCF client has no NetNamedPipeBinding channel";
+            if (OnMono) Skip = "Mono's WCF client has no NetNamedPipeBinding channel";
         }
     }
 
@@ -41,8 +43,14 @@ namespace AlneTro.Tests
 
         public IpcHosts()
         {
-            Prepare.Create();
-            new TeachingHost().Create();
+            // The hosts serve only the calls across the pipe. Under Mono, which skips those, a host left listening
+            // (its ServiceHost is not kept, so it is never closed) at times crashes the test host as it exits, in
+            // NamedPipeChannelListener's accept on a pool thread.
+            if (!NamedPipeFactAttribute.OnMono)
+            {
+                Prepare.Create();
+                new TeachingHost().Create();
+            }
         }
     }
 
