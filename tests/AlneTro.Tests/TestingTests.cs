@@ -36,8 +36,8 @@ namespace AlneTro.Tests
     /// gives the process that publishes a paper (to the API stand-in) and takes the students' answers into the local
     /// SQLite store, and the report that reads them back. The teacher signs in and teaches class 301 (three students).
     /// </summary>
-    [Collection("ApiServer")]
-    public class TestingTests : IClassFixture<FreshUserDb>
+    [Collection(ApiFixture.Name)]
+    public class TestingTests
     {
         private const string ScoringPaper = "9001";
         private const string ClassTestPaper = "9002";
