@@ -37,7 +37,7 @@ namespace AlneTro.Tests
     /// SQLite store, and the report that reads them back. The teacher signs in and teaches class 301 (three students).
     /// </summary>
     [Collection(ApiFixture.Name)]
-    public class TestingTests
+    public class TestingTests : IDisposable
     {
         private const string ScoringPaper = "9001";
         private const string ClassTestPaper = "9002";
@@ -71,6 +71,17 @@ namespace AlneTro.Tests
             LocalCacheHelper.SetCache(CacheKey.StudentsCacheKey, students);
             JalleRenPath.CreateLoginedDirectory("王老师", "（高一）", "1班", "数学");
             TestingManager.CreateTestingReportTables();
+        }
+
+        /// <summary>The class is ended and removed again, so that other tests find no curriculum of this teacher.</summary>
+        public void Dispose()
+        {
+            var room = api.CurriculumApi.GetClassroomAsync().Result;
+            if (room != null)
+            {
+                api.CurriculumApi.EndCurriculumAsync(room.Curriculum.Id).Wait();
+                api.CurriculumApi.RemoveCurriculumAsync().Wait();
+            }
         }
 
         private string Zhang => students[0].Id;
