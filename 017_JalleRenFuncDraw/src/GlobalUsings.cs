@@ -9,4 +9,3 @@ global using System.Windows;
 global using System.Windows.Controls;
 global using System.Windows.Media;
 global using static JalleRen.FuncDraw.Utility;
-global using static JalleRen.FuncDraw.Constants;
