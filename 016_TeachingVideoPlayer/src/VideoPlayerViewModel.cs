@@ -189,7 +189,7 @@ namespace Teaching.VideoPlayer
         {
             // The player must be initialised on the target window handle before start.
             Player.init(intPtr);
-            Player.start(PlayOption.EVP_URL, new PlayerSource()
+            Player.start(PlayOption.Vid_Url, new PlayerSource()
             {
                 Url = videoUrl
             });
@@ -211,7 +211,7 @@ namespace Teaching.VideoPlayer
         public void Init(IntPtr intPtr, string playAuth, string vid)
         {
             Player.init(intPtr);
-            Player.start(PlayOption.EVP_VID, new PlayerSource()
+            Player.start(PlayOption.Vid_Auth, new PlayerSource()
             {
                 Region = "cn-shanghai",
                 PlayAuth = playAuth,

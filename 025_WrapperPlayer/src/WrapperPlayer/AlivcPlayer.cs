@@ -24,12 +24,7 @@ namespace WrapperPlayer
 		Vid_Sts = 0,
 		Vid_Auth,
 		Vid_Mps,
-		Vid_Url,
-		/// <summary>
-		/// The names 016 plays by: a URL, or a video id with its play auth.
-		/// </summary>
-		EVP_URL = Vid_Url,
-		EVP_VID = Vid_Auth
+		Vid_Url
 	}
 
 	/// <summary>
