@@ -6,20 +6,20 @@ namespace Lecture.ApiHub {
         /// <summary>
         /// 提供不同的API客户端
         /// 根据
-        /// <see cref="ClientType.BEIKE"/> 返回 BeikeApiClientHelper
-        /// <see cref="ClientType.LAUNCHER"/> 返回 LauncherApiClientHelper
-        /// <see cref="ClientType.JALLEREN"/> 及其他 返回 JalleRenApiClientHelper
+        /// <see cref="ClientType.Beike"/> 返回 BeikeApiClientHelper
+        /// <see cref="ClientType.Launcher"/> 返回 LauncherApiClientHelper
+        /// <see cref="ClientType.Jalleren"/> 及其他 返回 JalleRenApiClientHelper
         /// </summary>
         /// <returns></returns>
         public static ApiClientHelper BuildApiClient(ClientType clientType) {
-            // Any value other than BEIKE or LAUNCHER falls through to the JalleRen helper,
+            // Any value other than Beike or Launcher falls through to the JalleRen helper,
             // including values added to the enum later.
             switch (clientType) {
-                case ClientType.BEIKE:
+                case ClientType.Beike:
                     return new BeikeApiClientHelper();
-                case ClientType.LAUNCHER:
+                case ClientType.Launcher:
                     return new LauncherApiClientHelper();
-                case ClientType.JALLEREN:
+                case ClientType.Jalleren:
                 default:
                     return new JalleRenApiClientHelper();
             }

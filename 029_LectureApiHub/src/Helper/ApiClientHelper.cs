@@ -24,7 +24,7 @@ namespace Lecture.ApiHub.Helper {
             // The client-type header is added right after construction and before ApiClient is
             // built, so every API shares it.
             RestSharpUtil = new RestSharpUtil(JalleRenUrl.LectureUrl, true, ApiType.REST);
-            RestSharpUtil.AddHeader(JalleRen.Core.Util.ClientType.BEIKE);
+            RestSharpUtil.AddHeader(JalleRen.Core.Util.ClientType.Beike);
             Default = new ApiClient(RestSharpUtil);
         }
     }
@@ -34,7 +34,7 @@ namespace Lecture.ApiHub.Helper {
     class LauncherApiClientHelper : ApiClientHelper {
         internal LauncherApiClientHelper() {
             RestSharpUtil = new RestSharpUtil(JalleRenUrl.LectureUrl, true, ApiType.REST);
-            RestSharpUtil.AddHeader(JalleRen.Core.Util.ClientType.LAUNCHER);
+            RestSharpUtil.AddHeader(JalleRen.Core.Util.ClientType.Launcher);
             Default = new ApiClient(RestSharpUtil);
         }
     }
@@ -43,7 +43,7 @@ namespace Lecture.ApiHub.Helper {
         internal JalleRenApiClientHelper() {
             // Unlike the other helpers, this one uses the teaching URL and ApiType.TEACHING.
             RestSharpUtil = new RestSharpUtil(JalleRenUrl.TeachingApiUrl, true, ApiType.TEACHING);
-            RestSharpUtil.AddHeader(JalleRen.Core.Util.ClientType.JALLEREN);
+            RestSharpUtil.AddHeader(JalleRen.Core.Util.ClientType.Jalleren);
             Default = new ApiClient(RestSharpUtil);
         }
     }

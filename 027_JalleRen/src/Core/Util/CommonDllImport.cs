@@ -21,12 +21,6 @@ namespace JalleRen.Core.Util
         LECTURE,
         TEACHING,
         Classroom,
-        /// <summary>
-        /// The same clients under the names the Lecture parts use.
-        /// </summary>
-        BEIKE = Beike,
-        LAUNCHER = Launcher,
-        JALLEREN = Jalleren,
     }
 
     public enum PortType
