@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System.Text;
-using JalleRen.Core.Util;
 
 namespace JalleRen.Core.Util
 {
