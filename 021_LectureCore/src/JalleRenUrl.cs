@@ -123,7 +123,7 @@ namespace Lecture.Core
 
         public static string BuildAbstractUrl(ClientSource source, string relativeUrl)
         {
-            if (source == ClientSource.SMART_LECTURE)
+            if (source == ClientSource.LAUNCHER)
             {
                 return LectureUrl + relativeUrl;
             }

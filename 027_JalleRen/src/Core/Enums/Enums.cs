@@ -191,8 +191,7 @@ namespace JalleRen.Core.Enums
     public enum ClientSource
     {
         LAUNCHER = 0,
-        JALLEREN = 1,
-        SMART_LECTURE = 2
+        JALLEREN = 1
     }
 
     /// <summary>
