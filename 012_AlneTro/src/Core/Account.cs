@@ -223,10 +223,10 @@ namespace AlneTro.Core
                 if (!userAuthoritiesResult.BizSuccess || userAuthoritiesResult.Body == null)
                     throw new Exception(StringSplicing(new List<string>
                         { "获取用户权限异常", userAuthoritiesResult.Message }));
-                // Reset first so a user with neither product ends up Unknown rather than keeping
+                // Reset first so a user with neither product ends up NoPermission rather than keeping
                 // an old value.
                 UserAsset.UserAuthorityType = AuthorityType.NoPermission;
-                // EKT_HDB is checked before EKT_CXB, so a user holding both gets Professinal.
+                // EKT_HDB is checked before EKT_CXB, so a user holding both gets Senior.
                 var userAuthority = userAuthoritiesResult.Body.FirstOrDefault(u =>
                     u?.EktProductEnum is not null && u.EktProductEnum.Equals("EKT_HDB"));
                 if (userAuthority is not null)
@@ -270,7 +270,7 @@ namespace AlneTro.Core
                         { "获取用户客户端服务异常", clientBenefitResult.Message }));
 
                 // Example: if the benefit ends at 2000 and VipEndTime is 1500, the level rises to
-                // at least VIP and the end time becomes 2000. The cast drops any fractional part.
+                // at least Personal and the end time becomes 2000. The cast drops any fractional part.
                 if (clientBenefitResult.Body.HasValue && UserAsset.VipEndTime.HasValue &&
                     clientBenefitResult.Body.Value >
                     UserAsset.VipEndTime.Value) // 客户端特权的时间以服务的时间为准

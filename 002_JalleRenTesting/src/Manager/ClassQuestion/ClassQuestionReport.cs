@@ -34,7 +34,7 @@ namespace JalleRen.Testing.Manager.ClassQuestion
 
         public Model.Testing.QuestionVo GetQuestionReport(string questionId, int questionNo = 0)
         {
-            // Question reports come from the invigilation-source report service, the same source
+            // Question reports come from the ClassQuestion-source report service, the same source
             // used when submitting and ending.
             return QuestionReportServiceFactory.BuildQuestionReportService(TestingSource.ClassQuestion).GetQuestionReport(questionId, questionNo);
         }

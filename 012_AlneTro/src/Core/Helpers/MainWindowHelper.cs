@@ -541,7 +541,7 @@ namespace AlneTro.Core.Helpers
         }
 
         /// <summary>
-        /// Stops quietly when there are no services or no ENT_SERVICE entry. The renewal notice is
+        /// Stops quietly when there are no services or no EKT entry. The renewal notice is
         /// shown before the introduction.
         /// </summary>
         public static async Task ShowServiceInfoWindowAsync()

@@ -190,8 +190,8 @@ namespace AlneTro.Model.Account
             {
                 bool exist;
 
-                // In lecture mode service exists when either level ranks above CheckOwe; otherwise
-                // any authority other than None counts.
+                // In lecture mode service exists when either level ranks above Common; otherwise
+                // any authority other than NoPermission counts.
                 if (App.IsLecture)
                     exist = UserLevelNew > UserLevelType.Common
                         || UserLevelOld > UserLevelType.Common;
