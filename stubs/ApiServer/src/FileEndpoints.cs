@@ -23,7 +23,6 @@ namespace Stubs.WebApi
             Map("POST", "ibook/api/classroom/behavior/url/visibility/open", OpenVisibility);
             Map("POST", "ibook/api/feedback", PostFeedback);
             Map("GET", "ibook/resource/local-archive/{materialId}", GetArchive);
-            Map("POST", "ibook/resource/local-archive/update-hash/{id}", UpdateArchiveHash);
         }
 
         private string Sign(string policy)
@@ -167,18 +166,6 @@ namespace Stubs.WebApi
         {
             var archive = Data.Archives.FirstOrDefault(a => a.MaterialId == call.Param("materialId") && a.UserId == call.User.Id && !a.Deleted);
             return archive == null ? Fail(404, $"Archive not found: {call.Param("materialId")}") : Ok(archive);
-        }
-
-        private Reply UpdateArchiveHash(Call call)
-        {
-            var archive = Data.Archives.FirstOrDefault(a => a.Id == call.IntParam("id") && a.UserId == call.User.Id && !a.Deleted);
-            if (archive == null)
-            {
-                return Fail(404, $"Archive not found: {call.Param("id")}", false);
-            }
-            archive.Hash = call.Param("hash");
-            archive.GmtModified = NowMilliseconds();
-            return Ok(true);
         }
     }
 }

@@ -1,7 +1,6 @@
 // Stand-in for the product's web API: classroom tests (TestingApi of 005). A paper the data holds is published
 // as a testing for the class of the teacher's open classroom; blanks are marked against the standard answers sent
-// with them; the latest report of a testing is kept and bound to it; class activities (votes), pushed results and
-// students' answers are kept.
+// with them; the latest report of a testing is kept and bound to it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -27,11 +26,6 @@ namespace Stubs.WebApi
         public Dictionary<string, JObject> Reports { get; } = new Dictionary<string, JObject>();
         /// <summary>testing id → storage id of the report bound to it</summary>
         public Dictionary<string, string> ReportBindings { get; } = new Dictionary<string, string>();
-        /// <summary>curriculum id|classroom id → bodies posted as class activities (e.g. a vote's end)</summary>
-        public List<KeyValuePair<string, JObject>> ClassActivities { get; } = new List<KeyValuePair<string, JObject>>();
-        public List<JObject> PushedResults { get; } = new List<JObject>();
-        /// <summary>testing id|student id → the student's answers</summary>
-        public Dictionary<string, JObject> SubmittedAnswers { get; } = new Dictionary<string, JObject>();
 
         private void MapTesting()
         {
@@ -41,13 +35,6 @@ namespace Stubs.WebApi
             Map("GET", "ibook/api/classroom/testing/report/{storageId}", LatestReport);
             Map("POST", "ibook/api/classroom/testing/report/{testingId}", SaveReport);
             Map("PUT", "ibook/api/classroom/testing/bind/{testingId}/storage/{storageId}", BindReport);
-            Map("POST", "ibook/api/classroom/behavior/class-activity", call =>
-            {
-                ClassActivities.Add(new KeyValuePair<string, JObject>(call.Param("curriculumId") + "|" + call.Param("classroomId"), call.Json));
-                return Ok();
-            });
-            Map("POST", "ibook/api/classroom/testing/push/result", call => { PushedResults.Add(call.Json); return Ok(); });
-            Map("POST", "ibook/api/classroom/testing/submit/question/{testingId}/{studentId}", SubmitAnswer);
         }
 
         private JObject TestingOf(string testingId)
@@ -155,16 +142,6 @@ namespace Stubs.WebApi
                 return Fail(404, "Testing or report not found");
             }
             ReportBindings[call.Param("testingId")] = call.Param("storageId");
-            return Ok();
-        }
-
-        private Reply SubmitAnswer(Call call)
-        {
-            if (TestingOf(call.Param("testingId")) == null)
-            {
-                return Fail(404, $"Testing not found: {call.Param("testingId")}");
-            }
-            SubmittedAnswers[call.Param("testingId") + "|" + call.Param("studentId")] = call.Json;
             return Ok();
         }
     }
