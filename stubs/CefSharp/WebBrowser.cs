@@ -49,15 +49,11 @@ namespace CefSharp
     {
     }
 
+    /// <summary>There is no native window to open: a popup's parent and name are not kept.</summary>
     public class WindowInfo : IWindowInfo
     {
-        public IntPtr ParentWindowHandle { get; private set; }
-        public string WindowName { get; private set; }
-
         public void SetAsPopup(IntPtr parentHandle, string windowName)
         {
-            ParentWindowHandle = parentHandle;
-            WindowName = windowName;
         }
     }
 
@@ -69,15 +65,9 @@ namespace CefSharp
     public interface IJavascriptObjectRepository
     {
         void Register(string name, object objectToBind, bool isAsync = false, BindingOptions options = null);
-
-        /// <summary>
-        /// Stand-in only: the object a page script reaches as window.name (null when none is
-        /// registered under that name).
-        /// </summary>
-        object GetBoundObject(string name);
     }
 
-    /// <summary>Keeps the objects registered for page script, by name.</summary>
+    /// <summary>Keeps the objects registered for page script, by name (a name is registered once).</summary>
     public class JavascriptObjectRepository : IJavascriptObjectRepository
     {
         private readonly Dictionary<string, object> _objects = new Dictionary<string, object>();
@@ -85,11 +75,6 @@ namespace CefSharp
         public void Register(string name, object objectToBind, bool isAsync = false, BindingOptions options = null)
         {
             _objects.Add(name, objectToBind);
-        }
-
-        public object GetBoundObject(string name)
-        {
-            return _objects.TryGetValue(name, out var bound) ? bound : null;
         }
     }
 
