@@ -1,4 +1,4 @@
-// Stand-in for the Managed Wifi API's WLAN types (NativeWifi.Wlan), which is not served as a package.
+// Stand-in for the NativeWifi library's WLAN types (NativeWifi.Wlan), which is not served as a package.
 namespace NativeWifi.Wlan
 {
     public enum WlanInterfaceState

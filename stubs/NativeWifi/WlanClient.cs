@@ -1,4 +1,4 @@
-// Stand-in for the Managed Wifi API (NativeWifi.WlanClient over wlanapi.dll), which is not served as a package.
+// Stand-in for the NativeWifi library (NativeWifi.WlanClient), which is not served as a package.
 // Wi-Fi is a device: this machine has no wireless interface, so the client lists none.
 using System;
 using NativeWifi.Wlan;

@@ -1,5 +1,5 @@
-// Stand-in for the VSTO ribbon types (Microsoft.Office.Tools.Ribbon, from
-// Microsoft.Office.Tools.Common); the VSTO runtime comes with Office and is not to be had here.
+// Stand-in for the Office ribbon types (Microsoft.Office.Tools.Ribbon, from
+// Microsoft.Office.Tools.Common); the add-in runtime comes with Office and is not to be had here.
 // The ribbon, its tabs, groups and controls are kept in memory; nothing is drawn, so the layout
 // calls have nothing to do.
 using System;

@@ -1,5 +1,5 @@
-// Stand-in for the VSTO add-in and task pane types (Microsoft.Office.Tools, from
-// Microsoft.Office.Tools.Common); the VSTO runtime comes with Office and is not to be had here.
+// Stand-in for the Office add-in and task pane types (Microsoft.Office.Tools, from
+// Microsoft.Office.Tools.Common); the add-in runtime comes with Office and is not to be had here.
 // The host loads an add-in with Load(): Initialize, the add-in's ribbons, then Startup. A task pane
 // keeps its control, title, window and visibility; nothing is drawn.
 using System;

@@ -1,4 +1,4 @@
-// Stand-in for Microsoft.SolverFoundation.Common.Rational (Microsoft Solver Foundation, not served).
+// Stand-in for Microsoft.SolverFoundation.Common.Rational (not served).
 // Only the members 017_JalleRenFuncDraw/PowExtension calls; the arithmetic is done by the Fractions package.
 using System.Numerics;
 using Fractions;
