@@ -3,14 +3,7 @@ namespace NativeWifi.Wlan
 {
     public enum WlanInterfaceState
     {
-        NotReady = 0,
-        Connected = 1,
-        AdHocNetworkFormed = 2,
-        Disconnecting = 3,
-        Disconnected = 4,
-        Associating = 5,
-        Discovering = 6,
-        Authenticating = 7
+        Connected = 1
     }
 
     public struct WlanConnectionAttributes

@@ -84,8 +84,6 @@ namespace Microsoft.Office.Tools
     {
         private readonly List<CustomTaskPane> _panes = new List<CustomTaskPane>();
 
-        public CustomTaskPane Add(UserControl control, string title) => Add(control, title, null);
-
         public CustomTaskPane Add(UserControl control, string title, object window)
         {
             var pane = new CustomTaskPane(control, title, window);
@@ -94,8 +92,6 @@ namespace Microsoft.Office.Tools
         }
 
         public bool Remove(CustomTaskPane customTaskPane) => _panes.Remove(customTaskPane);
-
-        public int Count => _panes.Count;
     }
 
     public class CustomTaskPane

@@ -8,7 +8,7 @@ namespace RestSharp.Serializers.NewtonsoftJson
 {
     public class JsonNetSerializer : IRestSerializer
     {
-        public static readonly JsonSerializerSettings DefaultSettings = new JsonSerializerSettings
+        private static readonly JsonSerializerSettings Settings = new JsonSerializerSettings
         {
             ContractResolver = new CamelCasePropertyNamesContractResolver(),
             DefaultValueHandling = DefaultValueHandling.Include,
@@ -17,17 +17,6 @@ namespace RestSharp.Serializers.NewtonsoftJson
             Formatting = Formatting.None,
             ConstructorHandling = ConstructorHandling.AllowNonPublicDefaultConstructor
         };
-
-        private readonly JsonSerializerSettings settings;
-
-        public JsonNetSerializer() : this(DefaultSettings)
-        {
-        }
-
-        public JsonNetSerializer(JsonSerializerSettings settings)
-        {
-            this.settings = settings;
-        }
 
         public string[] SupportedContentTypes { get; } =
         {
@@ -38,19 +27,16 @@ namespace RestSharp.Serializers.NewtonsoftJson
 
         public DataFormat DataFormat => DataFormat.Json;
 
-        public string Serialize(object obj) => obj == null ? null : JsonConvert.SerializeObject(obj, settings);
+        public string Serialize(object obj) => obj == null ? null : JsonConvert.SerializeObject(obj, Settings);
 
         public string Serialize(Parameter parameter) => Serialize(parameter.Value);
 
         public T Deserialize<T>(IRestResponse response) =>
-            response.Content == null ? default : JsonConvert.DeserializeObject<T>(response.Content, settings);
+            response.Content == null ? default : JsonConvert.DeserializeObject<T>(response.Content, Settings);
     }
 
     public static class RestClientExtensions
     {
         public static IRestClient UseNewtonsoftJson(this IRestClient client) => client.UseSerializer(() => new JsonNetSerializer());
-
-        public static IRestClient UseNewtonsoftJson(this IRestClient client, JsonSerializerSettings settings) =>
-            client.UseSerializer(() => new JsonNetSerializer(settings));
     }
 }
