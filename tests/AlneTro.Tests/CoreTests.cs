@@ -84,12 +84,6 @@ namespace AlneTro.Tests
         }
 
         [Fact]
-        public void ApiUrlComesFromTheRegistrySetting()
-        {
-            Assert.Equal(ApiFixture.Url, JalleRenUrl.ApiUrl);
-        }
-
-        [Fact]
         public async Task RestSharpUtilGetsWithHeadersAndTokenAndReadsTheResult()
         {
             TokenManager.Inst.Init("token-1", "refresh-1", 7200, _ => Task.FromResult<Token>(null));

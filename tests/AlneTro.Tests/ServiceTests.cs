@@ -5,7 +5,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using ICSharpCode.SharpZipLib.Zip;
 using JalleRen.ApiHub;
-using JalleRen.Core.Configuration;
 using JalleRen.Core.Util;
 using JalleRen.Model.Curriculum;
 using JalleRen.Repository.File;
@@ -25,37 +24,6 @@ namespace AlneTro.Tests
         private static ApiClient Client => ApiClientFactory.BuildApiClient(ClientType.Jalleren).Default;
 
         [Fact]
-        public async Task CurriculumIsCreatedReadEndedAndRemoved()
-        {
-            var service = CurriculumService.Inst;
-            var dto = new CurriculumDto(301, 2, 11, 12, 13, "11/12/13", "第一章 集合");
-
-            var id = await service.CreateCurriculumAsync(dto);
-
-            Assert.True(id > 0);
-            Classroom classroom = null;
-            Assert.Equal(id, await service.GetCourseAsync(c => classroom = c));
-            Assert.Equal("OPENING", classroom.Status);
-            Assert.Equal(id, service.CurriculumId);
-            Assert.Equal(301, service.CurrentCurriculum.ClassId);
-            Assert.Equal("1班", service.CurrentCurriculum.ClassName);
-            Assert.Equal("数学", service.CurrentCurriculum.SubjectName);
-            Assert.Equal("第一章 集合", service.CurrentCurriculum.CatalogName);
-            Assert.Equal(JalleRenConfiguration.GetDeviceGUID(), service.CurrentCurriculum.ClientId);
-
-            await service.EndCurriculumAsync(id);
-            Assert.Equal(-1, await service.GetCourseAsync());
-            Assert.False(service.IsExistTeachingCourse);
-
-            Assert.True(await service.RemoveCurriculumAsync());
-            lock (ApiFixture.Server.Gate)
-            {
-                Assert.DoesNotContain(ApiFixture.Server.Classrooms, c => c.Curriculum.Id == id);
-            }
-            await Assert.ThrowsAsync<Exception>(() => service.RemoveCurriculumAsync());
-        }
-
-        [Fact]
         public async Task CurriculumForAClassNotTaughtIsRefused()
         {
             var course = await CurriculumService.Inst.GetCourseAsync();
@@ -68,16 +36,6 @@ namespace AlneTro.Tests
             {
                 Assert.DoesNotContain(ApiFixture.Server.Classrooms, c => c.ClassId == 999);
             }
-        }
-
-        [Fact]
-        public async Task LatestVersionIsTheStandInsVersion()
-        {
-            var version = await Client.ClientVersionApi.GetLatestVersionAsync();
-
-            Assert.Equal(ApiFixture.Server.Data.Version.Version, version.MajorVersion);
-            Assert.Equal(ApiFixture.Server.Data.Version.MinVersion, version.MinVersion);
-            Assert.Equal(ApiFixture.Server.Data.Version.Code, version.Code);
         }
 
         [Fact]

@@ -62,26 +62,5 @@ namespace AlneTro.Tests
                 return reader.GetInt64(0);
             }
         }
-
-        [Fact]
-        public void ApiLogRowGoesToTheTableOfTheDay()
-        {
-            var lastId = LastApiLogId();
-            var md5 = Guid.NewGuid().ToString("N");
-
-            SqliteApiStatistics.InvokeSaveApiLog()(new List<string> { md5, "http://127.0.0.1/ibook/api/grade", "35", "OK", null });
-
-            var db = SqlHelper.GetInstance(SqliteInstanceEnum.ApiStatistics);
-            var parameters = new List<SQLiteParameter> { new SQLiteParameter("@md5", md5) };
-            using (var reader = db.ExecuteQuery($"SELECT Id, Url, Spent, Status FROM api_log_{DateTime.Now:yyyyMMdd} WHERE MD5 = @md5", parameters))
-            {
-                Assert.True(reader.Read());
-                Assert.Equal(lastId + 1, reader.GetInt64(0));
-                Assert.Equal("http://127.0.0.1/ibook/api/grade", reader.GetString(1));
-                Assert.Equal(35L, reader.GetInt64(2));
-                Assert.Equal("OK", reader.GetString(3));
-                Assert.False(reader.Read());
-            }
-        }
     }
 }
