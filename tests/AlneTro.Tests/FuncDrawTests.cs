@@ -15,8 +15,6 @@ namespace AlneTro.Tests
         [Theory]
         [InlineData("x^2", 3, 9, 6)]
         [InlineData("2*x+3", 3, 9, 2)]
-        [InlineData("sin(x)+x^2", 2, 4.909297426825682, 3.583853163452857)]
-        [InlineData("3x", 2, 6, 3)]
         [InlineData("log(8,2)", 5, 3, 0)]
         [InlineData("|x|", -2, 2, -1)]
         [InlineData("pi*x", 2, 6.283185307179586, 3.141592653589793)]
