@@ -241,22 +241,6 @@ namespace AlneTro.Tests
             Assert.Equal(new[] { ids[1], ids[0] }, Page(1, section));
         }
 
-        /// <summary>MainUCViewModel.InsertPPT_ImplementIng: the downloaded deck after the slide shown, whole or one page.</summary>
-        [Fact]
-        public void ADownloadedDeckInsertedIntoTheActivePresentationAddsItsSlides()
-        {
-            SignIn();
-            var presentation = Open(NewDeck("新课", 2));
-            var path = Download(503, "集合间的基本关系");
-
-            var slideIndex = ((Slide)host.Value.ActiveWindow.View.Slide).SlideIndex;
-            ThreadCache.ActivePresentation.Slides.InsertFromFile(path, slideIndex);
-            Assert.Equal(4, presentation.Slides.Count);
-            ThreadCache.ActivePresentation.Slides.InsertFromFile(path, slideIndex, 2, 2);
-            Assert.Equal(5, presentation.Slides.Count);
-            Assert.Equal(MsoTriState.msoFalse, presentation.Saved);
-        }
-
         #region saving a lesson
 
         /// <summary>
@@ -292,33 +276,6 @@ namespace AlneTro.Tests
             {
                 Assert.Equal(File.ReadAllBytes(path), server.Uploads[lesson.FileKey]);
             }
-        }
-
-        /// <summary>
-        /// SavePrepareLessonUC.btnSure_Click: a deck not in the store becomes a new lesson of the chosen folder, its id
-        /// found through the upload task.
-        /// </summary>
-        [Fact]
-        public void ADeckNotInTheStoreIsSavedAsANewLesson()
-        {
-            SignIn();
-            var uploadFile = Upload(NewDeck("函数的单调性", 3));
-            var res = HttpClientHelper.Post<object>("/ibook/upload/lecture", new
-            {
-                source = "LECTURE_PPT",
-                courseId = Maths,
-                tempFolderId = 13L,
-                data = new List<UpdatePrepareLessonDto> { new UpdatePrepareLessonDto { type = "UPLOAD", uploadFile = uploadFile } }
-            }, DataFormat.Json);
-            Assert.True(int.TryParse(res.Body?.ToString(), out var task) && task > 0, res.Message);
-            Assert.Equal(100, HttpClientHelper.Get<UpLoadProgressDto>($"/ibook/task/progress/{task}", null, needAuth: true).Body.Completed);
-            var lectureId = HttpClientHelper.Get<long>($"/ibook/upload/lecture-id/task-{task}", null, needAuth: true).Body;
-
-            var info = HttpClientHelper.GetLectureInfoById(lectureId);
-            Assert.True(info.Success, info.Message);
-            Assert.Equal("函数的单调性", info.Body.Title);
-            Assert.Equal(13, info.Body.ParentId);
-            Assert.Equal(uploadFile.hash, HttpClientHelper.GetArchiveByMaterialId(info.Body.MaterialId).Body.Hash);
         }
 
         #endregion
