@@ -86,8 +86,7 @@ namespace AlneTro.Tests
         }
 
         /// <summary>
-        /// UpdateViewModel.BtnOkAction with UseUpdateClient, up to starting JalleRen.Update.exe (UpdateViewModel
-        /// itself does not load under Mono: its Visibility fields need PresentationCore).
+        /// UpdateViewModel.BtnOkAction with UseUpdateClient, up to where it starts JalleRen.Update.exe (not started here).
         /// </summary>
         public void HandUpdateToUpdater()
         {
