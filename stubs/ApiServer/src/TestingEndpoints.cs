@@ -16,8 +16,11 @@ namespace Stubs.WebApi
 
     public partial class ApiServer
     {
-        /// <summary>Testing ids go on from the clock, as a server's do from run to run: the client keeps answers by testing id.</summary>
-        private int lastTestingId = (int)(NowMilliseconds() / 1000);
+        /// <summary>
+        /// Testing ids go on from the clock, as a server's do from run to run: the client keeps answers by testing id.
+        /// Milliseconds (below 2e9, so that int holds them): a run started seconds after another takes none of its ids.
+        /// </summary>
+        private int lastTestingId = (int)(NowMilliseconds() % 2000000000);
         private int lastStorageId;
 
         /// <summary>Each testing published: { testing, paper }, as answered.</summary>
