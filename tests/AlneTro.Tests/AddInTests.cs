@@ -241,6 +241,22 @@ namespace AlneTro.Tests
             Assert.Equal(new[] { ids[1], ids[0] }, Page(1, section));
         }
 
+        /// <summary>MainUCViewModel.InsertPPT_ImplementIng: the downloaded deck after the slide shown, whole or one page.</summary>
+        [Fact]
+        public void ADownloadedDeckInsertedIntoTheActivePresentationAddsItsSlides()
+        {
+            SignIn();
+            var presentation = Open(NewDeck("新课", 2));
+            var path = Download(503, "集合间的基本关系");
+
+            var slideIndex = ((Slide)host.Value.ActiveWindow.View.Slide).SlideIndex;
+            ThreadCache.ActivePresentation.Slides.InsertFromFile(path, slideIndex);
+            Assert.Equal(4, presentation.Slides.Count);
+            ThreadCache.ActivePresentation.Slides.InsertFromFile(path, slideIndex, 2, 2);
+            Assert.Equal(5, presentation.Slides.Count);
+            Assert.Equal(MsoTriState.msoFalse, presentation.Saved);
+        }
+
         #region saving a lesson
 
         /// <summary>
