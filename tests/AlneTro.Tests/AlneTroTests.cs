@@ -33,14 +33,15 @@ namespace AlneTro.Tests
         private object app;
 
         /// <summary>
-        /// App.OnStartup: the program folder as working folder, the App (Application.Current), the API statistics
-        /// into SQLite when asked; then LoginWebWindow: the login control's sign-in and Account.InitToken with the
-        /// token it hands on. Returns the teacher's name.
+        /// App.OnStartup: the program folder as working folder, the App (Application.Current) with its start
+        /// arguments, the API statistics into SQLite when asked; then LoginWebWindow: the login control's sign-in and
+        /// Account.InitToken with the token it hands on. Returns the teacher's name.
         /// </summary>
-        public string SignIn(string programFolder, bool saveApiLog)
+        public string SignIn(string programFolder, bool saveApiLog, string[] args)
         {
             Environment.CurrentDirectory = programFolder;
             app = typeof(AppVersion).Assembly.CreateInstance("AlneTro.App");
+            app.GetType().GetProperty("StartupArgs").SetValue(app, args);
             if (saveApiLog)
             {
                 ApiStatisticsHelper.Inst.InvokeAction = SqliteApiStatistics.InvokeSaveApiLog();
@@ -55,6 +56,9 @@ namespace AlneTro.Tests
         {
             return CurriculumApi.Inst.CreateCurriculumAsync(new CurriculumDto(classId, subjectId, 11, 12, 13, "12/13", catalogName)).GetAwaiter().GetResult();
         }
+
+        /// <summary>What Account keeps of the teacher's assets: "learnBean vipEndTime level".</summary>
+        public string UserAsset => $"{Account.Inst.UserAsset.LearnBean} {Account.Inst.UserAsset.VipEndTime} {Account.Inst.UserAsset.UserLevelNew}";
 
         public int GetCourse() => CurriculumApi.Inst.GetCourseAsync().GetAwaiter().GetResult();
 
@@ -74,8 +78,9 @@ namespace AlneTro.Tests
         public bool IsUpdate => (bool)app.GetType().GetField("IsUpdate").GetValue(app);
 
         /// <summary>
-        /// LoginWebWindow's update check; the running version is given, since the product version read here
-        /// would be the test host's. Returns the version offered ("code url force"), or null.
+        /// LoginWebWindow's update check with the running version given, or, with null, the one the program reads
+        /// itself (AlneTro.exe's product version against update.yaml's CurVersion). Returns the version offered
+        /// ("code url force"), or null.
         /// </summary>
         public string CheckUpdate(string currentVersion)
         {
@@ -148,12 +153,12 @@ namespace AlneTro.Tests
             Directory.Delete(programFolder, true);
         }
 
-        private AlneTroRun Start(bool saveApiLog = false)
+        private AlneTroRun Start(bool saveApiLog = false, params string[] args)
         {
             var domain = AppDomain.CreateDomain("AlneTro", null, AppDomain.CurrentDomain.SetupInformation);
             // Not unloaded: Mono crashes unloading a domain whose threads are still about; it ends with the run.
             var run = (AlneTroRun)domain.CreateInstanceAndUnwrap(typeof(AlneTroRun).Assembly.FullName, typeof(AlneTroRun).FullName);
-            Assert.Equal("王老师", run.SignIn(programFolder, saveApiLog));
+            Assert.Equal("王老师", run.SignIn(programFolder, saveApiLog, args));
             return run;
         }
 
@@ -190,6 +195,18 @@ namespace AlneTro.Tests
         }
 
         [Fact]
+        public void LessonModeSignInKeepsTheTeachersLearnBeansAndClientBenefit()
+        {
+            var teacher = server.Data.Users[0];
+
+            var run = Start(false, "-lecture");
+
+            // Without a paid service (no VIP end), the client benefit makes the teacher a personal user until it ends.
+            Assert.Empty(teacher.Products);
+            Assert.Equal($"{teacher.LearnBeans}.00 {teacher.ClientBenefitEndDate} Personal", run.UserAsset);
+        }
+
+        [Fact]
         public void UpdateCheckOffersTheNewerVersionAndHandsItToTheUpdater()
         {
             File.WriteAllText(Path.Combine(programFolder, "update.yaml"),
@@ -202,7 +219,7 @@ namespace AlneTro.Tests
             run.UseUpdateClient();
 
             var package = server.BaseUrl + "ibook/update/package/AlneTro_1.0.1.zip";
-            Assert.Equal($"1.0.1 {package} False", run.CheckUpdate("1.0.0"));
+            Assert.Equal($"1.0.1 {package} False", run.CheckUpdate(null));
             Assert.Equal($"1.0.1 {package} True", run.CheckUpdate("0.9.9"));
             Assert.Null(run.CheckUpdate("1.0.1"));
             Assert.Null(run.CheckUpdate("1.0.2"));

@@ -1,5 +1,5 @@
 // Stand-in for the product's web API: sign-in (account check, OAuth token, login record), the user's
-// details and services, guides and the client version.
+// details, services, learn beans and client benefit, guides and the client version.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,6 +16,8 @@ namespace Stubs.WebApi
             Map("GET", "ibook/api/user/current-user/details", CurrentUser);
             Map("GET", "ibook/api/personal/product-details", call => Ok(call.User.Products));
             Map("GET", "ibook/api/vip/member/uc/asset-overview", AssetOverview);
+            Map("GET", "ibook/api/activity/reward/my-learn-bean", call => Ok(call.User.LearnBeans.ToString()));
+            Map("GET", "ibook/api/activity/client-benefit-expire", call => Ok(call.User.ClientBenefitEndDate));
             Map("GET", "ibook/api/guide/show", GuideShow);
             Map("GET", "ibook/version", LatestVersion, anonymous: true);
         }

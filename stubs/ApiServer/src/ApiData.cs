@@ -48,6 +48,10 @@ namespace Stubs.WebApi
         public string AvatarUrl { get; set; }
         /// <summary>Paid services; none unless the data holds them.</summary>
         public List<Product> Products { get; set; } = new List<Product>();
+        /// <summary>Learn beans (学豆) the user holds: the lesson client's reward points.</summary>
+        public int LearnBeans { get; set; }
+        /// <summary>End of the user's client benefit (milliseconds since 1970, UTC); null without one.</summary>
+        public long? ClientBenefitEndDate { get; set; }
     }
 
     /// <summary>
