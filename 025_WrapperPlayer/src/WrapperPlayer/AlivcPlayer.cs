@@ -190,7 +190,7 @@ namespace WrapperPlayer
 		}
 
 		/// <summary>
-		/// Seeks to time (ms); mode picks an accurate or a key-frame seek, which the stand-in engine does not tell apart.
+		/// Seeks to time (ms); mode picks an accurate or a key-frame seek, which PlayerEngine.SeekTo does not take.
 		/// </summary>
 		public void seekToTime(int time, int mode)
 		{

@@ -4,7 +4,7 @@ using WrapperPlayer;
 
 /// <summary>
 /// The native new/delete calls of the wrapper (global, so WrapperPlayer and msclr.interop both reach them). A player
-/// is a handle to the engine (alivc_player.PlayerEngine, a stand-in); native blocks are HGlobal memory.
+/// is a handle to the engine (alivc_player.PlayerEngine); native blocks are HGlobal memory.
 /// </summary>
 internal static unsafe class NativeMethods
 {

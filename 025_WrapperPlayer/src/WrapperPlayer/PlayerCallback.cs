@@ -1,8 +1,8 @@
 namespace WrapperPlayer
 {
 	/// <summary>
-	/// The native listener a Player hands to the engine. With the stand-in engine the Player subscribes to its events
-	/// instead, so none is created.
+	/// The native listener a Player hands to the engine. The Player subscribes to the engine's events instead, so
+	/// none is created.
 	/// </summary>
 	internal struct PlayerCallback
 	{
