@@ -147,18 +147,23 @@ namespace AlneTro.Tests
             Assert.Equal("AlneTro 1.0.0\n", File.ReadAllText(AppFile("AlneTro.exe")));
         }
 
-        [Fact]
-        public void AnIncompleteUpdateYamlIsReported()
+        [Theory]
+        [InlineData("", true, false, "未能获取到相关更新配置信息！")]
+        // A mistyped RequestInfo.Url: the server answers 404 with a body, which is no version.
+        [InlineData("ibook/versoin", true, true, "未能查询到更新版本信息，请退出后再次尝试！")]
+        [InlineData("ibook/versoin", false, true, "未能查询到更新版本信息，请退出后再次尝试！")]
+        public void AnIncompleteOrWrongUpdateYamlIsReported(string path, bool isCheckUpdate, bool complete, string expected)
         {
-            WriteUpdateYaml("1.0.0", "", true, "");
+            WriteUpdateYaml("1.0.0", "", isCheckUpdate, path == "" ? "" : server.BaseUrl + path);
 
             var message = InUpdater(run =>
             {
-                Assert.False(run.Start(appFolder));
+                Assert.Equal(complete, run.Start(appFolder));
+                SpinWait.SpinUntil(() => run.DescMessage == expected, 10000);
                 return run.DescMessage;
             });
 
-            Assert.Equal("未能获取到相关更新配置信息！", message);
+            Assert.Equal(expected, message);
         }
     }
 }

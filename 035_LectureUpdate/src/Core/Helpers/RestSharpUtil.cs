@@ -371,7 +371,8 @@ namespace Lecture.Update.Core.Helpers
             var response = await Client.ExecuteAsync<T>(request).ConfigureAwait(false) ;
             sw.Stop();
             LogRequestAsync(Client, request, response, sw.ElapsedMilliseconds).ConfigureAwait(false);
-            return response.Data;
+            // An answer that is not a success (a 404 with a JSON body, say) is no T: the caller gets none.
+            return response.IsSuccessful ? response.Data : default(T);
         }
 
         /// <summary>
