@@ -298,7 +298,8 @@ namespace AlneTro.Tests
 
         /// <summary>
         /// MainUCViewModel.DownloadMivevoResources and PayUCNew: a priced resource gets an order and its QR code text; the
-        /// order is unpaid, and the resource not to be downloaded, until the test (the payment service) marks it paid.
+        /// order is unpaid, and the resource not to be downloaded (nor its file fetched at its address), until the test (the
+        /// payment service) marks it paid.
         /// </summary>
         [Fact]
         public void AnOrderStaysUnpaidUntilTheTestMarksItPaid()
@@ -321,11 +322,13 @@ namespace AlneTro.Tests
             Assert.EndsWith(pay.Body.OrderNo, pay.Body.QrCodeText);
             Assert.Equal(EnumPaymentStatus.ORDER_CREATED, PayApiHelper.GetPaymentStatus(pay.Body.OrderNo, false).Body.Status);
             Assert.False(DownloadInfo().Success);
+            Assert.Throws<WebException>(() => new WebClient().DownloadData(server.BaseUrl + "files/resource/7002"));
 
             server.MarkPaid(pay.Body.OrderNo);
             Assert.Equal(EnumPaymentStatus.FINISHED, PayApiHelper.GetPaymentStatus(pay.Body.OrderNo, false).Body.Status);
             Assert.Equal(7002, Deduct().Body.LectureId);
             Assert.True(DownloadInfo().Success);
+            Assert.NotEmpty(new WebClient().DownloadData(DownloadInfo().Body.Url));
         }
 
         /// <summary>
@@ -363,6 +366,7 @@ namespace AlneTro.Tests
             Assert.InRange(lastBottom, 60, host.Value.Height);
 
             Assert.False(HttpClientHelper.Get<QuestionImageDto>("/gw/question/api/training/question/image", new { id = 3003L, size = 1000, imageTypes = "STEM" }, needAuth: true).Success);
+            Assert.False(HttpClientHelper.Get<QuestionAnswerDto>("/ibook/bk/api/lecture-question-client/question/answer", new { questionId = 3003L, courseId = Maths }, needAuth: true).Success);
         }
 
         /// <summary>UpdateUtil.CheckUpdate's check: the server's add-in version against the installed one (Addin_Version).</summary>

@@ -78,7 +78,7 @@ namespace Stubs.WebApi
             Map("GET", "ibook/bk/api/lecture-question-client/courseId/{courseId}/question-types", call => Ok(Data.QuestionTypes
                 .Where(t => t.CourseId == call.IntParam("courseId")).Select(t => new { t.Id, t.Name, t.ParentId })));
             Map("GET", "ibook/bk/api/lecture-question-client/questions/search", SearchQuestions);
-            Map("GET", "ibook/bk/api/lecture-question-client/question/answer", call => WithQuestion(call, "questionId", q => Ok(new { answerHtml = q.Answer, explanationHtml = q.Explanation })));
+            Map("GET", "ibook/bk/api/lecture-question-client/question/answer", call => WithBoughtQuestion(call, "questionId", q => Ok(new { answerHtml = q.Answer, explanationHtml = q.Explanation })));
             Map("GET", "gw/question/api/training/question/image", QuestionImages);
             Map("GET", "gw/question/image/{id}/{part}", QuestionImage, anonymous: true);
 
@@ -366,7 +366,10 @@ namespace Stubs.WebApi
             });
         }
 
-        /// <summary>files/lecture/{id}: a lesson's file; files/resource/{archiveId}: a platform resource's.</summary>
+        /// <summary>
+        /// files/lecture/{id}: a lesson's file; files/resource/{archiveId}: a platform resource's, a priced one only once
+        /// an order for it is paid.
+        /// </summary>
         private Reply FileOf(Call call)
         {
             var lesson = call.Param("kind") == "lecture" ? Data.Lessons.FirstOrDefault(l => l.Id.ToString() == call.Param("id")) : null;
@@ -374,6 +377,10 @@ namespace Stubs.WebApi
             if (lesson == null && resource == null)
             {
                 return new Reply(404, null) { Text = "NoSuchKey" };
+            }
+            if (resource?.Price > 0 && !Bought(null, "", resource.ArchiveId))
+            {
+                return new Reply(403, null) { Text = "AccessDenied" };
             }
             return new Reply(200, null) { Bytes = lesson != null ? LessonFile(lesson) : Office(resource.Extension, resource.Slides) };
         }
@@ -586,6 +593,12 @@ namespace Stubs.WebApi
             return question == null ? Fail(404, "试题不存在") : answer(question);
         }
 
+        /// <summary>The question once bought or free; else a refusal.</summary>
+        private Reply WithBoughtQuestion(Call call, string idName, Func<Question, Reply> answer)
+        {
+            return WithQuestion(call, idName, q => q.Price > 0 && !Bought(call.User, QuestionItem, q.Id) ? Fail(402, "请先购买该试题") : answer(q));
+        }
+
         /// <summary>
         /// courseId, chapterId (and those under it), questionType, difficultyEnum, year when given; orderBy LATEST,
         /// HOTTEST or NORMAL; a page (pageIndex, pageSize).
@@ -624,12 +637,8 @@ namespace Stubs.WebApi
         /// <summary>The question's stem, answer and explanation images (imageTypes STEM, ANSWER, EXPLAIN) once bought or free.</summary>
         private Reply QuestionImages(Call call)
         {
-            return WithQuestion(call, "id", q =>
+            return WithBoughtQuestion(call, "id", q =>
             {
-                if (q.Price > 0 && !Bought(call.User, QuestionItem, q.Id))
-                {
-                    return Fail(402, "请先购买该试题");
-                }
                 var types = (call.Param("imageTypes") ?? "").Split(',');
                 string Url(string type, string part) => types.Contains(type) ? $"{BaseUrl}gw/question/image/{q.Id}/{part}.png?size={call.Param("size")}" : null;
                 return Ok(new { showImg = true, stemHtml = Url("STEM", "stem"), answerHtml = Url("ANSWER", "answer"), explanationHtml = Url("EXPLAIN", "explanation") });
@@ -650,9 +659,10 @@ namespace Stubs.WebApi
 
         #region payment
 
+        /// <summary>Whether an order of the user's (of anyone's when user is null) for the item is paid.</summary>
         private bool Bought(User user, string type, long id)
         {
-            return Orders.Any(o => o.UserId == user.Id && o.Status == "FINISHED" && o.Items.Contains(type + "|" + id));
+            return Orders.Any(o => (user == null || o.UserId == user.Id) && o.Status == "FINISHED" && o.Items.Contains(type + "|" + id));
         }
 
         /// <summary>The price in fen of a resource (type empty) or question (ZUJUAN_QUESTION); null when there is none such.</summary>
