@@ -41,12 +41,15 @@ namespace AlneTro
                 App.GetCurrentApp().Login();
                 // 登录后检查新版本，有新版本时先提示更新
                 AppVersion.GetNewVersionAsync().ConfigureAwait(false).GetAwaiter().GetResult();
-                if (AppVersion.LatestClientVersion != null) new UpdateWindow { Owner = this }.ShowDialog();
-                // 强制更新不能跳过：更新窗口关闭后退出程序，不打开主窗口
-                if (AppVersion.LatestClientVersion != null && AppVersion.ForceUpdate)
+                if (AppVersion.LatestClientVersion != null)
                 {
-                    App.GetCurrentApp().ApplicationShutdown();
-                    return;
+                    new UpdateWindow { Owner = this }.ShowDialog();
+                    // 强制更新不能跳过：更新窗口关闭后退出程序，不打开主窗口
+                    if (AppVersion.ForceUpdate)
+                    {
+                        App.GetCurrentApp().ApplicationShutdown();
+                        return;
+                    }
                 }
 
                 Window mainWindow = App.IsLecture ? new MainWindow() : new NewMainWindow();
