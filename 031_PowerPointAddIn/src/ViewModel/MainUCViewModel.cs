@@ -4384,7 +4384,7 @@ namespace PowerPointAddIn.ViewModel
                 pageIndex = pageIndex,
                 pageSize = pageSize,
                 chapterId = CurrQuestionChapter.Id,
-                orderBy = "LATEST"
+                orderBy = OrderByQuestion.Order
             };
             // A missing chapter (Id 0) is sent as chapter 1.
             if (questionParm.chapterId <= 0)

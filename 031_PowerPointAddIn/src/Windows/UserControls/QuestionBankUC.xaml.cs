@@ -184,7 +184,7 @@ namespace PowerPointAddIn.Windows.UserControls
                 pageIndex = pageIndex,
                 pageSize = pageSize,
                 chapterId = ViewModel.CurrQuestionChapter.Id,
-                orderBy = "LATEST"
+                orderBy = ViewModel.OrderByQuestion.Order
             };
             // A missing chapter (0 or less) is replaced with chapter 1.
             if (parameter.chapterId <= 0) { parameter.chapterId = 1; }//解决过多试题导致第一次加载不出数据的问题
