@@ -214,7 +214,7 @@ namespace JalleRen.Testing.Manager.ClassQuestion
            List<StudentAnswer> studentAnswers, bool useOldVersion)
         {
            // All answers here share one question id, so this produces one entry; with no answers
-           // FirstOrDefault gives null and the next assignment throws.
+           // an empty statistic is used instead.
            var statisticData = studentAnswers.GroupBy(s => s.QuestionId).Select(g => new ClassQuestionBehaviorStatisticData
             {
                 PerfectStudentCount = g.Count(s => s.AnswerStatus == AnswerStatus.PERFECT),
@@ -224,8 +224,8 @@ namespace JalleRen.Testing.Manager.ClassQuestion
                 NotSubmittedCount = g.Count(s => !s.IsSubmitted),
 
                 CorrectRate = g.Where(s => s.Online)
-                    .Average(s => s.TotalItem == 0 ? 0 : ((s.CorrectItem * 100.0) / s.TotalItem)).RoundToNegative(1),
-            }).FirstOrDefault();
+                    .Select(s => s.TotalItem == 0 ? 0 : ((s.CorrectItem * 100.0) / s.TotalItem)).DefaultIfEmpty().Average().RoundToNegative(1),
+            }).FirstOrDefault() ?? new ClassQuestionBehaviorStatisticData();
 
             // Option lists are computed from the same per-student or per-group answers, so groups
             // appear by group name.
@@ -266,8 +266,8 @@ namespace JalleRen.Testing.Manager.ClassQuestion
                 student.OptionName = o;
 
                 // In the old version, multi-choice options named correct, partial or wrong are
-                // matched by answer status; any other name leaves the previous filter in place.
-                if (useOldVersion && question.QuestionTag.ToString() == "MULTI_CHOICE")
+                // matched by answer status; any other name falls through to the matching below.
+                if (useOldVersion && question.QuestionTag.ToString() == "MULTI_CHOICE" && (o == "正确" || o == "部分正确" || o == "错误"))
                 {
                     if (o == "正确")
                     {
