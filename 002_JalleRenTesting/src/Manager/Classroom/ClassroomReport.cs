@@ -250,9 +250,8 @@ namespace JalleRen.Testing.Manager.Classroom
 
         static double GetStudentSpeakingAvgScore(string homeworkId, string studentId)
         {
-            // Average throws on an empty sequence, so a student with no answers makes this fail
-            // instead of returning 0.
-            return MathUtil.RoundToNegative(StudentAnswerRepository.GetStudentAnswersByStuId(homeworkId, studentId).Average(l => l.Score), 1);
+            // A student with no answers gets 0.
+            return MathUtil.RoundToNegative(StudentAnswerRepository.GetStudentAnswersByStuId(homeworkId, studentId).Select(l => l.Score).DefaultIfEmpty().Average(), 1);
         }
 
         public static SmartAnswer GetStudentAnswers(string testingId, string studentId)
