@@ -150,7 +150,7 @@ namespace JalleRen.Testing.Manager.Classroom
                     {
                         // For course "12", each question keeps only its first answer, wrapped in a
                         // new one-element array.
-                        var arr = new JArray() { question["answers"]?.First() };
+                        var arr = new JArray() { question["answers"]?.FirstOrDefault() };
                         question["answers"] = arr;
                     }
                 }
