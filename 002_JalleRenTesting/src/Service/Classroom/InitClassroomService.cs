@@ -159,9 +159,9 @@ namespace JalleRen.Testing.Service.Classroom
         {
             bool isObjective = TestingService.IsObjective(question);
             QuestionTag questionTag = GetQuestionTag(question);
-            // Read before the objective check, so a question with no "answers" field fails here
-            // even when subjective.
-            JArray answers = question["answers"].ToObject<JArray>();
+            // Read before the objective check; a missing "answers" field gives null, which only
+            // objective questions use.
+            JArray answers = question["answers"]?.ToObject<JArray>();
             if (isObjective)
             {
                 //多项选择
