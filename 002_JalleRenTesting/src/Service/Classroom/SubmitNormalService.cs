@@ -44,6 +44,8 @@ namespace JalleRen.Testing.Service.Classroom
                 // none matches, question is null from here on.
                 question = question.children.FirstOrDefault(c => c.questionNo.ToString().Equals(dto.QuestionNo));
             }           
+            if (question == null)
+                return;
             var checkResult = QuestionFactory.BuildQuestion(question.questionTag, dto.IsAIAnswer, dto.ReviewType).CheckAnswer(studentAnswer, question, standardAnswers);
             //更新 - 按内存缓冲中
             StudentAnswerRepository.UpdateStudentNormalAnswer(studentAnswerId, JsonConvert.SerializeObject(standardAnswers), checkResult.Status.ToString(), checkResult.CorrectItem,
