@@ -54,9 +54,8 @@ namespace JalleRen.Testing.Service.ReportService
                         .Count();
                 paperReport.totalStudentCount =
                     studentAnswers.GroupBy(s => s.StudentId).Count();
-                // Average throws when there are no online answers, so a test with nobody online
-                // breaks this report.
-                paperReport.avgScore = studentAnswers.Where(s => s.Online).Average(s => s.Score).RoundToNegative(1);
+                // With no online answers, as when a test has nobody online, the average is zero.
+                paperReport.avgScore = studentAnswers.Where(s => s.Online).Select(s => s.Score).DefaultIfEmpty().Average().RoundToNegative(1);
             }
 
             return paperReport;
