@@ -44,13 +44,17 @@ namespace Teaching.Repository.Cache
         public static T GetCache<T>(string key)
             where T : class
         {
-            // A new T is built before the lookup, so T needs a public parameterless constructor; a
-            // missing key or a value of another type returns that fresh instance, never null.
-            var result = Activator.CreateInstance<T>();
+            // A new T is built only when the lookup finds no T, so then T needs a public parameterless
+            // constructor; a missing key or a value of another type returns that fresh instance, never null.
+            T result;
             var obj = GetCache(key);
             if (obj is T t)
             {
                 result = t;
+            }
+            else
+            {
+                result = Activator.CreateInstance<T>();
             }
 
             return result;
