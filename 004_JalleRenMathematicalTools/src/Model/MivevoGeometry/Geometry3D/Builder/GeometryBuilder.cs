@@ -404,7 +404,7 @@ namespace JalleRen.MathematicalTools.Model.MivevoGeometry.Geometry3D.Builder
             if (index1 != -1 && index2 == -1)
             {
                 boolean = this.Visibiles[indexes.Last()];
-                for (var i = 0; i <= index1; i++)
+                for (var i = 0; i <= indexes.IndexOf(index1); i++)
                 {
                     if (index2 == -1 && boolean != this.Visibiles[indexes[i]])
                     {
@@ -449,7 +449,7 @@ namespace JalleRen.MathematicalTools.Model.MivevoGeometry.Geometry3D.Builder
             }
 
             this.Border = newSize;
-            this.boundsChanged?.Invoke(this, new ValueChangeEventArgs<Rect>(this.Border, newSize));
+            this.boundsChanged?.Invoke(this, new ValueChangeEventArgs<Rect>(size, newSize));
         }
     }
 }
