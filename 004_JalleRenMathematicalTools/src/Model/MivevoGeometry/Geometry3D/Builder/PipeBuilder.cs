@@ -72,21 +72,25 @@ namespace JalleRen.MathematicalTools.Model.MivevoGeometry.Geometry3D.Builder
 
             if (this.Center != default(Point3D))
             {
-                foreach (var point in this.InnerTopPoints)
+                var offset = new Vector3D(this.Center.X, this.Center.Y, this.Center.Z);
+                for (var i = 0; i < this.InnerTopPoints.Count; i++)
                 {
-                    point.Offset(this.Center.X, this.Center.Y, this.Center.Z);
+                    this.InnerTopPoints[i] += offset;
                 }
 
-                this.InnerBottomPoints?.ForEach(item => item.Offset(this.Center.X, this.Center.Y, this.Center.Z));
-
-                foreach (var point in this.OutterTopPoints)
+                for (var i = 0; i < this.InnerBottomPoints.Count; i++)
                 {
-                    point.Offset(this.Center.X, this.Center.Y, this.Center.Z);
+                    this.InnerBottomPoints[i] += offset;
                 }
 
-                foreach (var point in this.OutterBottomPoints)
+                for (var i = 0; i < this.OutterTopPoints.Count; i++)
                 {
-                    point.Offset(this.Center.X, this.Center.Y, this.Center.Z);
+                    this.OutterTopPoints[i] += offset;
+                }
+
+                for (var i = 0; i < this.OutterBottomPoints.Count; i++)
+                {
+                    this.OutterBottomPoints[i] += offset;
                 }
             }
 
