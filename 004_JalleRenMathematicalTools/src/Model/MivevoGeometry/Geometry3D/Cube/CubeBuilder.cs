@@ -47,7 +47,8 @@ namespace JalleRen.MathematicalTools.Model.MivevoGeometry.Geometry3D.Cube
                 new Point3D(-size.X * MathHelper.Half, -size.Y * MathHelper.Half, -size.Z * MathHelper.Half)
             };
             if(Center != default(Point3D))
-                Positions?.ForEach(point3D => point3D.Offset(Center.X, Center.Y, Center.Z));
+                for (int i = 0; i < points.Count; i++)
+                    points[i] = new Point3D(points[i].X + Center.X, points[i].Y + Center.Y, points[i].Z + Center.Z);
             return points;
         }
 
