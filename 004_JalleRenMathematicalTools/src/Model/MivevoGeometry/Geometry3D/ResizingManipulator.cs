@@ -142,8 +142,9 @@ namespace JalleRen.MathematicalTools.Model.MivevoGeometry.Geometry3D
                     ratio = MinRatio;
 
                 var newLength = ratio * _previousLength;
-                var tail = Project(Position);
-                var head = Project(Position + new Vector3D(0, newLength, 0));
+                var transform = Visual3DModel.Transform.Value;
+                var tail = Project(transform.Transform(Position));
+                var head = Project(transform.Transform(Position + new Vector3D(0, newLength, 0)));
                 if (tail.HasValue && head.HasValue)
                 {
                     var length = (tail.Value - head.Value).Length;
