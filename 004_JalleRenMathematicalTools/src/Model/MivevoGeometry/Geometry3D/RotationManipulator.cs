@@ -167,21 +167,13 @@ namespace JalleRen.MathematicalTools.Model.MivevoGeometry.Geometry3D
             Vector3D v1 = point0 - Center;
             double angle = Sys.Windows.Media.Media3D.Vector3D.AngleBetween(v0, v1);
             Vector3D normal = Sys.Windows.Media.Media3D.Vector3D.CrossProduct(v0, v1);
-            // Each non-zero normal component multiplies the angle by -Sensitivity and by its sign.
-            // If more than one component is non-zero, the factor is applied again, so the result
-            // grows far beyond 30 times the angle. For example, a 2° step with only normal.Z > 0
+            // The angle is multiplied once by -Sensitivity and by the sign of the normal along the
+            // rotation axis. For example, a 2° step with only normal.Z > 0 about the Z axis
             // becomes -60°.
-            if (!normal.X.Equals(0))
+            double turn = Sys.Windows.Media.Media3D.Vector3D.DotProduct(normal, Axis);
+            if (!turn.Equals(0))
             {
-                angle *= -Sensitivity * normal.X / System.Math.Abs(normal.X);
-            }
-            if (!normal.Y.Equals(0))
-            {
-                angle *= -Sensitivity * normal.Y / System.Math.Abs(normal.Y);
-            }
-            if (!normal.Z.Equals(0))
-            {
-                angle *= -Sensitivity * normal.Z / System.Math.Abs(normal.Z);
+                angle *= -Sensitivity * turn / System.Math.Abs(turn);
             }
 
             // 更改旋转
@@ -190,11 +182,12 @@ namespace JalleRen.MathematicalTools.Model.MivevoGeometry.Geometry3D
                 // The offset is removed first, so the rotation turns the target about its own
                 // origin and not about the world origin.
                 Matrix3D matrix1 = TargetTransform.Value;
-                matrix1.Translate(new Vector3D(-matrix1.OffsetX, -matrix1.OffsetY, -matrix1.OffsetZ));
+                Vector3D offset = new Vector3D(matrix1.OffsetX, matrix1.OffsetY, matrix1.OffsetZ);
+                matrix1.Translate(-offset);
                 // The axis is mapped through the current matrix, so the turn follows the target's
                 // present orientation.
                 matrix1.Rotate(new Quaternion(Axis * matrix1, angle));
-                matrix1.Translate(new Vector3D(matrix1.OffsetX, matrix1.OffsetY, matrix1.OffsetZ));
+                matrix1.Translate(offset);
                 TargetTransform = new MatrixTransform3D(matrix1);
             }
 
