@@ -114,6 +114,9 @@ namespace JalleRen.MathematicalTools.Windows.Input
 		{
 			if (uiElement != null)
 			{
+				uiElement.RemoveHandler(UIElement.MouseMoveEvent, new MouseEventHandler(OnPointerDragDelta));
+				uiElement.RemoveHandler(UIElement.StylusMoveEvent, new StylusEventHandler(OnPointerDragDelta));
+				uiElement.RemoveHandler(UIElement.TouchMoveEvent, new EventHandler<TouchEventArgs>(OnPointerDragDelta));
 				AddHandler(uiElement, UIElement.MouseMoveEvent, new MouseEventHandler(OnPointerDragDelta));
 				AddHandler(uiElement, UIElement.StylusMoveEvent, new StylusEventHandler(OnPointerDragDelta));
 				AddHandler(uiElement, UIElement.TouchMoveEvent, new EventHandler<TouchEventArgs>(OnPointerDragDelta));
@@ -177,18 +180,23 @@ namespace JalleRen.MathematicalTools.Windows.Input
 			// Capture keeps move and up events arriving when the pointer leaves the element. The
 			// lost-capture handlers end the drag if capture is taken away.
 			CaptureDevice();
+			tInputElement.LostMouseCapture -= DragedLostCapture;
 			tInputElement.LostMouseCapture += DragedLostCapture;
+			tInputElement.LostStylusCapture -= DragedLostCapture;
 			tInputElement.LostStylusCapture += DragedLostCapture;
 			if (tInputElement is UIElement)
 			{
+				((UIElement)tInputElement).LostTouchCapture -= DragedLostCapture;
 				((UIElement)tInputElement).LostTouchCapture += DragedLostCapture;
 			}
 			else if (tInputElement is UIElement3D)
 			{
+				((UIElement3D)tInputElement).LostTouchCapture -= DragedLostCapture;
 				((UIElement3D)tInputElement).LostTouchCapture += DragedLostCapture;
 			}
 			else if (tInputElement is ContentElement)
 			{
+				((ContentElement)tInputElement).LostTouchCapture -= DragedLostCapture;
 				((ContentElement)tInputElement).LostTouchCapture += DragedLostCapture;
 			}
 
