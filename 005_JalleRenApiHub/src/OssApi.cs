@@ -161,6 +161,8 @@ namespace JalleRen.ApiHub
             // Chunks of 204800 bytes: a 500000-byte file gives ceil(2.44) = 3 writes of 204800,
             // 204800 and 90400 bytes.
             int up_index = (int)Math.Ceiling((double)stream.Length / (double)(1024 * 200)); // Every 200KB upload
+            try
+            {
             using (Stream uploadstream = request.GetRequestStream())
             {
                 uploadstream.Write(buff_part, 0, buff_part.Length);
@@ -190,11 +192,9 @@ namespace JalleRen.ApiHub
             }
 
 
-            try
-            {
                 // The response is read only after the request stream is closed; any error text is
                 // put into err.
-                HttpWebResponse response = (HttpWebResponse)request.GetResponse();
+                using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
                 if (response.StatusCode == HttpStatusCode.OK)
                 {
                     progress(1);
