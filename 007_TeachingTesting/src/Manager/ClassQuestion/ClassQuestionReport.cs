@@ -265,8 +265,7 @@ namespace Teaching.Testing.Manager.ClassQuestion
             List<StudentAnswer> studentAnswers, bool useOldVersion)
         {
             // Answers are grouped by QuestionId, but all of them belong to one question, so
-            // FirstOrDefault takes the single group. With no answers the result is null, and
-            // setting OptionChosenStudents below would then throw.
+            // FirstOrDefault takes the single group. With no answers an empty statistic is used.
             ClassQuestionBehaviorStatisticData statisticData = studentAnswers
                 .GroupBy(s => s.QuestionId)
                 .Select(g => new ClassQuestionBehaviorStatisticData
@@ -276,9 +275,9 @@ namespace Teaching.Testing.Manager.ClassQuestion
                     FaultStudentCount = g.Count(s => s.AnswerStatus == AnswerStatus.WrongAnswer),
                     SubmittedCount = g.Count(s => s.IsSubmitted),
                     NotSubmittedCount = g.Count(s => !s.IsSubmitted),
-                    CorrectRate = MathUtil.RoundToNegative(g.Where(s => s.Online).Average(
-                        s => s.TotalItem == 0 ? 0d : s.CorrectItem * 100d / s.TotalItem), 1)
-                }).FirstOrDefault();
+                    CorrectRate = MathUtil.RoundToNegative(g.Where(s => s.Online).Select(
+                        s => s.TotalItem == 0 ? 0d : s.CorrectItem * 100d / s.TotalItem).DefaultIfEmpty(0d).Average(), 1)
+                }).FirstOrDefault() ?? new ClassQuestionBehaviorStatisticData();
 
             // The option breakdown is computed from the full answer list, offline answers
             // included.
