@@ -297,8 +297,8 @@ namespace Teaching.Testing.Manager.Classroom
 
         private static double GetStudentSpeakingAvgScore(string homeworkId, string studentId)
         {
-            // Average throws when the student has no answers.
-            return StudentAnswerRepository.GetStudentAnswersByStuId(homeworkId, studentId).Average(l => l.Score).RoundToNegative(1);
+            // A student with no answers averages 0.
+            return StudentAnswerRepository.GetStudentAnswersByStuId(homeworkId, studentId).Select(l => l.Score).DefaultIfEmpty().Average().RoundToNegative(1);
         }
 
         /// <summary>
