@@ -114,6 +114,10 @@ namespace Teaching.Testing.Manager.Classroom
             }
 
             IList<PreviewFileInfo> previewFileInfos = response.Body.Document?.PreviewInfo?.PreviewFileInfos;
+            if (previewFileInfos == null)
+            {
+                return;
+            }
             var ip = MivevoNetServer.Inst.CurrentNetworkAdapterIPV4;
             var port = NginxUtil.WebPort;
             var hostUrl = $"http://{ip}:{port}";
@@ -137,15 +141,18 @@ namespace Teaching.Testing.Manager.Classroom
                 }
             }
 
-            if (resource["bizType"].ToString().Equals("PAPER_REFERENCE"))
+            lock (paper)
             {
-                paper["previewExtension"] = extension;
-                paper["previewUrls"] = previewUrls;
-            }
-            else if (resource["bizType"].ToString().Equals("PAPER_EXPLANATION"))
-            {
-                paper["explanationExtension"] = extension;
-                paper["explanationUrls"] = previewUrls;
+                if (resource["bizType"].ToString().Equals("PAPER_REFERENCE"))
+                {
+                    paper["previewExtension"] = extension;
+                    paper["previewUrls"] = previewUrls;
+                }
+                else if (resource["bizType"].ToString().Equals("PAPER_EXPLANATION"))
+                {
+                    paper["explanationExtension"] = extension;
+                    paper["explanationUrls"] = previewUrls;
+                }
             }
         }
 
