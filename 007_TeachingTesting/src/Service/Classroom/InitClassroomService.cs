@@ -146,10 +146,10 @@ namespace Teaching.Testing.Service.Classroom
         {
             bool isObjective = TestingService.IsObjective(question);
             QuestionTag questionTag = GetQuestionTag(question);
-            // The answers node must hold an array; a judge question counts as 2 no matter how many
+            // For objective questions the answers node must hold an array; a judge question counts as 2 no matter how many
             // answers it lists, e.g. a single choice with 1 answer gives 1, one with 3 answers
             // gives 3.
-            JArray answers = question["answers"].ToObject<JArray>();
+            JArray answers = question["answers"]?.ToObject<JArray>();
             if (isObjective)
             {
                 return questionTag == QuestionTag.Judge ? 2 : answers.Count;
