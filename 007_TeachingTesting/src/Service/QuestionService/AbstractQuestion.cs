@@ -242,7 +242,7 @@ namespace Teaching.Testing.Service.QuestionService
                
                 // A comma-separated value is split and matched on whole names; a value without
                 // commas is matched as a substring.
-                GetCondition = s => !string.IsNullOrWhiteSpace(s.StudentAnswerText) && (JsonConvert.DeserializeObject<List<StandardAnswer>>(s.StudentAnswerText).Exists(a => { return a.value.Contains(",") ? a.value.Split(',').Contains(optionName) : a.value.Contains(optionName); }));
+                GetCondition = s => !string.IsNullOrWhiteSpace(s.StudentAnswerText) && (JsonConvert.DeserializeObject<List<StandardAnswer>>(s.StudentAnswerText).Exists(a => { return a.value != null && (a.value.Contains(",") ? a.value.Split(',').Contains(optionName) : a.value.Contains(optionName)); }));
             }
             else
             {
