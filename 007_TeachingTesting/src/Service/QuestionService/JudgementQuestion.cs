@@ -19,10 +19,10 @@ namespace Teaching.Testing.Service.QuestionService
 
         public override CheckResult CheckAnswerCorrect(List<StandardAnswer> standardAnswers, List<StandardAnswer> studentAnswers)
         {
-            // The student text matches by substring, so "T", "√" or "正确" all count as true; the
+            // The student text must equal one listed entry, so "T", "√" or "正确" all count as true; the
             // standard answer's desc must be exactly "T" or "F" after upper-casing.
-            var isCorrect = StandardAnswerTextIsTrue.Contains(studentAnswers[0].value.ToUpper()) && standardAnswers[0].desc.ToUpper().Equals(SimpleCorrectAnswer);
-            var isFault = StandardAnswerTextIsFalse.Contains(studentAnswers[0].value.ToUpper()) && standardAnswers[0].desc.ToUpper().Equals(SimpleFaultAnswer);
+            var isCorrect = Array.IndexOf(StandardAnswerTextIsTrue.Split(','), studentAnswers[0].value.ToUpper()) >= 0 && standardAnswers[0].desc.ToUpper().Equals(SimpleCorrectAnswer);
+            var isFault = Array.IndexOf(StandardAnswerTextIsFalse.Split(','), studentAnswers[0].value.ToUpper()) >= 0 && standardAnswers[0].desc.ToUpper().Equals(SimpleFaultAnswer);
             // Correct only when the student's side and the standard desc agree; any other text,
             // including an empty match set, scores as Fault.
             if (!(isCorrect || isFault))
