@@ -32,8 +32,8 @@ namespace Teaching.Testing.Service.ReportService
             paperReport.submitTestCount = studentAnswers.Where(s => s.Online).GroupBy(s => s.StudentId).Count();
             paperReport.submitStudentCount = studentAnswers.Where(s => s.IsSubmitted).GroupBy(s => s.StudentId).Count();
             paperReport.totalStudentCount = studentAnswers.GroupBy(s => s.StudentId).Count();
-            // Average throws InvalidOperationException when no answer is online.
-            paperReport.avgScore = MathUtil.RoundToNegative(studentAnswers.Where(s => s.Online).Select(s => s.Score).Average(), 1);
+            // Average is zero when no answer is online.
+            paperReport.avgScore = MathUtil.RoundToNegative(studentAnswers.Where(s => s.Online).Select(s => s.Score).DefaultIfEmpty().Average(), 1);
             return paperReport;
         }
     }
