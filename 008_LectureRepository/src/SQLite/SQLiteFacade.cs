@@ -139,12 +139,11 @@ namespace Lecture.Repository.SQLite
 
         public HashSet<string> GetTableNames()
         {
-            // If the query fails, ExecuteQuery returns null and the Read call below throws
-            // NullReferenceException.
+            // If the query fails, ExecuteQuery returns null and an empty set is returned.
             using (var dr = ExecuteQuery("select name from sqlite_master where type='table' order by name"))
             {
                 HashSet<string> tables = new HashSet<string>();
-                while (dr.Read())
+                while (dr != null && dr.Read())
                 {
                     string tablename = dr.GetString(dr.GetOrdinal("name"));
                     tables.Add(tablename);
@@ -162,7 +161,7 @@ namespace Lecture.Repository.SQLite
                 // inside it.
                 using (SQLiteDataReader reader = ExecuteQuery("PRAGMA table_info(\"" + tableName + "\")"))
                 {
-                    while (reader.Read())
+                    while (reader != null && reader.Read())
                     {
                         string tablename = reader.GetString(reader.GetOrdinal("name"));
                         hashSet.Add(tablename);
@@ -408,7 +407,7 @@ namespace Lecture.Repository.SQLite
 
             using (SQLiteDataReader reader = this.ExecuteQuery(querySql))
             {
-                while (reader.Read())
+                while (reader != null && reader.Read())
                 {
                     // GetValues returns a NameValueCollection. If a name repeats, its values are
                     // concatenated with no separator.
