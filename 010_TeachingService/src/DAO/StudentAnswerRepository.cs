@@ -319,8 +319,8 @@ namespace Teaching.Service.DAO
         public static List<SimpleQuestionReport> GetSimpleQuestionReports(string testingId)
         {
             List<SimpleQuestionReport> result = new List<SimpleQuestionReport>();
-            // QuestionId+QuestionNo is numeric addition in SQLite, not text joining, so text ids
-            // convert to numbers before grouping. The inner rate uses integer division.
+            // The group key joins QuestionId and QuestionNo as text with a separator. The inner
+            // rate uses integer division.
             string sql = @"SELECT 
                         QuestionId,
                         QuestionNo,
@@ -329,7 +329,7 @@ namespace Teaching.Service.DAO
                         FROM
                         (
                         SELECT 
-                        QuestionId+QuestionNo as id,
+                        QuestionId||','||QuestionNo as id,
                         QuestionId,
                         QuestionNo,
                         Objective,
@@ -549,7 +549,7 @@ namespace Teaching.Service.DAO
                 {
                     s.AnswerStatus = AnswerStatus.PERFECT;
                     s.CorrectItem = s.TotalItem;
-                    correctItem++;
+                    if (s.Online) correctItem++;
                 }
                 else if (stuAns.ToUpper().ToCharArray().Except(standardAnswer.ToUpper().ToCharArray()).Count() > 0)
                 {
@@ -561,16 +561,15 @@ namespace Teaching.Service.DAO
                     s.AnswerStatus = AnswerStatus.PARTIAL;
                     s.CorrectItem = 1;
                     s.TotalItem = 2;
-                    // Every row adds to correctItem, online or not, but the total is divided only
-                    // by the online count, so offline answers can push the rate above what online
-                    // students earned.
-                    correctItem = correctItem + 0.5;
+                    // Only online rows add to correctItem, matching the online count the total is
+                    // divided by.
+                    if (s.Online) correctItem = correctItem + 0.5;
                 }
                 // TotalItem=2 for partial answers is set only on the objects in memory. This
                 // statement writes AnswerStatus and CorrectItem, not TotalItem. The WHERE clause
-                // has no HomeworkId, so it matches the question's rows across every test.
+                // includes HomeworkId, so only this test's rows change.
                 var sqlStr = $@"UPDATE student_answer SET StandardAnswerText={ToSqlText(standardAnswer)},AnswerStatus='{s.AnswerStatus.ToString()}',CorrectItem={s.CorrectItem} 
-                                    WHERE QuestionId={ToSqlText(s.QuestionId)} AND StudentId={ToSqlText(s.StudentId)};";
+                                    WHERE QuestionId={ToSqlText(s.QuestionId)} AND StudentId={ToSqlText(s.StudentId)} AND HomeworkId={ToSqlText(s.HomeworkId)};";
                 sql.Append(sqlStr);
             });
             // The updates run in the background, so the value returned comes before the database
