@@ -32,9 +32,8 @@ namespace Teaching.Service.Manager
 
         private static void CacheTestingQuestions(JObject obj)
         {
-            // A missing "paper.questions" leaves a null string for the deserializer instead of an
-            // empty list.
-            var value = JsonConvert.DeserializeObject<List<QuestionVo>>(obj["paper"]?["questions"]?.ToString());
+            // A missing "paper.questions" is cached as an empty list.
+            var value = JsonConvert.DeserializeObject<List<QuestionVo>>(obj["paper"]?["questions"]?.ToString() ?? "[]");
             LocalCacheHelper.SetCache(CacheKey.QuestionsCacheKey, value);
         }
 
