@@ -131,7 +131,7 @@ namespace Teaching.Service.Manager
         public static void Stop()
         {
             // The stop signal uses the same config file the server was started with.
-            string args = " -c " + ConfigPath + " -s stop";
+            string args = " -c \"" + ConfigPath + "\" -s stop";
 
             ProcessUtil.RunPorcess(BaseDirectory, Name, args);
         }
@@ -204,7 +204,7 @@ namespace Teaching.Service.Manager
             OverrideNginxConfig(ConfigPath, LogsDirectory, webPageDirectory);
 
             #endregion
-            string args = " -c " + ConfigPath;
+            string args = " -c \"" + ConfigPath + "\"";
 
             return ProcessUtil.RunPorcess(directory, Name, args);
         }
