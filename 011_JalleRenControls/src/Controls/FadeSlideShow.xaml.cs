@@ -131,11 +131,14 @@ namespace JalleRen.Controls.Controls
                 Timer.Start();
             }
 
+            if(index == this.currentImageIndex || index < 0 || index >= this.ImageContainer.Children.Count)
+            {
+                return;
+            }
+
             Timer.Stop();
             // Subscribe before ShowImage because Begin may complete synchronously in edge cases.
-            // If ShowImage returns early (same, negative or out-of-range index), no animation
-            // runs, so the handler stays attached and the timer stays stopped until a later
-            // storyboard completes.
+            // Same, negative or out-of-range indexes return above, so the timer keeps running.
             ImageAnimationStoryboard.Completed += Storyboard_Completed;
             this.ShowImage(index);
         }
@@ -166,13 +169,14 @@ namespace JalleRen.Controls.Controls
                 }
 
                 this.currentImageIndex = 0;
-                // Assumes at least one URI; an empty sequence makes Children empty and this
-                // indexer throws.
-                this.ImageContainer.Children[this.currentImageIndex].Opacity = 1;
-                // Init runs on every ImageUris change, so InitTimer adds another Tick handler each
-                // time; after two changes one tick advances two slides.
+                // An empty sequence leaves Children empty, so there is no first image to show.
+                if(this.ImageContainer.Children.Count > 0)
+                {
+                    this.ImageContainer.Children[this.currentImageIndex].Opacity = 1;
+                }
+                // Init runs on every ImageUris change; InitTimer keeps a single Tick handler.
                 this.InitTimer();
-                // Likewise, each call appends two more animations to the storyboard, which then
+                // Each call appends two more animations to the storyboard, which then
                 // share their targets with the earlier ones.
                 this.InitStoryboard();
             }
@@ -187,6 +191,7 @@ namespace JalleRen.Controls.Controls
             this.Timer.Interval = TimeSpan.FromSeconds(this.IntervalSeconds);
 
             //设置计时器到点后执行事件
+            this.Timer.Tick -= this.Timer_Tick;
             this.Timer.Tick += this.Timer_Tick;
 
             //开始计时器
