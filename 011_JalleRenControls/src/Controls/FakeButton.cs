@@ -25,13 +25,18 @@ namespace JalleRen.Controls.Controls
         public static readonly DependencyProperty IsCheckedProperty = DependencyProperty.Register("IsChecked", typeof(bool), typeof(FakeButton), new FrameworkPropertyMetadata(false, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault | FrameworkPropertyMetadataOptions.Journal, new PropertyChangedCallback(OnIsCheckedChanged)));
         /// <summary>
         /// Setting a path loads a BitmapImage into IconImage. A string that is not a valid URI
-        /// throws a UriFormatException, and a null value throws from the Uri constructor. Because
+        /// throws a UriFormatException, and a null value clears IconImage. Because
         /// of this, the empty-string default is never parsed; the callback only runs on a change.
         /// </summary>
         public static readonly DependencyProperty IconImageUriProperty = DependencyProperty.Register("IconImageUri", typeof(string), typeof(FakeButton), new UIPropertyMetadata(string.Empty, (o, e) =>
         {
             try
             {
+                if (e.NewValue == null)
+                {
+                    (o as FakeButton).SetValue(IconImageProperty, null);
+                    return;
+                }
                 var uri = new Uri((string)e.NewValue, UriKind.RelativeOrAbsolute);
                 if (uri != null)
                 {
@@ -69,6 +74,11 @@ namespace JalleRen.Controls.Controls
         {
             try
             {
+                if (e.NewValue == null)
+                {
+                    (o as FakeButton).SetValue(IconImage1Property, null);
+                    return;
+                }
                 var uri = new Uri((string)e.NewValue, UriKind.RelativeOrAbsolute);
                 if (uri != null)
                 {
