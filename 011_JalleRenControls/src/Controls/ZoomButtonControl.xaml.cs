@@ -159,6 +159,31 @@ namespace JalleRen.Controls.Controls
             this.TransparentizeTimer.Start();
 
             this.Unloaded += this.ZoomButtonControl_Unloaded;
+            this.Loaded += this.ZoomButtonControl_Loaded;
+        }
+
+        /// <summary>
+        /// 重新加载时恢复计时器
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void ZoomButtonControl_Loaded(Object sender, RoutedEventArgs e)
+        {
+            if(this.TipPopupCloseTimer != null && this.TransparentizeTimer != null)
+            {
+                return;
+            }
+
+            this.TipPopupCloseTimer = new System.Windows.Threading.DispatcherTimer();
+            this.TipPopupCloseTimer.Interval = TimeSpan.FromSeconds(TipPopupCloseIntervalSeconds);
+            this.TipPopupCloseTimer.Tick += this.TipPopupCloseTimer_Tick;
+
+            this.TransparentizeTimer = new System.Windows.Threading.DispatcherTimer();
+            this.TransparentizeTimer.Interval = TimeSpan.FromSeconds(TransparentizeIntervalSeconds);
+            this.TransparentizeTimer.Tick += this.TransparentizeTimer_Tick;
+            this.TransparentizeTimer.Start();
+
+            this.Unloaded += this.ZoomButtonControl_Unloaded;
         }
 
         /// <summary>
@@ -168,8 +193,8 @@ namespace JalleRen.Controls.Controls
         /// <param name="e"></param>
         private void ZoomButtonControl_Unloaded(Object sender, RoutedEventArgs e)
         {
-            // Timers are set to null on unload; a reload of the same instance would then hit null
-            // in the Mouse and click handlers.
+            // Timers are set to null on unload; a reload of the same instance recreates them in
+            // the Loaded handler.
             this.TipPopupCloseTimer?.Stop();
             if(this.TipPopupCloseTimer != null)
             {
