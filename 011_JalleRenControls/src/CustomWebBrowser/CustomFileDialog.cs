@@ -33,7 +33,8 @@ namespace JalleRen.Controls.CustomWebBrowser
                 return false;
             }
 
-            // Each accept filter gets a "*" prefix. For example, [".png", ".jpg"] becomes the
+            // Each extension gets a "*" prefix; a described group contributes the extensions after its
+            // "|", and a MIME type allows all files. For example, [".png", ".jpg"] becomes the
             // WinForms filter "所有支持的类型|*.png;*.jpg". There is one combined entry, so the dialog
             // offers no per-type choice, and selectedAcceptFilter is not used. Continue is always
             // called with index 0. The dialog is modal and blocks the calling thread until the
@@ -41,7 +42,11 @@ namespace JalleRen.Controls.CustomWebBrowser
             var acceptFilterList = new List<string>();
             foreach (var filter in acceptFilters)
             {
-                acceptFilterList.Add("*" + filter);
+                var extensions = filter.Contains("|") ? filter.Substring(filter.IndexOf('|') + 1).Split(';') : new[] { filter };
+                foreach (var extension in extensions)
+                {
+                    acceptFilterList.Add(extension.Contains("/") ? "*.*" : "*" + extension);
+                }
             }
 
             //Create a new file dialog,
