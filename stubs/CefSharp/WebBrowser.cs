@@ -31,6 +31,7 @@ namespace CefSharp
 
     public interface IFrame
     {
+        bool IsMain { get; }
         Task<JavascriptResponse> EvaluateScriptAsync(string script, string scriptUrl = "about:blank");
     }
 
@@ -95,12 +96,14 @@ namespace CefSharp
 
     public class FrameLoadEndEventArgs : EventArgs
     {
-        public FrameLoadEndEventArgs(string url, int httpStatusCode)
+        public FrameLoadEndEventArgs(IFrame frame, string url, int httpStatusCode)
         {
+            Frame = frame;
             Url = url;
             HttpStatusCode = httpStatusCode;
         }
 
+        public IFrame Frame { get; }
         public string Url { get; }
         public int HttpStatusCode { get; }
     }

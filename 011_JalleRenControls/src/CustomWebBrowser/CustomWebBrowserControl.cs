@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
@@ -293,9 +294,9 @@ namespace JalleRen.Controls.CustomWebBrowser
 
         private void CustomWebBrowserControl_FrameLoadEnd(object sender, FrameLoadEndEventArgs e)
         {
-            // Any status other than 200 counts as an error, including 204 and 3xx. For example,
+            // Any main-frame status other than 200 counts as an error, including 204 and 3xx. For example,
             // 404 shows "服务器异常，", while 400 and 304 fall through to "请求失败，".
-            if (e.HttpStatusCode != 200)
+            if (e.Frame.IsMain && e.HttpStatusCode != 200)
             {
                 IsLoadError = true;
 
@@ -402,7 +403,7 @@ namespace JalleRen.Controls.CustomWebBrowser
 
             // A value of 1.25 runs "document.body.style.zoom=1.25" in the main frame.
             if (IsAutoZoom)
-                GetBrowser().MainFrame.EvaluateScriptAsync(string.Format("document.body.style.zoom={0}", e.NewValue));
+                GetBrowser().MainFrame.EvaluateScriptAsync(string.Format(CultureInfo.InvariantCulture, "document.body.style.zoom={0}", e.NewValue));
         }
 
         /// <summary>

@@ -103,7 +103,7 @@ namespace CefSharp.Wpf
             LoadingStateChanged?.Invoke(this, new LoadingStateChangedEventArgs(current));
             FrameLoadStart?.Invoke(this, new FrameLoadStartEventArgs(url));
             current.IsLoading = false;
-            FrameLoadEnd?.Invoke(this, new FrameLoadEndEventArgs(url, 0));
+            FrameLoadEnd?.Invoke(this, new FrameLoadEndEventArgs(current, url, 0));
             LoadingStateChanged?.Invoke(this, new LoadingStateChangedEventArgs(current));
         }
 
@@ -123,6 +123,7 @@ namespace CefSharp.Wpf
             public bool IsLoading { get; set; }
 
             public IFrame MainFrame => this;
+            public bool IsMain => true;
 
             public IRequestContext RequestContext => this;
 
