@@ -28,7 +28,6 @@ namespace JalleRen.Controls
         private void ChildWindow_Closed(object sender, EventArgs e)
         {
             childWindow.Closed -= ChildWindow_Closed;
-            childWindow.Owner = null;
             childWindow = null;
             Close();
         }
@@ -37,8 +36,10 @@ namespace JalleRen.Controls
         {
             // Owner is set before ShowDialog so the dialog stays above this mask. ShowDialog
             // blocks here until the dialog closes.
-            childWindow.Owner = this;
-            childWindow.ShowDialog();
+            var window = childWindow;
+            window.Owner = this;
+            window.ShowDialog();
+            window.Owner = null;
         }
     }
 }
