@@ -292,8 +292,9 @@ namespace JalleRen.Controls
             {
                 // Refresh-token login is used only while the box still holds the marker for this
                 // exact name. Any edit to the name or the password falls back to password login.
-                if (_LoginType == Core.LoginType.RefreshToken && GetFakePassword(TeacherName).Equals(Password))
+                if (!string.IsNullOrEmpty(Password) && GetFakePassword(TeacherName).Equals(Password))
                 {
+                    _LoginType = Core.LoginType.RefreshToken;
                     Dictionary<string, string> list = LoginManager.LoadLoginAccount(AlneTroConfigure);
                     if (list.ContainsKey(TeacherName))
                     {
@@ -443,7 +444,7 @@ namespace JalleRen.Controls
         private void UserControl_KeyUp(object sender, KeyEventArgs e)
         {
             // Enter anywhere inside the control, including the captcha box, submits.
-            if (e.Key == Key.Return)
+            if (e.Key == Key.Return && this.BtnLogin.IsEnabled)
             {
                 LoginImpl();
                 e.Handled = true;
