@@ -26,10 +26,11 @@ namespace JalleRen.Controls.MessageTips
         }
 
         /// <summary>
-        /// The timer is never stopped here, so it keeps ticking on the closed window.
+        /// The timer is stopped here before the window closes.
         /// </summary>
         private void Timer_Tick(object sender, EventArgs e)
         {
+            timer.Stop();
             this.Close();
         }
     }
