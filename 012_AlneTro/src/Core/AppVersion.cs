@@ -48,10 +48,9 @@ namespace AlneTro.Core
                 var config = AppUpgradeHelper.UpdateConfig.CurVersion;
                 if (!string.IsNullOrEmpty(config))
                 {
-                    // The Version constructor throws if either string is not a valid version.
-                    var productTemp = new Version(productVersion);
-                    var configTemp = new Version(config);
-                    return productTemp > configTemp ? productVersion : config;
+                    // Falls back to the product version if either string is not a valid version.
+                    if (Version.TryParse(productVersion, out var productTemp) && Version.TryParse(config, out var configTemp))
+                        return productTemp > configTemp ? productVersion : config;
                 }
             }
 
