@@ -409,8 +409,9 @@ namespace AlneTro.Core.Helpers
                 }
                 catch (Exception e)
                 {
-                    // On failure the overlay is not collapsed here and the user sees no tip.
+                    // On failure the overlay is collapsed and the user sees a tip.
                     App.Log.Error("下载文件失败：", e);
+                    ShowError("下载文件失败，请重试");
                 }
             }, null);
         }
@@ -574,8 +575,11 @@ namespace AlneTro.Core.Helpers
             var response = await ApiClientHelper.Default.GuideApi.QueryUserGuideAsync(Settings.Default.EktServiceExpirationReminderId, false, ektService.EndDate).ConfigureAwait(false);
             if (response.BizSuccess && response.Body != null && response.Body.Display)
             {
-                ViewModelLocator.ServiceRenewalViewModel.SetData(Account.Inst.TeacherName, ektService);
-                new ServiceRenewalWindow() { Owner = MainWindow }.ShowDialog();
+                Application.Current.Dispatcher.Invoke(() =>
+                {
+                    ViewModelLocator.ServiceRenewalViewModel.SetData(Account.Inst.TeacherName, ektService);
+                    new ServiceRenewalWindow() { Owner = MainWindow }.ShowDialog();
+                });
             }
         }
 
@@ -590,7 +594,10 @@ namespace AlneTro.Core.Helpers
                 var response = await ApiClientHelper.Default.GuideApi.QueryUserGuideAsync(guideId, false).ConfigureAwait(false);
                 if (response.BizSuccess && response.Body != null && response.Body.Display)
                 {
-                    new ServiceIntroduceWindow(serviceType.Value) { Owner = MainWindow }.ShowDialog();
+                    Application.Current.Dispatcher.Invoke(() =>
+                    {
+                        new ServiceIntroduceWindow(serviceType.Value) { Owner = MainWindow }.ShowDialog();
+                    });
                 }
             }
         }
@@ -663,8 +670,8 @@ namespace AlneTro.Core.Helpers
         public static void CheckTeachingRun()
         {
             ChangeLoadVisible(Visibility.Visible);
-            // Each call creates a new timer without stopping an earlier one, so repeated calls
-            // leave several polls running.
+            // Each call stops an earlier timer before creating a new one, so only one poll runs.
+            Timer?.Stop();
             Timer = new DispatcherTimer();
             Timer.Interval = TimeSpan.FromSeconds(5);
             Timer.Tick += CheckTeachingRun;
