@@ -229,7 +229,7 @@ namespace AlneTro
                 }
             }
             _Url = $"{JalleRenUrl.LectureLocalWebUrl}{suffixUrl}?token={Core.Account.Inst?.AccessToken}&baseHost={Core.Helpers.SSOHelper.GetHost(JalleRenUrl.LectureUrl)}&isLecture={_IsLecture.ToString().ToLower()}";
-            App.Log.Info($"加载地址：{_Url}");
+            App.Log.Info($"加载地址：{JalleRenUrl.LectureLocalWebUrl}{suffixUrl}");
         }
 
         private void OnITSJSEvent(String ev, JObject jo)
@@ -279,12 +279,14 @@ namespace AlneTro
                     {
                         LoadUrl();
                         ReloadCount++;
+                        var reloadUrl = _Url;
                         Dispatcher.BeginInvoke(new Action(() =>
                         {
                             OpenTabItem(new ChromeTabItemViewModel
                             {
                                 IsNewTab = false,
                                 IsRefreshTab = true,
+                                Url = reloadUrl
                             });
                         }));
                     }
