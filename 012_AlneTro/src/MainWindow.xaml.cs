@@ -771,7 +771,7 @@ namespace AlneTro
 
                 // The loading mask is shown before the event is parsed. Every branch, including
                 // the catch, must hide it again, or the page stays covered. The OPEN_FILE_IN_PPT
-                // download path hides it only after success.
+                // download path hides it after success or failure.
                 Dispatcher.BeginInvoke((Action)(() => { loadMask.Visibility = Visibility.Visible; }));
 
                 // Enum.Parse throws for an unknown event name, and the catch then hides the mask
@@ -941,7 +941,7 @@ namespace AlneTro
                                     input.TextbookversionName = model.Textbook.VersionName;
                                 }
 
-                                if (model != null)
+                                if (model.Node != null)
                                 {
                                     input.CatalogId = model.Node.Id;
                                     input.CatalogName = model.Node.Name;
@@ -973,10 +973,11 @@ namespace AlneTro
                         {
                             // The number of page-requested reloads is capped: after 11 reloads the
                             // request is logged and ignored. The count is never reset, and the
-                            // mask stays visible in that branch.
+                            // mask is hidden in that branch as well.
                             if (ReloadCount > 10)
                             {
                                 App.Log.Error($"重载页面过多不再重载ReloadCount:{ReloadCount}");
+                                Dispatcher.BeginInvoke((Action)(() => { loadMask.Visibility = Visibility.Hidden; }));
                             }
                             else
                             {
@@ -1161,14 +1162,17 @@ namespace AlneTro
                         }
                     }
                     // OpenFile is called from the pool thread, and the mask and tips are
-                    // marshalled inside it. If the copy fails, the mask stays visible because only
-                    // the error is logged.
+                    // marshalled inside it. If the copy fails, the mask is hidden, the partial file
+                    // is removed and a tip is shown.
                     OpenFile(lid, filePath, mime);
                     Dispatcher.BeginInvoke((Action)(() => { loadMask.Visibility = Visibility.Hidden; }));
                 }
                 catch (Exception ex)
                 {
                     App.Log.Error("下载文件失败：", ex);
+                    Dispatcher.BeginInvoke((Action)(() => { loadMask.Visibility = Visibility.Hidden; }));
+                    try { System.IO.File.Delete(filePath); } catch (Exception) { }
+                    ShowTipWindow("下载文件失败，请重试");
                 }
             });
         }
