@@ -24,16 +24,16 @@ namespace AlneTro.Managers
 
         /// <summary>
         /// Returns the caching proxy, not the raw instance. Both properties share one lazily
-        /// created instance, but if Inst is read first, the proxy is never built and this returns
-        /// null.
+        /// created instance, and the proxy is built on first read whichever property is read first.
         /// </summary>
         public static DatabaseTunnel DataBaseInst
         {
             get
             {
-                if (_DataBaseInst == null)
+                if (_DataBaseInstProxied == null)
                 {
-                    _DataBaseInst = new DatabaseTunnel();
+                    if (_DataBaseInst == null)
+                        _DataBaseInst = new DatabaseTunnel();
 
                     // Calls made through the proxy pass through the cacheable-attribute advice;
                     // calls made through Inst bypass it.
