@@ -94,6 +94,7 @@ namespace AlneTro.Model.Account
             {
                 userLevelNew = value;
                 RaisePropertyChanged(() => UserLevelNew);
+                RaisePropertyChanged(() => UserAuthorityName);
                 RaisePropertyChanged(() => IsExistService);     // 是否是服务用户
             }
         }
@@ -147,6 +148,7 @@ namespace AlneTro.Model.Account
             {
                 userAuthorityType = value;
                 RaisePropertyChanged(() => UserAuthorityType);
+                RaisePropertyChanged(() => UserAuthorityName);
                 RaisePropertyChanged(() => IsExistService);     // 是否是服务用户
             }
         }
