@@ -74,7 +74,7 @@ namespace AlneTro.ViewModel.CreateCurriculumViewModels
         private void BtnOkAction()
         {
             Messenger.Default.Send("close", "CloseCurriculum");
-            if (this.SelectedClass?.ClassId <= 0)
+            if (this.SelectedClass == null || this.SelectedClass.ClassId <= 0)
             {
                 return;
             }
