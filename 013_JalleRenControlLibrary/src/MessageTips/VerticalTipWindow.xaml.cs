@@ -23,10 +23,11 @@ namespace JalleRenControlLibrary.MessageTips
             timer.Start();
         }
         /// <summary>
-        /// The timer is not stopped, so it keeps ticking and calls Close again on each tick.
+        /// Stops the timer and closes the window on the first tick.
         /// </summary>
         private void Timer_Tick(object sender, EventArgs e)
         {
+            timer.Stop();
             Close();
         }
     }
