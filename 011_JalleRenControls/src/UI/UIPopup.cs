@@ -81,6 +81,7 @@ namespace JalleRen.Controls.UI
 
         protected override void OnOpened(EventArgs e)
         {
+            base.OnOpened(e);
             UpdatePopupPosition();
         }
 
@@ -121,12 +122,12 @@ namespace JalleRen.Controls.UI
             }
 
             // When the child has no HwndSource, nothing is moved.
-            HwndSource source = PresentationSource.FromVisual(Child) as HwndSource;
+            HwndSource source = Child == null ? null : PresentationSource.FromVisual(Child) as HwndSource;
 
             if (source != null)
             {
-                // -1 and -2 are the Win32 insert-after values for topmost and not topmost.
-                NativeMethods.SetWindowPos(source.Handle, Topmost ? -1 : -2, x, y, 0, 0, 0);
+                // -1 and -2 are the Win32 insert-after values for topmost and not topmost; flag 0x0001 keeps the current size.
+                NativeMethods.SetWindowPos(source.Handle, Topmost ? -1 : -2, x, y, 0, 0, 0x0001);
             }
         }
     }
