@@ -84,11 +84,13 @@ namespace Teaching.ApiHub
                     {
                         foreach (var previewFileInfo in task.Result.Body.Document.PreviewInfo.PreviewFileInfos)
                         {
+                            if (previewFileInfo.PreviewUnitList == null) continue;
                             foreach (var previewUnit in previewFileInfo.PreviewUnitList)
                             {
                                 // This points Office Web 365 cache URLs at the local page host's
-                                // "/cache-365" path. Unlike the Word/PDF path, it does not check
-                                // PreviewUnitList or FileUrl for null.
+                                // "/cache-365" path. Files without PreviewUnitList and units
+                                // without FileUrl are left as they are.
+                                if (previewUnit.FileUrl == null) continue;
                                 previewUnit.FileUrl = previewUnit.FileUrl.Replace("http://vip.ow365.cn/cache", JalleRenUrl.LocalPageHost + "/cache-365");
                                 JalleRenLogManager.DefaultLogger.Debug(previewUnit.FileUrl);
                             }
