@@ -150,6 +150,8 @@ namespace Teaching.ApiHub {
             //分割块数
             var blockCount = (int)Math.Ceiling(stream.Length * 1.0 / (200 * 1024)); //按块来发送（一块200k）
             //分块
+            try
+            {
             using (reqStream = request.GetRequestStream())
             {
                 //将参数传入请求流
@@ -182,17 +184,18 @@ namespace Teaching.ApiHub {
             }
 
             //获取响应
-            try
-            {
-                HttpWebResponse response = (HttpWebResponse)request.GetResponse();
-                if (response.StatusCode == HttpStatusCode.OK)
+                using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
                 {
-                    progress(1);
-                    return true;
+                    if (response.StatusCode == HttpStatusCode.OK)
+                    {
+                        progress(1);
+                        return true;
+                    }
                 }
             }
             catch (Exception ex)
             {
+                (ex as WebException)?.Response?.Close();
                 err = ex.Message ?? "";
             }
             return false;
