@@ -158,6 +158,7 @@ namespace Teaching.VideoPlayer
         {
             // The hook is stopped before the player is destroyed so no mouse callback runs against
             // a disposed player.
+            Timer?.Stop();
             StopHook();
             ViewModel.DisposePlayer();
         }
