@@ -35,5 +35,15 @@ namespace JalleRen.FuncDraw
             item.Attach(this.AssociatedObject);
             base.SetItem(index, item);
         }
+
+        protected override void ClearItems()
+        {
+            foreach (var item in this)
+            {
+                item.Detach();
+            }
+
+            base.ClearItems();
+        }
     }
 }
