@@ -55,12 +55,18 @@ namespace JalleRen.FuncDraw
 
         public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
         {
-            // Only the first number is read, so "1,16,4" becomes 1 for every device; an empty
-            // string throws IndexOutOfRangeException.
-            var stringValue = ((string)value).Split(new[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries)[0];
+            // A single number applies to every device, three numbers give mouse, touch and stylus;
+            // an empty string throws IndexOutOfRangeException.
+            var parts = ((string)value).Split(new[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries);
+            var stringValue = parts[0];
             // Parses with the current thread culture, not the culture argument, so "1.5" can fail
             // where the decimal separator is a comma.
             var doubleValue = double.Parse(stringValue);
+            if (parts.Length == 3)
+            {
+                return new DeviceInputDoubleDifferentialValue(doubleValue, double.Parse(parts[1]), double.Parse(parts[2]));
+            }
+
             return new DeviceInputDoubleDifferentialValue(doubleValue);
         }
 
@@ -73,7 +79,7 @@ namespace JalleRen.FuncDraw
         {
             var doubleValue = (DeviceInputDoubleDifferentialValue)value;
 
-            // Writes all three values, which ConvertFrom reads back only as the first.
+            // Writes all three values, which ConvertFrom reads back per device.
             return value == null ? null : $"{doubleValue.Mouse},{doubleValue.Touch},{doubleValue.Stylus}";
         }
     }
