@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Globalization;
 
 namespace JalleRen.FuncDraw
 {
@@ -66,7 +67,7 @@ namespace JalleRen.FuncDraw
                 functionParts.Current++;
                 // 如果是常数，数据不支持连续的常数，比如：1 2
                 double possibleNumber;
-                if (double.TryParse(str, out possibleNumber))
+                if (double.TryParse(str, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out possibleNumber))
                 {
                     return new ConstantExpression()
                     {
