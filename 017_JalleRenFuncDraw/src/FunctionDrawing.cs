@@ -608,11 +608,11 @@ namespace JalleRen.FuncDraw
                 }
                 var p4 = FuncMeshExtensions.ConvertPixel2MathPoint(Mesh,b);
                 // When the curve re-enters the board from off the board, a new figure starts, so
-                // the curve is not joined across the edge. A break at i = 0 is skipped because p2
-                // would still be empty.
+                // the curve is not joined across the edge. A break is skipped while p2 is still
+                // empty, as at i = 0 or just after an asymptote.
                 if (a.Y <= 0 || a.Y >= boardSize.Height)
                 {
-                    if (i > 0 && b.Y > 0 && b.Y < boardSize.Height)
+                    if (p2.Points.Any() && b.Y > 0 && b.Y < boardSize.Height)
                     {
                         pathGeometry.Figures.Add(new PathFigure(p2.Points.First(), new PolyLineSegment[] { p2 }, false));
                         p2 = new PolyLineSegment();
