@@ -54,7 +54,8 @@ namespace JalleRen.FuncDraw
                 char.IsDigit,
                 char.IsLetter,
                 c => c == '(',
-                c => c == '|'
+                c => c == '|',
+                c => c == ' '
             };
         }
         #endregion
@@ -155,7 +156,8 @@ namespace JalleRen.FuncDraw
         /// </summary>
         private bool IsPositiveMinus(string str, int i, char ch)
         {
-            // "-" is unary only when followed by a digit, letter, "(" or "|", and at the start or
+            // "-" is unary only when followed by a digit, letter, "(", "|" or the space before an
+            // inserted " abs(", and at the start or
             // after an operator, "(", "," or an opening "|".
             if (i + 1 < str.Length && (ch == '-' || ch == '+') && PlusMinusRightPredicates.Any(predicate => predicate(str[i + 1])))
             {
@@ -218,8 +220,9 @@ namespace JalleRen.FuncDraw
             var ch = Expression[i];
             if (i == 0 || !char.IsDigit(Expression[i - 1]) && Expression[i - 1] != ")"[0])
             {
-                // Two words parted by a space multiply, as in "abs" after an inserted " abs(".
-                if (i > 1 && Expression[i - 1] == ' ' && char.IsLetter(Expression[i - 2]))
+                // A word, number or ")" parted from a word by a space multiplies, as in "abs"
+                // after an inserted " abs(".
+                if (i > 1 && Expression[i - 1] == ' ' && (char.IsLetterOrDigit(Expression[i - 2]) || Expression[i - 2] == ')'))
                 {
                     MathAparts.Add("*");
                 }
