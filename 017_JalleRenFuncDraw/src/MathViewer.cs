@@ -387,8 +387,8 @@ namespace JalleRen.FuncDraw
                 this._RootGrid.SetValue(Canvas.TopProperty, point.Y);
                 // The visible board region is the negated grid offset, sized to the control. At
                 // Left -300 and Top -200, an 800x600 control shows (300, 200, 800, 600).
-                this.MathMesh.VisualBounds = new Rect(-(gridPos.X + dragDistanceVector.X),
-                -(gridPos.Y + dragDistanceVector.Y),
+                this.MathMesh.VisualBounds = new Rect(-point.X,
+                -point.Y,
                 this.ActualWidth,
                 this.ActualHeight);
             }
