@@ -103,8 +103,8 @@ namespace JalleRen.FuncDraw
         private readonly Stopwatch ClickWatch = new Stopwatch();
         private Point _lastPoint;
         /// <summary>
-        /// Number of taps counted toward a double tap. OnPointerTouchDown sets it back to 0 on
-        /// every call.
+        /// Number of taps counted toward a double tap. OnPointerTouchDown sets it back to 0 once
+        /// a double tap is raised.
         /// </summary>
         private int _clickCount;
 
@@ -556,8 +556,8 @@ namespace JalleRen.FuncDraw
                 return;
             }
 
-            // Unlike the other handlers, OnPointerTouchDown does not filter promoted mouse events.
-            // A stylus or touch tap can reach it both directly and as a mouse down.
+            // OnPointerTouchDown drops promoted mouse events and stylus events from touch, so a
+            // stylus or touch tap is counted once.
             Mouse.AddMouseDownHandler(element, new MouseButtonEventHandler(this.OnPointerTouchDown));
 
             Stylus.AddStylusDownHandler(element, new StylusDownEventHandler(this.OnPointerTouchDown));
@@ -1087,17 +1087,22 @@ namespace JalleRen.FuncDraw
 
 
         /// <summary>
-        /// Every call ends by raising PointerDoubleTap, whatever the outcome of the timing and
-        /// distance tests.
+        /// PointerDoubleTap is raised only when a second tap passes the timing and distance tests.
         /// </summary>
         internal void OnPointerTouchDown(object sender, InputEventArgs e)
         {
+            if (IsFromTouch(e) || (e is StylusEventArgs stylusArgs && stylusArgs.StylusDevice?.TabletDevice?.Type == TabletDeviceType.Touch))
+            {
+                return;
+            }
+
             this._currentPoint = new DeviceEventArgs(e).GetPosition((IInputElement)sender);
             if (this._clickCount == 0)
             {
                 this.ClickWatch.Restart();
                 this._clickCount++;
                 this._lastPoint = this._currentPoint;
+                return;
             }
 
             if (this._clickCount != 1)
@@ -1105,9 +1110,6 @@ namespace JalleRen.FuncDraw
                 this._lastPoint = this._currentPoint;
             }
 
-            // Resets the count on every call, so the count is 1 only between the two statements
-            // above and this line.
-            this._clickCount = 0;
             var elapsed = this.ClickWatch.Elapsed;
             var length = (this._currentPoint - this._lastPoint).Length;
             var doubleClickSize = System.Windows.Forms.SystemInformation.DoubleClickSize;
@@ -1118,9 +1120,12 @@ namespace JalleRen.FuncDraw
             // the diagonal, makes the current point the new reference point.
             if (elapsed.TotalMilliseconds > System.Windows.Forms.SystemInformation.DoubleClickTime || length > num)
             {
+                this.ClickWatch.Restart();
                 this._lastPoint = this._currentPoint;
+                return;
             }
 
+            this._clickCount = 0;
             this.RaisePointerEvent(sender, e, PointerInput3<T>.PointerDoubleTapEvent);
         }
 
@@ -1157,6 +1162,8 @@ namespace JalleRen.FuncDraw
                 return;
             }
 
+            this._deviceId = null;
+
             // Distance from the stored down position to the release point, both relative to
             // Element. With a tolerance of 2.0, a 1.5 move counts as a click and a 2.5 move does
             // not.
@@ -1178,6 +1185,8 @@ namespace JalleRen.FuncDraw
             }
 
             RoutedEvent routedEvent = PointerDownEvent;
+            this._deviceId = this.GetDeviceId(e);
+            this._position = this.GetPosition(e);
             RaisePointerEvent(sender, e, routedEvent);
         }
 
