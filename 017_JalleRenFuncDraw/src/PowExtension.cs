@@ -12,7 +12,7 @@ namespace JalleRen.FuncDraw
         {
             // Non-negative bases and near-integer exponents go straight to Math.Pow; only negative
             // bases with a fractional exponent need the rational analysis.
-            if (x >= 0 || a % 1 <= 0.0001)
+            if (x >= 0 || Math.Abs(a % 1) <= 0.0001)
             {
                 return Math.Pow(x, a);
             }
@@ -25,14 +25,14 @@ namespace JalleRen.FuncDraw
 
             // Odd numerator over even denominator is an even root of a negative value, e.g.
             // (-8)^(1/2), so no real result exists.
-            if (iRMath % 2 == 1 && iRDenominator % 2 == 0)
+            if (iRMath % 2 != 0 && iRDenominator % 2 == 0)
             {
                 return double.NaN;
             }
 
             // Odd over odd keeps the sign of the base: (-8)^(1/3) gives magnitude 2 from the
             // complex power, returned as -2.
-            if (iRMath % 2 == 1 && iRDenominator % 2 == 1)
+            if (iRMath % 2 != 0 && iRDenominator % 2 == 1)
             {
                 return -1 * Complex.Pow(x, a).Magnitude;
             }
@@ -73,7 +73,7 @@ namespace JalleRen.FuncDraw
             {
                 var iTmp = Convert.ToDouble(i);
                 var iNTmp = iTmp * n;
-                var valueTemp = Math.Floor(iNTmp);
+                var valueTemp = Math.Round(iNTmp);
                 var dDTmp = Math.Abs(valueTemp - iNTmp);
                 if (dDTmp < d)
                 {
