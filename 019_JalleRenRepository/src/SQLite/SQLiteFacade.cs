@@ -32,8 +32,7 @@ namespace JalleRen.Repository.SQLite
         }
 
         /// <summary>
-        /// Returns null when the command fails, and the exception is only logged, so callers that
-        /// call Read on the result get a null reference error instead.
+        /// When the command fails the exception is logged and rethrown to the caller.
         /// </summary>
         public SQLiteDataReader ExecuteQuery(string queryString)
         {
@@ -51,13 +50,13 @@ namespace JalleRen.Repository.SQLite
             catch (Exception e)
             {
                 Log(e.Message);
+                throw;
             }
             return reader;
         }
 
         /// <summary>
-        /// On failure this logs and yields an empty list, so an error looks the same as a query
-        /// with no rows.
+        /// On failure this logs and rethrows the exception.
         /// </summary>
         public IEnumerable<T> ExecuteQuery<T>(string queryString)
         {
@@ -68,7 +67,7 @@ namespace JalleRen.Repository.SQLite
             catch (Exception ex)
             {
                 JalleRenLogManager.DefaultLogger.Error(ex.Message, ex);
-                return new List<T>();
+                throw;
             }
         }
 
@@ -116,7 +115,7 @@ namespace JalleRen.Repository.SQLite
         }
 
         /// <summary>
-        /// Returns 0 both on failure and when no row changed, because the exception is only logged.
+        /// Returns the number of changed rows; on failure the exception is logged and rethrown.
         /// </summary>
         public int ExecuteNoneQuery(string queryString)
         {
@@ -132,6 +131,7 @@ namespace JalleRen.Repository.SQLite
             catch (Exception e)
             {
                 Log(e.Message);
+                throw;
             }
             return num;
         }
@@ -142,7 +142,7 @@ namespace JalleRen.Repository.SQLite
         /// <returns></returns>
         public HashSet<string> GetTableNames()
         {
-            // If the query fails the reader is null and Read throws here.
+            // If the query fails the exception propagates from ExecuteQuery.
             using (SQLiteDataReader reader = this.ExecuteQuery("select name from sqlite_master where type='table' order by name"))
             {
                 HashSet<string> list = new HashSet<string>();

@@ -105,8 +105,8 @@ namespace JalleRen.Repository.SQLite
 
             //需要再次判断索引是否创建成功,避免创建失败,报告查询数据错乱
             string sqlCheckIndex = "SELECT count(*) FROM sqlite_master WHERE type='index' AND name='HQS_index';";
-            // The HQS_index check and creation run only on first creation. A failed query gives a
-            // null reader and Read throws here.
+            // The HQS_index check and creation run only on first creation. A failed query
+            // throws from ExecuteQuery.
             SQLiteDataReader dr = SqlHelper.GetInstance(SqliteInstanceEnum.Classroom).ExecuteQuery(sqlCheckIndex);
             if (dr.Read() && int.Parse(dr[0].ToString()) > 0)
             {
