@@ -89,8 +89,8 @@ namespace JalleRen.Model.Testing.Behavior
         public AnswerStates AnswerState;
 
         /// <summary>
-        /// The names must match ClassQuestionAnswerStatus, because the conversion below parses by
-        /// name.
+        /// The names match ClassQuestionAnswerStatus, because the conversion below parses by name;
+        /// OFFLINE alone has no match.
         /// </summary>
         public enum AnswerStates
         {
@@ -113,9 +113,9 @@ namespace JalleRen.Model.Testing.Behavior
 
         public StudentAnswerStatus(ClassQuestionStudentAnswer ans)
         {
-            // Converts by enum name. OFFLINE has no member here, so Enum.Parse throws
-            // ArgumentException for an offline student.
-            AnswerState = (AnswerStates) System.Enum.Parse(typeof(AnswerStates), ans.AnswerState.ToString());
+            // Converts by enum name; OFFLINE, which has no member here, is taken as NOTSUBMITED.
+            AnswerStates state;
+            AnswerState = System.Enum.TryParse(ans.AnswerState.ToString(), out state) ? state : AnswerStates.NOTSUBMITED;
             StudentAnswer = ans.StudentAnswer;
             StudentId = ans.StudentId;
             AnswerUrl = ans.StudentAnswer;
