@@ -33,12 +33,12 @@ namespace JalleRen.Model.Testing
         }
 
         /// <summary>
-        /// Hashes the name with its case kept, while Equals ignores case, so "A" and "a" can fall
-        /// into different hash buckets.
+        /// Hashes the lower-cased name, matching how Equals ignores case, so "A" and "a" fall
+        /// into the same hash bucket.
         /// </summary>
         public int GetHashCode(StandardAnswer obj)
         {
-            return obj.name.GetHashCode();
+            return obj.name.ToLower().GetHashCode();
         }
     }
 }
