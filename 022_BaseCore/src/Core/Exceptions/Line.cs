@@ -224,6 +224,7 @@ namespace BaseCore.Core.Exceptions
             while (!Nearly.Equals(bValue, 0))
             {
                 aValue = aValue / bValue;
+                cValue = cValue / bValue;
                 bValue = 1;
 
                 a = aValue - 1;
@@ -232,6 +233,7 @@ namespace BaseCore.Core.Exceptions
                 return;
             }
 
+            cValue = cValue / aValue;
             aValue = 1;
 
             a = aValue - 1;
