@@ -15,7 +15,7 @@ namespace BaseCore.Util
         /// <summary>
         /// 文件名非法字符正则
         /// </summary>
-        private const string ILLEGALITY_CHARACTER_REGEX = @"[/\:\*\?""<>|]";
+        private const string ILLEGALITY_CHARACTER_REGEX = @"[/\\:\*\?""<>|]";
         /// <summary>
         /// temp文件夹,有读取限制
         /// </summary>
@@ -85,8 +85,8 @@ namespace BaseCore.Util
         /// <returns></returns>
         public static string ReplaceIllegalityCharacter(string fileName, string newChar)
         {
-            // Backslash is not in the character class, because "\:" only escapes the colon, so
-            // path separators of that kind survive.
+            // Backslash is in the character class as "\\", so path separators of both kinds are
+            // replaced.
             return Regex.Replace(fileName, ILLEGALITY_CHARACTER_REGEX, newChar, RegexOptions.Multiline);
         }
 
