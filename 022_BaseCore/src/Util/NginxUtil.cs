@@ -71,7 +71,7 @@ namespace BaseCore.Util
         public static bool StopNginx()
         {
             //工作目录要匹配
-            string localDataPath = FileUtil.LocalApplicationData;
+            string localDataPath = FileUtil.PublicPath;
             string workingDirectory = localDataPath + "\\Eclass\\httpd";
             string arguments = "";
             if (StringUtil.IsChinese(localDataPath))
