@@ -160,7 +160,7 @@ namespace BaseCore.Wps
         public void Run()
         {
             dynamic slideShowWindow = this.WPP.ActivePresentation.SlideShowSettings;
-            slideShowWindow.AdvanceMode = 0;
+            slideShowWindow.AdvanceMode = 1;
             slideShowWindow.Run();
         }
 
@@ -301,15 +301,15 @@ namespace BaseCore.Wps
 
         public void Dispose()
         {
-            // Cleared first, so any later use of Inst, including from an event that arrives during
-            // Quit, builds a new instance.
-            inst = null;
-
             var app = this.WPP;
             if (app != null)
             {
                 app.Quit();
             }
+
+            // Cleared after Quit, so events that arrive during Quit still reach this instance, and
+            // any later use of Inst builds a new instance.
+            inst = null;
 
             //针对系统无法自动调整注册表设置，在关闭进程后进行自动调整
             if (registryInfos != null && registryInfos.Count > 0)
