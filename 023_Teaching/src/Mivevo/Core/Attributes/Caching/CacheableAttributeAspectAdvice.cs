@@ -34,9 +34,11 @@ namespace Mivevo.Core.Attributes.Caching
             var cache = CachingManager.GetCache(cacheable.cachingType);
             // A null result counts as a miss. A method that returns null therefore runs on every
             // call.
-            result = cache.Get(key);
-            if (result != null)
+            object cached = cache.Get(key);
+            if (cached != null)
             {
+                result = cached;
+                isProcessed = true;
                 Logger.Debug("从缓存中得到" + key + "的结果，方法将直接返回缓存结果。");
                 return;
             }
