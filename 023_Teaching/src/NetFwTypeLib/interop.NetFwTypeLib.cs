@@ -13,6 +13,7 @@ namespace NetFwTypeLib
     [TypeIdentifier]
     public interface INetFwPolicy2
     {
+        void _VtblGap1_1();
         /// <summary>
         /// This indexer reads or sets whether the firewall is enabled for the given profile type.
         /// </summary>
@@ -28,6 +29,7 @@ namespace NetFwTypeLib
             [param: In]
             set;
         }
+        void _VtblGap2_8();
         [DispId(7)]
         INetFwRules Rules
         {
