@@ -88,9 +88,9 @@ namespace Teaching.Core.Configuration
             {
                 foreach (var name in names)
                 {
-                    // The registry DeleteValue(name) throws ArgumentException when the value is
-                    // absent. That ends the loop, and the remaining names are not deleted.
-                    BaseRegistryKey.DeleteValue(name);
+                    // The registry DeleteValue(name, false) ignores a value that is absent, so the
+                    // loop goes on and the remaining names are deleted.
+                    BaseRegistryKey.DeleteValue(name, false);
                 }
             }
         }
