@@ -13,7 +13,7 @@ namespace Teaching.Core.Configuration
         private const string CommonSubKeyName = @"MIVEVO_Base\SET\";
         private const string JalleRenServerSubKeyName = @"JalleRenServer\SET\";
         private const string AlneTroSubKeyName = @"AlneTro\SET\";
-        private const string AddInSubKeyName = @"PrepareLesson\SET";
+        private const string AddInSubKeyName = @"PrepareLesson\SET\";
         public ConfigurationBase CreateConfiguration(SubConfigurationType subConfiguration)
         {
             switch (subConfiguration)
