@@ -36,8 +36,8 @@ namespace Teaching.Core.Extensions
 					// These are static handlers, so the element holds no reference back to this
 					// class.
 					element.PreviewMouseLeftButtonUp += Element_PreviewMouseLeftButtonUp;
-					// Handlers are removed on unload; an element unloaded and later reloaded keeps
-					// ClickToFront true but no longer reacts.
+					// Handlers are removed on unload and added again when the element is loaded
+					// while ClickToFront is still true.
 					element.Unloaded += Element_Unloaded;
 				}
 				else
@@ -125,10 +125,11 @@ namespace Teaching.Core.Extensions
 				}
 			}
 
-			// The counter is read from the element that was clicked; with the default
-			// AncestorLevel of 1 only the clicked element's own panel is reordered.
+			// The remaining level count is carried up from the element that was clicked; with the
+			// default AncestorLevel of 1 only the clicked element's own panel is reordered.
 			if (GetWorkedAncestorLevel(element) < GetAncestorLevel(element) && element.Parent is FrameworkElement ancestor)
 			{
+				SetWorkedAncestorLevel(ancestor, GetAncestorLevel(ancestor) - (GetAncestorLevel(element) - GetWorkedAncestorLevel(element)));
 				ResetZIndexAndBringElementToFront(ancestor);
 			}
 		}
@@ -138,6 +139,22 @@ namespace Teaching.Core.Extensions
 			if (sender is FrameworkElement element)
 			{
 				RemoveEventHandler(element);
+				element.Loaded -= Element_Loaded;
+				element.Loaded += Element_Loaded;
+			}
+		}
+
+		private static void Element_Loaded(object sender, RoutedEventArgs e)
+		{
+			if (sender is FrameworkElement element)
+			{
+				element.Loaded -= Element_Loaded;
+				if (GetClickToFront(element))
+				{
+					RemoveEventHandler(element);
+					element.PreviewMouseLeftButtonUp += Element_PreviewMouseLeftButtonUp;
+					element.Unloaded += Element_Unloaded;
+				}
 			}
 		}
 
