@@ -15,13 +15,16 @@ namespace Teaching.Core.Model.Authority
 
         public static ClientStatus GetClientStatus(AuthorityType type)
         {
-            // This read is done without the lock. Writes happen only inside the lock in
+            // This read is done under the lock. Writes happen only inside the lock in
             // BuildClientStatus.
-            if (cache.ContainsKey(type))
+            lock (LockObject)
             {
-                return cache[type];
+                if (cache.ContainsKey(type))
+                {
+                    return cache[type];
+                }
+                return BuildClientStatus(type);
             }
-            return BuildClientStatus(type);
         }
 
         /// <summary>
