@@ -483,7 +483,7 @@ namespace Teaching.Core.Native
                 destinationString.Append(item).Append(",");
 
             }
-            IntPtr destinationIdsPtr = ToNative(destinationString.ToString().Substring(0, destinationString.Length - 1));
+            IntPtr destinationIdsPtr = ToNative(destinationString.ToString().Substring(0, Math.Max(0, destinationString.Length - 1)));
 
             var dataLength = (uint)(data == null ? 0 : data.Length);
             SendToMany(hSrv, destinationIdsPtr, cmdPtr, msgPtr, dataPtr, dataLength);
