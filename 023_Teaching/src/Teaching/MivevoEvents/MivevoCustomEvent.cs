@@ -14,6 +14,8 @@ namespace Teaching.MivevoEvents
         public static readonly RoutedEvent CustomMoveEvent;
         public static readonly RoutedEvent CustomUpEvent;
 
+        private static InputEventArgs lastDownArgs;
+
         /// <summary>
         /// WPF rejects a second registration of the same event name for the same owner type, so
         /// these are registered once, in the static constructor.
@@ -48,7 +50,8 @@ namespace Teaching.MivevoEvents
             // A null element or handler makes this a no-op and raises nothing.
             if (element != null && handler != null)
             {
-                // Device handlers are attached on every call, not once per element.
+                // Device handlers are detached before attaching, so each element holds them once.
+                RemoveCustomDownEvent(element);
                 AddCustomDownEvent(element);
                 element.AddHandler(CustomDownEvent, handler);
             }
@@ -74,6 +77,9 @@ namespace Teaching.MivevoEvents
             // Mouse events that WPF promotes from a pen carry a StylusDevice. Dropping them keeps
             // one pen press from raising CustomDown twice.
             if (IsFromStylus(e)) return;
+            // The same device event reaching an ancestor that also registered raises nothing more.
+            if (ReferenceEquals(e, lastDownArgs)) return;
+            lastDownArgs = e;
 
             RaiseCustomEvent(sender, e, CustomDownEvent);
         }
