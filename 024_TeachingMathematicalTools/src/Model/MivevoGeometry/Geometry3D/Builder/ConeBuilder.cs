@@ -326,12 +326,13 @@ namespace Teaching.MathematicalTools.Model.MivevoGeometry.Geometry3D.Builder
                 return;
 
             {
-                TopPoint.Offset(Center.X, Center.Y, Center.Z);
-                BottomCenter.Offset(Center.X, Center.Y, Center.Z);
-                BottomPoints?.ForEach(item =>
+                var offset = new Vector3D(Center.X, Center.Y, Center.Z);
+                TopPoint += offset;
+                BottomCenter += offset;
+                for (i = 0; i < BottomPoints.Count; i++)
                 {
-                    item.Offset(Center.X, Center.Y, Center.Z);
-                });
+                    BottomPoints[i] += offset;
+                }
             }
         }
         #endregion
