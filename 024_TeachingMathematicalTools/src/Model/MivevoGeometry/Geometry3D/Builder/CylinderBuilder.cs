@@ -398,15 +398,16 @@ namespace Teaching.MathematicalTools.Model.MivevoGeometry.Geometry3D.Builder
                 return;
 
             {
-                TopCenter.Offset(Center.X, Center.Y, Center.Z);
-                BottomCenter.Offset(Center.X, Center.Y, Center.Z);
-                foreach (var item in TopPoints)
+                var offset = (Vector3D)Center;
+                TopCenter = TopCenter + offset;
+                BottomCenter = BottomCenter + offset;
+                for (var j = 0; j < TopPoints.Count; j++)
                 {
-                    item.Offset(Center.X, Center.Y, Center.Z);
+                    TopPoints[j] = TopPoints[j] + offset;
                 }
-                foreach (var item in BottomPoints)
+                for (var j = 0; j < BottomPoints.Count; j++)
                 {
-                    item.Offset(Center.X, Center.Y, Center.Z);
+                    BottomPoints[j] = BottomPoints[j] + offset;
                 }
             }
         }
