@@ -431,7 +431,8 @@ namespace Teaching.MathematicalTools.Model.MivevoGeometry.Geometry3D.Builder
             if (index1 != -1 && index2 == -1)
             {
                 p0 = Visibiles[indexes.Last()];
-                for (int i = 0; i <= index1.Value; i++)
+                var index1Position = indexes.IndexOf(index1.Value);
+                for (int i = 0; i <= index1Position; i++)
                 {
                     if ((index2 == -1) && (p0 != Visibiles[indexes[i]]))
                     {
