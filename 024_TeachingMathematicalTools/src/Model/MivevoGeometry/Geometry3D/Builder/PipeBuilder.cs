@@ -85,17 +85,17 @@ namespace Teaching.MathematicalTools.Model.MivevoGeometry.Geometry3D.Builder
                 OutterTopPoints.Add(GetPointAtCircle(outterR, i, up));
                 OutterBottomPoints.Add(GetPointAtCircle(outterR, i, down));
             }
-            // Point3D is a struct, so Offset on a foreach or lambda copy does not move the stored
-            // points.
+            // Point3D is a struct, so each stored point is replaced by its offset copy.
             if (Center != empty)
             {
-                foreach (var item in InnerTopPoints)
-                    item.Offset(Center.X, Center.Y, Center.Z);
-                InnerBottomPoints?.ForEach(item => item.Offset(Center.X, Center.Y, Center.Z));
-                foreach (var item in OutterTopPoints)
-                    item.Offset(Center.X, Center.Y, Center.Z);
-                foreach (var item in OutterBottomPoints)
-                    item.Offset(Center.X, Center.Y, Center.Z);
+                var offset = new Vector3D(Center.X, Center.Y, Center.Z);
+                for (var i = 0; i < InnerTopPoints.Count; i++)
+                {
+                    InnerTopPoints[i] = InnerTopPoints[i] + offset;
+                    InnerBottomPoints[i] = InnerBottomPoints[i] + offset;
+                    OutterTopPoints[i] = OutterTopPoints[i] + offset;
+                    OutterBottomPoints[i] = OutterBottomPoints[i] + offset;
+                }
             }
             var points = new List<Point3D>();
             foreach (var item in InnerTopPoints)
@@ -160,12 +160,12 @@ namespace Teaching.MathematicalTools.Model.MivevoGeometry.Geometry3D.Builder
             for (int i = 0; i < count - 1; i++)
             {
                 y1.Add(i);
-                y1.Add(2 * count + i);
                 y1.Add(2 * count + i + 1);
+                y1.Add(2 * count + i);
 
                 y1.Add(i);
-                y1.Add(2 * count + i + 1);
                 y1.Add(i + 1);
+                y1.Add(2 * count + i + 1);
             }
             var y2 = new List<int>();
             // Outer wall, from outer top to outer bottom.
