@@ -64,7 +64,7 @@ namespace Teaching.MathematicalTools.Model.MivevoGeometry.Geometry3D.Cube
 
             if (Center != default(Point3D))
             {
-                Positions?.ForEach(point3D => point3D.Offset(Center.X, Center.Y, Center.Z));
+                positions = positions.Select(point3D => point3D + (Vector3D)Center).ToList();
             }
 
             return positions;
