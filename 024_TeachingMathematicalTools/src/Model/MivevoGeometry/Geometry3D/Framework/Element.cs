@@ -665,7 +665,7 @@ namespace Teaching.MathematicalTools.Model.MivevoGeometry.Geometry3D.Framework
 			Rect childBounds;
 			if (!_childrenContainer.ContainsValidContent)
 			{
-				childBounds = Bounds;
+				childBounds = new Rect(finalSize);
 			}
 			else
 			{
