@@ -502,7 +502,7 @@ namespace Teaching.MathematicalTools.Model.MivevoGeometry.Geometry3D
                     LineBrushes.Add(index, this.LineBrush);
                 }
             }
-            else if (LineBrushes.Count < dics.Length)
+            else
             {
                 foreach (var item in dics.Where(x => !LineBrushes.ContainsKey(x)))
                 {
