@@ -129,8 +129,9 @@ namespace Teaching.MathematicalTools.Model.MivevoGeometry.Geometry3D
                 if (actualRatio < MinRatio)
                     actualRatio = MinRatio;
                 var actualLength = actualRatio * _previousLength;
-                var projectPosition = Project(Position);
-                var projectTop = Project(Position + new Vector3D(0, actualLength, 0));
+                var matrix = Visual3DModel.Transform.Value;
+                var projectPosition = Project(matrix.Transform(Position));
+                var projectTop = Project(matrix.Transform(Position + new Vector3D(0, actualLength, 0)));
                 if (projectPosition.HasValue && projectTop.HasValue)
                 {
                     // The new length is refused unless it still spans more than MinPixelLength on
