@@ -147,11 +147,12 @@ namespace Teaching.MathematicalTools.Model.MivevoGeometry.Geometry3D
                     // Offsets are stripped before rotating so the rotation pivots on the origin
                     // rather than swinging the solid around it.
                     var matrix = TargetTransform.Value;
-                    matrix.Translate(new Vector3D(-matrix.OffsetX, -matrix.OffsetY, -matrix.OffsetZ));
+                    var offset = new Vector3D(matrix.OffsetX, matrix.OffsetY, matrix.OffsetZ);
+                    matrix.Translate(-offset);
                     // The axis is passed through the target matrix so the ring turns the solid
                     // about its current, already-rotated axis.
                     matrix.Rotate(new Quaternion(this.Axis*matrix, turningAngle));
-                    matrix.Translate(new Vector3D(matrix.OffsetX, matrix.OffsetY, matrix.OffsetZ));
+                    matrix.Translate(offset);
 
                     // A new transform is assigned rather than the old one being changed, so
                     // bindings on TargetTransform are notified.
