@@ -79,14 +79,15 @@ namespace Teaching.MathematicalTools.Model.MivevoGeometry.Geometry3D
 
             if (TargetTransform !=null) {//初始化为null
                 var targetTransForm = this.TargetTransform.Value;
+                var offset = new Vector3D(targetTransForm.OffsetX, targetTransForm.OffsetY, targetTransForm.OffsetZ);
                 //Firstly,align the center to the origin
-                targetTransForm.Translate(new Vector3D(-targetTransForm.OffsetX, -targetTransForm.OffsetY, -targetTransForm.OffsetZ));
+                targetTransForm.Translate(-offset);
 
                 //Commit the rotation around the origin
                 targetTransForm.Rotate(tr);
 
                 //Align the object back to its center
-                targetTransForm.Translate(new Vector3D(targetTransForm.OffsetX, targetTransForm.OffsetY, targetTransForm.OffsetZ));
+                targetTransForm.Translate(offset);
 
                 //更新当前模型的位置:通过对matrix3d矩阵进行操作
                 TargetTransform = new MatrixTransform3D(targetTransForm); 
