@@ -382,8 +382,8 @@ namespace Teaching.MathematicalTools.Windows.Input
         #endregion
 
         /// <summary>
-        /// Only the down handlers are hooked here, so the drag flag set on press is cleared only if
-        /// a completed or delta handler is also added.
+        /// The down and up handlers are hooked here, so the drag flag set on press is cleared on
+        /// release.
         /// </summary>
         public void AddPointerDragStartedHandler(DeviceDragEventHandler handler)
         {
@@ -395,6 +395,7 @@ namespace Teaching.MathematicalTools.Windows.Input
             if (handler != null)
             {
                 this.AddPointerDragStartedEvent(this.Element);
+                this.AddPointerDragCompletedEvent(this.Element);
                 Element.AddHandler(PointerDragStartedEvent, handler);
             }
         }
