@@ -417,7 +417,7 @@ namespace JalleRen.Service.DAO
                         FROM
                         (
                         SELECT 
-                        QuestionId+QuestionNo as id,
+                        QuestionId||'-'||QuestionNo as id,
                         QuestionId,
                         QuestionNo,
                         Objective,
@@ -699,6 +699,7 @@ namespace JalleRen.Service.DAO
             StringBuilder sql = new StringBuilder();
             List<SQLiteParameter> dbParams = new List<SQLiteParameter>();
             dbParams.Add(new SQLiteParameter("standardAnswer", standardAnswer));
+            dbParams.Add(new SQLiteParameter("homeworkId", question.Id));
             int index = 0;
             answers.ForEach((s) =>
             {
@@ -735,10 +736,11 @@ namespace JalleRen.Service.DAO
                 // Each student adds one UPDATE with parameter names suffixed by its index, so the
                 // parameters of all statements can share one list. StandardAnswerText is also
                 // rewritten, so a changed standard answer re-grades every row of this question.
-                string sql_i = $@"UPDATE student_answer SET StandardAnswerText=@standardAnswer,AnswerStatus=@answerStatus{index},CorrectItem=@correctItem{index} 
-                                    WHERE QuestionId=@questionId{index} AND StudentId=@studentId{index};";
+                string sql_i = $@"UPDATE student_answer SET StandardAnswerText=@standardAnswer,AnswerStatus=@answerStatus{index},CorrectItem=@correctItem{index},TotalItem=@totalItem{index} 
+                                    WHERE HomeworkId=@homeworkId AND QuestionId=@questionId{index} AND StudentId=@studentId{index};";
                 dbParams.Add(new SQLiteParameter("answerStatus" + index, s.AnswerStatus.ToString()));
                 dbParams.Add(new SQLiteParameter("correctItem" + index, s.CorrectItem));
+                dbParams.Add(new SQLiteParameter("totalItem" + index, s.TotalItem));
                 dbParams.Add(new SQLiteParameter("questionId" + index, s.QuestionId));
                 dbParams.Add(new SQLiteParameter("studentId" + index, s.StudentId));
                 index++;
