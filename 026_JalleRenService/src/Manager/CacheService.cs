@@ -16,8 +16,7 @@ namespace JalleRen.Service.Manager
         {
             CacheTestingData(obj);
             // Questions are cached after the testing record; if the paper has no "questions" node
-            // the deserialize call gets null and throws, leaving the testing record cached without
-            // questions.
+            // an empty question list is cached.
             CacheTestingQuestions(obj);
         }
 
@@ -29,7 +28,7 @@ namespace JalleRen.Service.Manager
 
         private static void CacheTestingQuestions(JObject obj)
         {
-            var cacheTestingQuestions = JsonConvert.DeserializeObject<List<QuestionVo>>(obj["paper"]?["questions"]?.ToString());
+            var cacheTestingQuestions = JsonConvert.DeserializeObject<List<QuestionVo>>(obj["paper"]?["questions"]?.ToString() ?? "[]");
             LocalCacheHelper.SetCache(CacheKey.QuestionsCacheKey, cacheTestingQuestions);
         }
 
