@@ -83,9 +83,8 @@ namespace JalleRen.Core.Configuration
             {
                 foreach (var item in names)
                 {
-                    // RegistryKey.DeleteValue throws ArgumentException when a name is absent, and
-                    // that stops the loop for the names after it.
-                    key.DeleteValue(item);
+                    // A name that is absent is skipped, so the loop goes on to the names after it.
+                    key.DeleteValue(item, false);
                 }
             }
         }
