@@ -209,13 +209,14 @@ namespace JalleRen.Core.Configuration
         /// <param name="obj"></param>
         public static void UpdateYamlFile(object obj)
         {
-            // This overload writes the given object over the file without changing the in-memory
-            // tree, which still holds the old content until the file is loaded again.
+            // This overload writes the given object over the file and then loads the file again,
+            // so the in-memory tree matches the new content.
             using (var output = new StreamWriter(FilePath))
             {
                 var serializer = new SerializerBuilder().Build();
                 serializer.Serialize(output, obj);
             }
+            LoadConfiguration();
         }
     }
 
