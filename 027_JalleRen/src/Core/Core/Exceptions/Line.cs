@@ -355,19 +355,20 @@ namespace JalleRen.Core.Core.Exceptions
             while (!Nearly.Equals(bValue, 0, 0.00001))
             {
                 aValue /= bValue;
+                cValue /= bValue;
                 bValue = 1;
                 // The value stored is one less than the normalized a. The A getter adds the one
                 // back when it is read.
                 a = aValue - 1;
                 b = bValue;
-                // bValue has just been set to 1, so c is stored unchanged and is not divided by
-                // the original b.
+                // cValue was already divided by the original b, so c matches the normalized a.
                 c = cValue / bValue;
                 return;
             }
 
-            // With b about zero the line is vertical. The coefficient is fixed at 1, so c is not
-            // rescaled by the original a.
+            // With b about zero the line is vertical. c is divided by the original a before the
+            // coefficient is fixed at 1.
+            cValue /= aValue;
             aValue = 1;
             a = aValue - 1;
             b = bValue;
