@@ -1,5 +1,6 @@
 using JalleRen.Core.Extensions;
 using System.Collections.Generic;
+using System.Net;
 using System.Text;
 
 namespace JalleRen.Core.Util
@@ -20,11 +21,11 @@ namespace JalleRen.Core.Util
                 if (first)
                 {
                     first = false;
-                    formDataString.AppendFormat("{0}={1}", kp.Key, kp.Value);
+                    formDataString.AppendFormat("{0}={1}", kp.Key, WebUtility.UrlEncode(kp.Value));
                 }
                 else
                 {
-                    formDataString.AppendFormat("&{0}={1}", kp.Key, kp.Value);
+                    formDataString.AppendFormat("&{0}={1}", kp.Key, WebUtility.UrlEncode(kp.Value));
                 }
             }
             return formDataString.ToString();
