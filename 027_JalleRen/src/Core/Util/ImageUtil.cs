@@ -194,7 +194,7 @@ namespace JalleRen.Core.Util
                             drawingContext.DrawImage(bf, new System.Windows.Rect(0, 0, bf.PixelWidth, bf.PixelHeight));
                         }
                         RenderTargetBitmap combinedImage = new RenderTargetBitmap(
-                            bf.PixelWidth, bf.PixelHeight, bf.DpiX, bf.DpiY, bf.Format);
+                            bf.PixelWidth, bf.PixelHeight, bf.DpiX, bf.DpiY, PixelFormats.Pbgra32);
                         //对混合的图片所有操作完成后，调用Rander方法，生成混合之后图片
                         combinedImage.Render(drawingVisual);
                         encoder.Frames.Add(BitmapFrame.Create(combinedImage));
