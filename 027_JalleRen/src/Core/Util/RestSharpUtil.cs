@@ -142,6 +142,15 @@ namespace JalleRen.Core.Util
             }
         }
 
+        private void AddTokenToRequest(RestRequest request)
+        {
+            string accessToken = TokenManager.Inst.GetAccessToken();
+            if (!string.IsNullOrWhiteSpace(accessToken))
+            {
+                request.AddHeader("access-token", accessToken);
+            }
+        }
+
         #region Post
 
         /// <summary>
@@ -369,7 +378,7 @@ namespace JalleRen.Core.Util
         {
             if (WithToken)
             {
-                AddOrUpdateToken2Header();
+                AddTokenToRequest(request);
             }
 
             // Timing starts after the token header is set, so only the network call is measured.
@@ -390,7 +399,7 @@ namespace JalleRen.Core.Util
         {
             if (WithToken)
             {
-                AddOrUpdateToken2Header();
+                AddTokenToRequest(request);
             }
 
             var sw = Stopwatch.StartNew();
@@ -408,7 +417,7 @@ namespace JalleRen.Core.Util
         {
             if (WithToken)
             {
-                AddOrUpdateToken2Header();
+                AddTokenToRequest(request);
             }
 
             var sw = Stopwatch.StartNew();
@@ -426,7 +435,7 @@ namespace JalleRen.Core.Util
         {
             if (WithToken)
             {
-                AddOrUpdateToken2Header();
+                AddTokenToRequest(request);
             }
 
             var sw = Stopwatch.StartNew();
@@ -459,7 +468,7 @@ namespace JalleRen.Core.Util
                     try
                     {
                         LogErrorAction?.Invoke($"请求出错。BaseUrl：{client.BaseUrl}, Resource：{request.Resource}，Method：{request.Method}，" +
-                        $"Parameters：{JsonConvert.SerializeObject(request.Parameters)}，Body：{JsonConvert.SerializeObject(request.Body)}，Timeout：{request.Timeout}，" +
+                        $"Parameters：{JsonConvert.SerializeObject(request.Parameters.FindAll(p => p.Name != "access-token"))}，Body：{JsonConvert.SerializeObject(request.Body)}，Timeout：{request.Timeout}，" +
                         $"ResponseUri：{response.ResponseUri}，StatusCode：{response.StatusCode}，ErrorMessage：{response.ErrorMessage}，Content：{response.Content}",
                         response.ErrorException);
                         ApiStatisticsHelper.Inst.onError(url, response.ErrorException, response.StatusCode);
