@@ -82,9 +82,9 @@ namespace JalleRen.Core.Util
 
             if (finded && optionalMode != System.Windows.Size.Empty)
             {
-                // Among modes of that width, the one whose height is furthest from width times
+                // Among modes of that width, the one whose height is closest to width over
                 // ratio comes first and is applied.
-                var ret = allScreenMode.Where(r => (r.Width == optionalMode.Width)).OrderByDescending(r => Math.Abs(r.Height - optionalMode.Height * ratio)).ToList()[0];
+                var ret = allScreenMode.Where(r => (r.Width == optionalMode.Width)).OrderBy(r => Math.Abs(r.Height - optionalMode.Width / ratio)).ToList()[0];
                 ChangeResolution(int.Parse(ret.Width.ToString()), int.Parse(ret.Height.ToString()));
             }
 
