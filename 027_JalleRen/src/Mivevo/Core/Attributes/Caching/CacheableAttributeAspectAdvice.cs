@@ -33,11 +33,13 @@ namespace Mivevo.Core.Attributes.Caching
 
             // A null result counts as a cache miss, so a method that returns null is invoked again
             // on every call.
-            result = cache.Get(key);
+            var cached = cache.Get(key);
 
-            if (result != null)
+            if (cached != null)
             {
+                result = cached;
                 Logger.Debug("从缓存中得到" + key + "的结果，方法将直接返回缓存结果。");
+                isProcessed = true;
                 return;
             }
 
