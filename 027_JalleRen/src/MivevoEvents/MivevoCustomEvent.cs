@@ -80,6 +80,7 @@ namespace JalleRen.MivevoEvents
             if (uiElement != null)
             {
                 // 鼠标、压感笔事件
+                RemoveCustomDownEvent(uiElement);
                 Mouse.AddMouseDownHandler(uiElement, OnCustomDown);
                 // Pen input produces custom events through these stylus hooks directly, so the
                 // mouse events WPF promotes from it are filtered out in the handlers.
@@ -129,6 +130,7 @@ namespace JalleRen.MivevoEvents
             if (uiElement != null)
             {
                 // 鼠标、压感笔事件
+                RemoveCustomMoveEvent(uiElement);
                 Mouse.AddMouseMoveHandler(uiElement, OnCustomMove);
                 Stylus.AddStylusMoveHandler(uiElement, OnCustomMove);
             }
@@ -175,6 +177,7 @@ namespace JalleRen.MivevoEvents
             if (uiElement != null)
             {
                 // 鼠标、压感笔事件
+                RemoveCustomUpEvent(uiElement);
                 Mouse.AddMouseUpHandler(uiElement, OnCustomUp);
                 Stylus.AddStylusUpHandler(uiElement, OnCustomUp);
             }
