@@ -183,6 +183,7 @@ namespace Lecture.ApiHub {
             // Chunks are 204800 bytes (200 KiB); e.g. a 500,000-byte file gives 3 chunks: 204800,
             // 204800, 90400.
             var cnt = (int)Math.Ceiling(stream.Length * 1.0d / 204800);
+            try {
             using (var reqStream = curHttp.GetRequestStream()) {
                 //先发送前置数据
                 reqStream.Write(bytes, 0, bytes.Length);
@@ -209,12 +210,13 @@ namespace Lecture.ApiHub {
                 reqStream.Write(rightBytes, 0, rightBytes.Length);
 
             }
-            try {
                 // Any status other than 200 returns false. Errors such as 4xx throw inside
                 // GetResponse and are caught, with the message kept in err.
-                if (((HttpWebResponse)curHttp.GetResponse()).StatusCode == HttpStatusCode.OK) {
-                    progress.Invoke(1);
-                    return true;
+                using (var response = (HttpWebResponse)curHttp.GetResponse()) {
+                    if (response.StatusCode == HttpStatusCode.OK) {
+                        progress.Invoke(1);
+                        return true;
+                    }
                 }
             } catch (Exception e) {
                 err = e.Message ?? "";
