@@ -117,7 +117,7 @@ namespace JalleRen.Update.Service
                     FileUtil.DeleteFile(destPath);
                     break;
                 case OperateType.Run:
-                    var commandText = $"{sourcePath} {(file.StartArgs.StartsWith("-") ? "" : "-")}{file.StartArgs}";
+                    var commandText = string.IsNullOrEmpty(file.StartArgs) ? sourcePath : $"{sourcePath} {(file.StartArgs.StartsWith("-") ? "" : "-")}{file.StartArgs}";
                     ProcessUtil.ExecuteCmd("cmd.exe", commandText);
                     break;
             }
