@@ -71,7 +71,7 @@ namespace JalleRen.Update.Service
                 var compareVersion = new Version(info.Code);
                 var minVersion = new Version(info.MinVersion);
 
-                if (ignoredVersion == compareVersion)
+                if (ignoredVersion == compareVersion && version >= minVersion)
                 {
                     Messenger.Default.Send(new KeyValuePair<bool, string>(false, "已选择跳过此版本，当前版本不会再次更新！"), "ChangeDescMessage");
                     return;
@@ -167,6 +167,7 @@ namespace JalleRen.Update.Service
                     catch (Exception ex)
                     {
                         App.Log.Debug(ex);
+                        Messenger.Default.Send(new KeyValuePair<bool, string>(false, $"下载安装包失败，请联系系统管理员"), "ChangeDescMessage");
                     }
                     if (fs != null)
                         fs.Close();
