@@ -221,7 +221,14 @@ namespace JalleRen.Update.ViewModel
                 {
                     DescMessage = "结束" + process.ProcessName + "进程中....";
                     Processes.Remove(process);
-                    process.Kill();
+                    try
+                    {
+                        process.Kill();
+                    }
+                    catch (Exception ex)
+                    {
+                        App.Log.Error("结束进程失败：" + ex.Message, ex);
+                    }
                     Processes = Processes;
                 });
                 ProgressVal = ProgressMax - Processes.Count;
