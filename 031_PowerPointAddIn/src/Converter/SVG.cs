@@ -19,8 +19,10 @@ namespace PowerPointAddIn.Converter
 
         public ImageSource SvgToImageSource(string filePath)
         {
-            Bitmap bimap = GetBitmapFromSVG(filePath);
-            return ProduceQRcode(bimap);
+            using (Bitmap bimap = GetBitmapFromSVG(filePath))
+            {
+                return ProduceQRcode(bimap);
+            }
         }
 
         /// <summary>  
