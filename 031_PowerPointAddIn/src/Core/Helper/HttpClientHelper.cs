@@ -78,11 +78,12 @@ namespace PowerPointAddIn.Core.Helper
                         return new ResultWrapper<CaptchaVerifyResult>(false, "登录失败");
                     }
                     // Success and Message from the initializer replace the constructor arguments.
-                    // The parsed body is not copied into the result.
+                    // The parsed body is copied into the result.
                     return new ResultWrapper<CaptchaVerifyResult>(false, @"抱歉,处理您的请求时出错。")
                     {
-                        Success = true,
-                        Message = "成功"
+                        Success = okContent.Success,
+                        Message = okContent.Success ? "成功" : (string.IsNullOrEmpty(okContent.Message) ? "登录失败" : okContent.Message),
+                        Body = okContent.Body
                     };
                 }
                 ThreadCache.LogInfo.Error($@"调用接口返回失败：{loginRequest.Resource }; 返回的Content：{loginResponse.Content }", loginResponse.ErrorException);
@@ -592,6 +593,7 @@ namespace PowerPointAddIn.Core.Helper
             }
             // Put carries the token in the query string instead of a header, so it is appended to
             // uri before the request is built.
+            string plainUri = uri;
             var token = ThreadCache.CurrToken;
             if (token != null)
             {
@@ -604,12 +606,12 @@ namespace PowerPointAddIn.Core.Helper
             {
                 var strjson = JsonConvert.SerializeObject(param);
                 request.AddJsonBody(strjson);
-                ThreadCache.LogInfo.Info($@"请求方式：Post，参数类型：{dataFormat.ToString()}请求地址：{uri},参数：{JsonConvert.SerializeObject(param)}");
+                ThreadCache.LogInfo.Info($@"请求方式：Post，参数类型：{dataFormat.ToString()}请求地址：{plainUri},参数：{JsonConvert.SerializeObject(param)}");
             }
             else
             {
                 FormatUri(request, param);
-                string queryUri = uri + "?access_token=" + token.AccessToken;
+                string queryUri = plainUri;
                 foreach (Parameter queryParameter in request.Parameters.Where(s => s.Name != "access_token"))
                 {
                     queryUri = queryUri + "&" + queryParameter.Name + "=" + queryParameter.Value;
@@ -633,7 +635,7 @@ namespace PowerPointAddIn.Core.Helper
                     });
                     ThreadCache.LogInfo.Info(@"Post，重新调用获取Token接口");
                     GetToken(req, false);
-                    return Get<TResult>(uri, param, false);
+                    return Put<TResult>(plainUri, param, dataFormat, false, isVerification);
                 }
                 else
                 {
