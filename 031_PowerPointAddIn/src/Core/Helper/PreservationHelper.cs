@@ -43,12 +43,10 @@ namespace PowerPointAddIn.Core.Helper
         /// </summary>
         public void SaveLecture()
         {
-            // CurrRunTime is dereferenced on the next branch before the null check further down,
-            // so a null here throws instead of showing the warning.
             RunTimeInfo runTimeInfo = ThreadCache.CurrRunTime;
             ThreadCache.LogInfo.Info(string.Format("获取当前运行时信息:{0}", runTimeInfo));
             // Nothing is saved until a subject with a positive id is selected.
-            if(runTimeInfo.MainUC.mainUC_Wpf.ViewModel.CurrSubject.Id <= 0)
+            if(runTimeInfo != null && runTimeInfo.MainUC.mainUC_Wpf.ViewModel.CurrSubject.Id <= 0)
             {
                 return;
             }
@@ -69,7 +67,7 @@ namespace PowerPointAddIn.Core.Helper
 
                 if (runTimeInfo == null)
                 {
-                    ThreadCache.WarningMessage("未能获取运行时信息，请重试!", ThreadCache.CurrRunTime.MainUC.mainUC_Wpf);
+                    ThreadCache.WarningMessage("未能获取运行时信息，请重试!", ThreadCache.CurrRunTime?.MainUC?.mainUC_Wpf);
                     return;
                 }
                 // With no lecture id yet, the deck is matched by file name against the loaded
@@ -133,7 +131,7 @@ namespace PowerPointAddIn.Core.Helper
         /// <summary>
         /// The file counts as matching when the title plus either extension of the same family
         /// equals the file name, e.g. title "unit1" with extension "pptx" matches "unit1.ppt" and
-        /// "unit1.pptx". Only the file name is lowercased, so a title with capitals never matches.
+        /// "unit1.pptx". The comparison ignores letter case.
         /// </summary>
         private bool IsExistenceFile(ResourcesDto resourcesDto, string currFileName)
         {
@@ -147,14 +145,14 @@ namespace PowerPointAddIn.Core.Helper
             {
                 case "ppt":
                 case "pptx":
-                    if ((resourcesDto.Title + ".ppt").Equals(currFileName) || (resourcesDto.Title + ".pptx").Equals(currFileName))
+                    if ((resourcesDto.Title + ".ppt").ToLower().Equals(currFileName) || (resourcesDto.Title + ".pptx").ToLower().Equals(currFileName))
                     {
                         return true;
                     }
                     break;
                 case "doc":
                 case "docx":
-                    if ((resourcesDto.Title + ".doc").Equals(currFileName) || (resourcesDto.Title + ".docx").Equals(currFileName))
+                    if ((resourcesDto.Title + ".doc").ToLower().Equals(currFileName) || (resourcesDto.Title + ".docx").ToLower().Equals(currFileName))
                     {
                         return true;
                     }
