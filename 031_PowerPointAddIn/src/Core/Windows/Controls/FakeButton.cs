@@ -31,6 +31,11 @@ namespace PowerPointAddIn.Core.Windows.Controls
 				{
 					// The image is loaded as soon as the URI is set; an invalid URI or load
 					// failure is thrown back from the property setter.
+					if (string.IsNullOrEmpty((string) e.NewValue))
+					{
+						((FakeButton) o).ClearValue(IconImageProperty);
+						return;
+					}
 					var uri = new Uri((string) e.NewValue, UriKind.RelativeOrAbsolute);
 					if (uri!=null)
 					{
