@@ -35,7 +35,7 @@ namespace PowerPointAddIn
         {
             ThreadCache.LogInfo.Info("程序退出");
             // Reuses the WarningForm held by the main WPF control when it has one.
-            WarningForm warningForm = ThreadCache.CurrRunTime.MainUC.mainUC_Wpf.WarningForm ?? new WarningForm();
+            WarningForm warningForm = ThreadCache.CurrRunTime?.MainUC?.mainUC_Wpf?.WarningForm ?? new WarningForm();
             var runtime = ThreadCache.CurrRunTime;
 
             // Any open question window is hidden and closed before the confirm dialog appears.
