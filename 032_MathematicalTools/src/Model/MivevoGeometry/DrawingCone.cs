@@ -13,10 +13,17 @@ namespace MathematicalTools.Model.MivevoGeometry
     {
         public override Geometry3DElement ToDefaultElement3D(Point center)
         {
-            // This assigns the shared field, so every call stretches it again: 2 becomes 5, then
-            // 12.5 on the next call.
-            DefaultGeometrySize = new Size3D(DefaultGeometrySize.X, DefaultGeometrySize.Y * 2.5, DefaultGeometrySize.Z);
-            return base.ToDefaultElement3D(center);
+            // The shared size is stretched only for this call and restored afterwards.
+            var originalSize = DefaultGeometrySize;
+            DefaultGeometrySize = new Size3D(originalSize.X, originalSize.Y * 2.5, originalSize.Z);
+            try
+            {
+                return base.ToDefaultElement3D(center);
+            }
+            finally
+            {
+                DefaultGeometrySize = originalSize;
+            }
         }
     }
 }
