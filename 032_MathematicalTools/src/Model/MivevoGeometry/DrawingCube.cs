@@ -15,10 +15,18 @@ namespace MathematicalTools.Model.MivevoGeometry
 
         public override Geometry3DElement ToDefaultElement3D(Point center)
         {
-            // Each call multiplies the stored size again, so the default grows with every
-            // placement: 2, then 5, then 12.5.
-            DefaultGeometrySize = new Size3D(DefaultGeometrySize.X * Rate, DefaultGeometrySize.Y * Rate, DefaultGeometrySize.Z * Rate);
-            return base.ToDefaultElement3D(center);
+            // Scale the stored size for this placement only, then restore it so every
+            // placement starts from the same default.
+            Size3D originalSize = DefaultGeometrySize;
+            DefaultGeometrySize = new Size3D(originalSize.X * Rate, originalSize.Y * Rate, originalSize.Z * Rate);
+            try
+            {
+                return base.ToDefaultElement3D(center);
+            }
+            finally
+            {
+                DefaultGeometrySize = originalSize;
+            }
         }
     }
 }
