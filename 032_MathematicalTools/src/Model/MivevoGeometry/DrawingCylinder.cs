@@ -12,10 +12,17 @@ namespace MathematicalTools.Model.MivevoGeometry
     {
         public override Geometry3DElement ToDefaultElement3D(Point center)
         {
-            // The scaled size is written back to the field, so repeated calls keep increasing Y:
-            // 2, then 5, then 12.5.
+            // The scaled size is applied only for this call; the original size is restored afterwards.
+            var originalSize = DefaultGeometrySize;
             DefaultGeometrySize = new Size3D(DefaultGeometrySize.X, DefaultGeometrySize.Y * 2.5, DefaultGeometrySize.Z);
-            return base.ToDefaultElement3D(center);
+            try
+            {
+                return base.ToDefaultElement3D(center);
+            }
+            finally
+            {
+                DefaultGeometrySize = originalSize;
+            }
         }
     }
 }
