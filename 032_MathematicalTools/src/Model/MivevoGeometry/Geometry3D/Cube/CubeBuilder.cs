@@ -93,7 +93,7 @@ namespace MathematicalTools.Model.MivevoGeometry.Geometry3D.Cube
                 new Point3D(-size.X * MathHelper.Half, -size.Y * MathHelper.Half, -size.Z * MathHelper.Half)
             };
 
-            if (Center != default) Positions?.ForEach(point3D => point3D.Offset(Center.X, Center.Y, Center.Z));
+            if (Center != default) points = points.Select(point3D => point3D + new Vector3D(Center.X, Center.Y, Center.Z)).ToList();
 
             return points;
         }
