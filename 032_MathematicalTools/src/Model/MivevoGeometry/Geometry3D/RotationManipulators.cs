@@ -159,11 +159,12 @@ namespace MathematicalTools.Model.MivevoGeometry.Geometry3D
                 // The offset is removed before rotating and restored after, so the target turns in
                 // place instead of orbiting the origin.
                 Matrix3D matrix = TargetTransform.Value;
-                matrix.Translate(new Vector3D(-matrix.OffsetX, -matrix.OffsetY, -matrix.OffsetZ));
+                var offset = new Vector3D(matrix.OffsetX, matrix.OffsetY, matrix.OffsetZ);
+                matrix.Translate(-offset);
                 // The axis is carried through the current matrix so repeated steps turn about the
                 // target's own axis.
                 matrix.Rotate(new Quaternion(Axis*matrix, angle));
-                matrix.Translate(new Vector3D(matrix.OffsetX, matrix.OffsetY, matrix.OffsetZ));
+                matrix.Translate(offset);
                 TargetTransform = new MatrixTransform3D(matrix);
             }
 
