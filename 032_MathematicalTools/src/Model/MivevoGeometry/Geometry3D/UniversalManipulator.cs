@@ -120,11 +120,12 @@ namespace MathematicalTools.Model.MivevoGeometry.Geometry3D
             if (TargetTransform != null)
             {
                 Matrix3D matrix = TargetTransform.Value;
+                Vector3D offset = new Vector3D(matrix.OffsetX, matrix.OffsetY, matrix.OffsetZ);
                 // The offset is removed and restored around the rotation so the target spins about
                 // its own position.
-                matrix.Translate(new Vector3D(-matrix.OffsetX, -matrix.OffsetY, -matrix.OffsetZ));
+                matrix.Translate(-offset);
                 matrix.Rotate(rotation);
-                matrix.Translate(new Vector3D(matrix.OffsetX, matrix.OffsetY, matrix.OffsetZ));
+                matrix.Translate(offset);
                 TargetTransform = new MatrixTransform3D(matrix);
             }
             OnManipulationDelta(new Manipulation3DEventArgs
