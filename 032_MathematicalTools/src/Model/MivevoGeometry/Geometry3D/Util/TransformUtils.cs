@@ -33,8 +33,31 @@ namespace MathematicalTools.Model.MivevoGeometry.Geometry3D.Util
                 bounds.Union(CalculateBounds(transform, modelVisual.Content, matrix));
             }
             
-            modelVisual.Children?.ForEach(item => bounds.Union(CalculateBounds(transform, item)));
+            modelVisual.Children?.ForEach(item => bounds.Union(CalculateChildBounds(transform, item, Matrix3D.Identity)));
             
+            return bounds;
+        }
+
+        private static Rect CalculateChildBounds(GeneralTransform3DTo2D transform, Visual3D visual, Matrix3D parentMatrix)
+        {
+            Rect bounds = Rect.Empty;
+
+            ModelVisual3D modelVisual = visual as ModelVisual3D;
+            if (modelVisual == null)
+            {
+                bounds.Union(transform.TransformBounds(new MatrixTransform3D(parentMatrix).TransformBounds(VisualTreeHelper.GetDescendantBounds(visual))));
+                return bounds;
+            }
+
+            Matrix3D matrix = parentMatrix;
+            matrix.Prepend(modelVisual.Transform.Value);
+            if (modelVisual.Content != null)
+            {
+                bounds.Union(CalculateBounds(transform, modelVisual.Content, matrix));
+            }
+
+            modelVisual.Children?.ForEach(item => bounds.Union(CalculateChildBounds(transform, item, matrix)));
+
             return bounds;
         }
 
