@@ -207,18 +207,23 @@ namespace MathematicalTools.Windows.Input
                 //捕获设备
                 CaptureDevice();
                 //处理丢失捕获
+                element.LostMouseCapture -= DragedLostCapture;
                 element.LostMouseCapture += DragedLostCapture;
+                element.LostStylusCapture -= DragedLostCapture;
                 element.LostStylusCapture += DragedLostCapture;
                 if (element is UIElement)
                 {
+                    ((UIElement)element).LostTouchCapture -= DragedLostCapture;
                     ((UIElement)element).LostTouchCapture += DragedLostCapture;
                 }
                 else if (element is UIElement3D)
                 {
+                    ((UIElement3D)element).LostTouchCapture -= DragedLostCapture;
                     ((UIElement3D)element).LostTouchCapture += DragedLostCapture;
                 }
                 else if (element is ContentElement)
                 {
+                    ((ContentElement)element).LostTouchCapture -= DragedLostCapture;
                     ((ContentElement)element).LostTouchCapture += DragedLostCapture;
                 }
             }
