@@ -39,12 +39,13 @@ namespace Teaching.Model.Testing.Behavior
         { }
         
         /// <summary>
-        /// Converts state by name, so every ClassQuestionAnswerStatus name must exist in
-        /// AnswerStates; OFFLINE has no match and makes Enum.Parse throw.
+        /// Converts state by name; a ClassQuestionAnswerStatus name with no match in
+        /// AnswerStates, such as OFFLINE, is taken as NOTSUBMITED.
         /// </summary>
         public StudentAnswerStatus(ClassQuestionStudentAnswer ans)
         {
-            AnswerState = (AnswerStates)System.Enum.Parse(typeof(AnswerStates), ans.AnswerState.ToString());
+            AnswerStates state;
+            AnswerState = System.Enum.TryParse(ans.AnswerState.ToString(), out state) ? state : AnswerStates.NOTSUBMITED;
             StudentAnswer = ans.StudentAnswer;
             StudentId = ans.StudentId;
             // Fills AnswerUrl from the answer text too, so a subjective answer's image reference
