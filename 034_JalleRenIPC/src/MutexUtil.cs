@@ -48,10 +48,17 @@ namespace JalleRen.IPC
             mutexName = MD5String(mutexName);
 
             // initiallyOwned is true, but ownership is granted only if createdNew is true. The
-            // mutex is stored either way.
+            // mutex is stored only when it is owned.
             Mutex mutex = new Mutex(true, mutexName, out bool createdNew);
 
-            mutexes.TryAdd(mutexName, mutex);
+            if (createdNew)
+            {
+                mutexes.TryAdd(mutexName, mutex);
+            }
+            else
+            {
+                mutex.Dispose();
+            }
 
             return createdNew;
         }
