@@ -15,7 +15,7 @@ namespace Lecture.Update.Core.Helpers
         /// </summary>
         /// <param name="filePath">待解压的zip文件</param>
         /// <param name="decompressionPath">解压目标目录</param>
-        public async static void UnZip(string filePath, string decompressionPath)
+        public static bool UnZip(string filePath, string decompressionPath)
         {
             try
             {
@@ -23,11 +23,12 @@ namespace Lecture.Update.Core.Helpers
                 {
                     App.Log.Error("未能获得正确的解压文件：" + filePath);
                     GalaSoft.MvvmLight.Messaging.Messenger.Default.Send(new KeyValuePair<bool, string>(false, "未能获得正确的解压文件"), "ChangeDescMessage");
-                    return;
+                    return false;
                 }
 
                 //并清空升级文件
-                Directory.Delete(decompressionPath, true);
+                if (Directory.Exists(decompressionPath))
+                    Directory.Delete(decompressionPath, true);
                 using (ZipFile zipFile = new ZipFile(filePath, encodeing))
                 {
                     int pos = 0;
@@ -55,9 +56,13 @@ namespace Lecture.Update.Core.Helpers
             catch (Exception ex)
             {
                 App.Log.Error("解压文件失败：" + ex.Message, ex);
+                GalaSoft.MvvmLight.Messaging.Messenger.Default.Send(new KeyValuePair<bool, string>(false, "解压文件失败"), "ChangeDescMessage");
                 //并清空升级文件
-                Directory.Delete(decompressionPath, true);
+                if (Directory.Exists(decompressionPath))
+                    Directory.Delete(decompressionPath, true);
+                return false;
             }
+            return true;
         }
 
         /// <summary>
