@@ -143,7 +143,7 @@ namespace Lecture.Update.Service
                     FileUtil.DeleteFile(destFileAbstPath);
                     break;
                 case OperateType.Run:
-                    string args = srcFileAbsPath + " " + (file.StartArgs.StartsWith("-") ? "" : "-") + file.StartArgs;
+                    string args = string.IsNullOrEmpty(file.StartArgs) ? srcFileAbsPath : srcFileAbsPath + " " + (file.StartArgs.StartsWith("-") ? "" : "-") + file.StartArgs;
                     ProcessUtil.ExecuteCmd("cmd.exe", args);
                     break;
             }
