@@ -175,7 +175,8 @@ namespace Lecture.Update.Service
                     }
                     catch (Exception ex)
                     {
-                        App.Log.Debug(ex);
+                        App.Log.Error("下载失败，" + ex.Message, ex);
+                        Messenger.Default.Send(new System.Collections.Generic.KeyValuePair<bool, string>(false, "下载安装包失败，请联系系统管理员"), "ChangeDescMessage");
                     }
                     if (fs != null)
                     {
