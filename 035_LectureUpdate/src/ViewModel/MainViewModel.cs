@@ -224,9 +224,17 @@ namespace Lecture.Update.ViewModel
                 {
                     DescMessage = "结束" + item.ProcessName + "进程中....";
                     Processes.Remove(item);
-                    item.Kill();
+                    try
+                    {
+                        item.Kill();
+                    }
+                    catch (Exception ex)
+                    {
+                        App.Log.Error("结束进程失败：" + ex.Message, ex);
+                    }
                     Processes = Processes;
                 });
+                item.WaitForExit();
                 ProgressVal = ProgressMax - Processes.Count;
             }
             DescMessage = "相关进程结束完毕......";
@@ -254,7 +262,6 @@ namespace Lecture.Update.ViewModel
         }
         private async void DownloadComplete(string filePath)
         {
-            _ = App.UpdateInfo.ClientUpdateType;
             switch (App.UpdateInfo?.ClientUpdateType)
             {
                 case UpdateType.Difference:
@@ -277,11 +284,17 @@ namespace Lecture.Update.ViewModel
                         return;
                     }
 
+                    bool unzipped = false;
                     await Task.Run(() =>
                     {
-                        ZipUtil.UnZip(filePath, decompressionPath);
+                        unzipped = ZipUtil.UnZip(filePath, decompressionPath);
                         App.Log.Debug("启动解压程序完成:" + filePath);
                     });
+                    if (!unzipped)
+                    {
+                        ShowStartMain = false;
+                        return;
+                    }
                     var file = new FileInfo(filePath);
                     var name = file.Name.Substring(0, file.Name.IndexOf(file.Extension));
                     string updateTempPath = Path.Combine(decompressionPath, name);
