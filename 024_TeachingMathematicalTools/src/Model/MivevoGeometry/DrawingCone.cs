@@ -12,11 +12,19 @@ namespace Teaching.MathematicalTools.Model.MivevoGeometry
     {
         public override Geometry3DElement ToDefaultElement3D(Point center)
         {
-            // The base size is multiplied on the field itself. From the base (2,2,2) the first
-            // call gives (2,5,2).
+            // The base size is stretched for this call only. From the base (2,2,2) each call
+            // gives (2,5,2).
+            var originalSize = DefaultGeometrySize;
             DefaultGeometrySize = new System.Windows.Media.Media3D.Size3D(
                     DefaultGeometrySize.X, DefaultGeometrySize.Y * 2.5, DefaultGeometrySize.Z);
-            return base.ToDefaultElement3D(center);
+            try
+            {
+                return base.ToDefaultElement3D(center);
+            }
+            finally
+            {
+                DefaultGeometrySize = originalSize;
+            }
         }
     }
 }

@@ -174,6 +174,9 @@ namespace Teaching.MathematicalTools.Windows.Input
             // Move handlers for all three devices. Each one exits early unless a drag has started.
             if (uiElement != null)
             {
+                uiElement.RemoveHandler(UIElement.MouseMoveEvent, new MouseEventHandler(OnPointerDragDelta));
+                uiElement.RemoveHandler(UIElement.StylusMoveEvent, new StylusEventHandler(OnPointerDragDelta));
+                uiElement.RemoveHandler(UIElement.TouchMoveEvent, new EventHandler<TouchEventArgs>(OnPointerDragDelta));
                 AddHandler(uiElement, UIElement.MouseMoveEvent, new MouseEventHandler(OnPointerDragDelta));
                 AddHandler(uiElement, UIElement.StylusMoveEvent, new StylusEventHandler(OnPointerDragDelta));
                 AddHandler(uiElement, UIElement.TouchMoveEvent, new EventHandler<TouchEventArgs>(OnPointerDragDelta));
@@ -253,21 +256,26 @@ namespace Teaching.MathematicalTools.Windows.Input
             this.CaptureDevice();
 
             // 添加捕获时事件侦听器
+            element.LostMouseCapture -= this.DragedLostCapture;
             element.LostMouseCapture += this.DragedLostCapture;
             // If capture is lost mid-drag, the capture-lost handler synthesizes an up event, so
             // the drag still completes.
+            element.LostStylusCapture -= this.DragedLostCapture;
             element.LostStylusCapture += this.DragedLostCapture;
             // 将侦听器添加到在 FrameworkElement、FrameworkContentElement 和 UIElement3D 上可用的事件
             if (element is UIElement)
             {
+                ((UIElement)element).LostTouchCapture -= this.DragedLostCapture;
                 ((UIElement)element).LostTouchCapture += this.DragedLostCapture;
             }
             else if (element is UIElement3D)
             {
+                ((UIElement3D)element).LostTouchCapture -= this.DragedLostCapture;
                 ((UIElement3D)element).LostTouchCapture += this.DragedLostCapture;
             }
             else if (element is ContentElement)
             {
+                ((ContentElement)element).LostTouchCapture -= this.DragedLostCapture;
                 ((ContentElement)element).LostTouchCapture += this.DragedLostCapture;
             }
         }

@@ -125,21 +125,12 @@ namespace Teaching.MathematicalTools.Model.MivevoGeometry.Geometry3D
                 Vector3D cross = Vector3D.CrossProduct(previousVector, currentVector);
 
                 //通过左手定则判断夹角与方向矢量的正负关系
-                if (!cross.X.Equals(0))
+                // One sign-and-scale factor is applied, from the cross product's component along
+                // Axis. If the two points coincide, it is zero and the angle is left unscaled.
+                double turn = Vector3D.DotProduct(cross, Axis);
+                if (!turn.Equals(0))
                 {
-                    // With both vectors in the ring plane, the cross product lies along Axis. Only
-                    // the axis component is non-zero, so one sign-and-scale factor is applied. If
-                    // the two points coincide, every component is zero and the angle is left
-                    // unscaled.
-                    turningAngle *= -RotationManipulator.Sensitivity * cross.X / Math.Abs(cross.X);
-                }
-                if (!cross.Y.Equals(0))
-                {
-                    turningAngle *= -RotationManipulator.Sensitivity * cross.Y / Math.Abs(cross.Y);
-                }
-                if (!cross.Z.Equals(0))
-                {
-                    turningAngle *= -RotationManipulator.Sensitivity * cross.Z / Math.Abs(cross.Z);
+                    turningAngle *= -RotationManipulator.Sensitivity * turn / Math.Abs(turn);
                 }
                
                 if (TargetTransform != null) {

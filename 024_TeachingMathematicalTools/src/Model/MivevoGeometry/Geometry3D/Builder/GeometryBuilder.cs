@@ -470,15 +470,14 @@ namespace Teaching.MathematicalTools.Model.MivevoGeometry.Geometry3D.Builder
         {
             var oldBorder = Border;
             var newBorder = CalculatePositionBounds();
-            // Border is updated only when it changes; the event receives the new rectangle in both
-            // arguments.
+            // Border is updated only when it changes; the event receives the old and the new rectangle.
             if (!(oldBorder != newBorder))
                 return;
 
             Border = newBorder;
 
             BoundsChanged?.Invoke(this,
-                new ValueChangeEventArgs<Rect>(Border, newBorder));
+                new ValueChangeEventArgs<Rect>(oldBorder, newBorder));
         }
 
         #endregion

@@ -37,7 +37,30 @@ namespace Teaching.MathematicalTools.Model.MivevoGeometry.Geometry3D.Util
                 rect.Union(CalculateBounds(transform, modelVisual3D.Content, rootMatrix));
             }
 
-            modelVisual3D.Children?.ForEach(item => rect.Union(CalculateBounds(transform, item)));
+            modelVisual3D.Children?.ForEach(item => rect.Union(CalculateChildBounds(transform, item, Matrix3D.Identity)));
+            return rect;
+        }
+
+        /// <summary>
+        /// Bounds of a child visual, its own transform composed with those of the visuals above it.
+        /// </summary>
+        private static Rect CalculateChildBounds(GeneralTransform3DTo2D transform, Visual3D visual, Matrix3D parentMatrix)
+        {
+            var rect = Rect.Empty;
+
+            var modelVisual3D = visual as ModelVisual3D;
+            if (modelVisual3D == null)
+            {
+                rect.Union(transform.TransformBounds(new MatrixTransform3D(parentMatrix).TransformBounds(VisualTreeHelper.GetDescendantBounds(visual))));
+                return rect;
+            }
+
+            var mtx = parentMatrix;
+            mtx.Prepend(modelVisual3D.Transform.Value);
+            if (modelVisual3D.Content != null)
+                rect.Union(CalculateBounds(transform, modelVisual3D.Content, mtx));
+
+            modelVisual3D.Children?.ForEach(item => rect.Union(CalculateChildBounds(transform, item, mtx)));
             return rect;
         }
 
