@@ -197,6 +197,7 @@ namespace JalleRen.FuncDraw
                 // the start logic may run more than once per press; the dragging flag keeps it
                 // from starting a second drag.
                 this.AddPointerDragStartedEvent(this.Element);
+                this.AddPointerDragCompletedEvent(this.Element);
                 this.Element.AddHandler(PointerInput3<T>.PointerDragStartedEvent, handler);
             }
 
@@ -870,20 +871,25 @@ namespace JalleRen.FuncDraw
 
 
             // 下面是执行 鼠标离开控件的事件   
+            uiElement.LostMouseCapture -= this.DragedLostCapture;
             uiElement.LostMouseCapture += this.DragedLostCapture;
-            // Losing capture mid-drag ends the drag through a synthetic up event. These handlers
-            // are added on every drag start and never removed here.
+            // Losing capture mid-drag ends the drag through a synthetic up event. Each handler is
+            // removed before it is added, so repeated drag starts keep one subscription.
+            uiElement.LostStylusCapture -= this.DragedLostCapture;
             uiElement.LostStylusCapture += this.DragedLostCapture;
             if (uiElement is UIElement element)
             {
+                element.LostTouchCapture -= this.DragedLostCapture;
                 element.LostTouchCapture += this.DragedLostCapture;
             }
             else if (uiElement is UIElement3D element3D)
             {
+                element3D.LostTouchCapture -= this.DragedLostCapture;
                 element3D.LostTouchCapture += this.DragedLostCapture;
             }
             else if (uiElement is ContentElement contentElement)
             {
+                contentElement.LostTouchCapture -= this.DragedLostCapture;
                 contentElement.LostTouchCapture += this.DragedLostCapture;
             }
         }
