@@ -433,7 +433,7 @@ namespace JalleRenControlLibrary
         /// </summary>
         private void UserControl_KeyUp(object sender, KeyEventArgs e)
         {
-            if (e.Key == Key.Return)
+            if (e.Key == Key.Return && BtnLogin.IsEnabled)
             {
                 LoginImpl();
                 e.Handled = true;

@@ -435,7 +435,7 @@ namespace JalleRenControlLibrary
         {
             // KeyUp on the whole control, so Enter in any child, including the captcha box, starts
             // a login.
-            if (e.Key == Key.Enter)
+            if (e.Key == Key.Enter && this.BtnLogin.IsEnabled)
             {
                 LoginImpl();
                 e.Handled = true;
