@@ -436,7 +436,7 @@ namespace AlneTro
                 {
                     return;
                 }
-                if (e.Url == null || "about:blank".Equals(e.Url))
+                if (e.Url == null || "about:blank".Equals(e.Url) || !e.Frame.IsMain)
                 {
                     return;
                 }

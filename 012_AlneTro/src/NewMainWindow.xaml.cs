@@ -677,7 +677,7 @@ namespace AlneTro
                         model.TextbookVersionId = lectureModel.Textbook.VersionId;
                         model.TextbookversionName = lectureModel.Textbook.VersionName;
                     }
-                    if (lectureModel != null)
+                    if (lectureModel.Node != null)
                     {
                         model.CatalogId = lectureModel.Node.Id;
                         model.CatalogName = lectureModel.Node.Name;
@@ -702,22 +702,22 @@ namespace AlneTro
                 else if (AlneTro.Widgets.WebView.ITSJSEVENT.RELOAD.Equals(enum_event))
                 {
                     // Reloads are counted across calls. Values 0 to 10 pass, so at most 11 reloads
-                    // happen; after that, requests are only logged. The mask is not hidden on this
-                    // path.
+                    // happen; after that, requests are only logged and the mask is hidden.
                     if (ReloadCount > 10)
                     {
                         App.Log.Error($"重载页面过多不再重载ReloadCount:{ReloadCount}");
+                        ChangeLoadMaskVisibleEvent?.Invoke(this, Visibility.Collapsed);
                         return;
                     }
-                    // Rebuild _Url so that it carries the current access token before the tab is
-                    // refreshed.
+                    // Rebuild _Url so that it carries the current access token, and load it in the
+                    // selected tab.
                     LoadUrl();
                     ReloadCount++;
                     Dispatcher.BeginInvoke(new Action(() =>
                     {
                         if (tabControl.HasItems)
                         {
-                            RefreshTabItemEvent?.Invoke(this, tabControl.SelectedItem as TabItem);
+                            LoadSpecifiedAddressEvent?.Invoke(this, _Url);
                         }
                         ChangeLoadMaskVisibleEvent?.Invoke(this, Visibility.Collapsed);
                     }));
@@ -872,18 +872,18 @@ namespace AlneTro
             {
                 try
                 {
-                    Stream sm1 = respone.GetResponseStream();
                     // FileMode.Create overwrites any partial file left earlier at the same path.
-                    Stream sm2 = new FileStream(filePath, FileMode.Create);
-                    byte[] imgByte = new byte[1024];
-                    int reslong = sm1.Read(imgByte, 0, imgByte.Length);
-                    while (reslong > 0)
+                    using (Stream sm1 = respone.GetResponseStream())
+                    using (Stream sm2 = new FileStream(filePath, FileMode.Create))
                     {
-                        sm2.Write(imgByte, 0, reslong);
-                        reslong = sm1.Read(imgByte, 0, imgByte.Length);
+                        byte[] imgByte = new byte[1024];
+                        int reslong = sm1.Read(imgByte, 0, imgByte.Length);
+                        while (reslong > 0)
+                        {
+                            sm2.Write(imgByte, 0, reslong);
+                            reslong = sm1.Read(imgByte, 0, imgByte.Length);
+                        }
                     }
-                    sm1.Close();
-                    sm2.Close();
                     // OpenFile runs on the pool thread. Its tip windows and mask changes are
                     // marshalled back through Dispatcher.
                     OpenFile(lid, filePath, mime);
@@ -894,9 +894,15 @@ namespace AlneTro
                 }
                 catch (Exception ex)
                 {
-                    // If the download fails, only a log entry is written. The loading mask is not
-                    // hidden on this path.
+                    // If the download fails, the loading mask is hidden, the partial file is removed
+                    // and a tip is shown.
                     App.Log.Error($"下载文件失败：", ex);
+                    Dispatcher.BeginInvoke(new Action(() =>
+                    {
+                        ChangeLoadMaskVisibleEvent?.Invoke(this, Visibility.Collapsed);
+                    }));
+                    try { File.Delete(filePath); } catch (Exception) { }
+                    ShowTipWindow("下载文件失败，请重试");
                 }
             }, null);
         }
@@ -975,7 +981,7 @@ namespace AlneTro
             Dispatcher.Invoke(new Action(() =>
             {
                 // Frames with no URL or about:blank do not count as a page load.
-                if (e.Url == null || "about:blank".Equals(e.Url))
+                if (e.Url == null || "about:blank".Equals(e.Url) || !e.Frame.IsMain)
                     return;
                 // Status 0 is treated as success along with 200, since loads that are not HTTP
                 // report no status code.
