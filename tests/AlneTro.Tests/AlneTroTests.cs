@@ -236,6 +236,15 @@ namespace AlneTro.Tests
         }
 
         [Fact]
+        public void UpdateCheckStillOffersTheNewerVersionWhenTheSavedVersionIsNoVersionNumber()
+        {
+            File.WriteAllText(Path.Combine(programFolder, "update.yaml"), "CurVersion: 1.0.0-beta\nIgnoredVersion: ''\nIsCheckUpdate: false\n");
+            var run = Start();
+
+            Assert.Equal($"1.0.1 {server.BaseUrl}ibook/update/package/AlneTro_1.0.1.zip False", run.CheckUpdate(null));
+        }
+
+        [Fact]
         public void UpdateCheckOffersNothingForTheVersionTheUserIgnored()
         {
             File.WriteAllText(Path.Combine(programFolder, "update.yaml"), "CurVersion: 1.0.0\nIgnoredVersion: 1.0.1\nIsCheckUpdate: false\n");
