@@ -101,7 +101,7 @@ namespace JalleRen.Testing.Manager.Classroom
                     .GetAwaiter()
                     .GetResult();
 
-                    if (h.BizSuccess && h.Body!=null)
+                    if (h.BizSuccess && h.Body?.Document?.PreviewInfo?.PreviewFileInfos != null)
                     {
                         JArray fileUrls = new JArray();
                         string previewExtension = "";

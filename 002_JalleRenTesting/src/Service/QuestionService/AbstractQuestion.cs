@@ -233,12 +233,12 @@ namespace JalleRen.Testing.Service.QuestionService
             if (optionName != "未作答")
             {
                 // A comma-separated value is split and matched exactly. A value without commas is
-                // matched as a substring. The answer text is deserialized again for every student
-                // on every option.
+                // matched as a substring; a null value matches nothing. The answer text is
+                // deserialized again for every student on every option.
                 filterExpress = s => !string.IsNullOrWhiteSpace(s.StudentAnswerText) &&
                                      JsonConvert.DeserializeObject<List<StandardAnswer>>(s.StudentAnswerText)
-                                         .Exists(a => !a.value.Contains(",") ? a.value.Contains(optionName) :
-                                             a.value.Split(',').Contains(optionName));
+                                         .Exists(a => a.value != null && (!a.value.Contains(",") ? a.value.Contains(optionName) :
+                                             a.value.Split(',').Contains(optionName)));
             }
             else
             {

@@ -27,13 +27,13 @@ namespace JalleRen.Testing.Service.QuestionService
         /// <returns></returns>
         public override CheckResult CheckAnswerCorrect(List<StandardAnswer> standardAnswers, List<StandardAnswer> studentAnswers)
         {
-            // String.Contains does a substring match against the comma-joined list, so "T", "√",
-            // "正确" and also fragments such as "," match; the student value is upper-cased first,
+            // The student value must equal one entry of the comma-joined list, so "T", "√" and
+            // "正确" match but fragments such as "," do not; the student value is upper-cased first,
             // so "t" counts as true.
-            bool correctJudge = StandardAnswerTextIsTrue.Contains(studentAnswers[0].value.ToUpper()) && standardAnswers[0].desc.ToUpper().Equals(SimpleCorrectAnswer);
+            bool correctJudge = Array.IndexOf(StandardAnswerTextIsTrue.Split(','), studentAnswers[0].value.ToUpper()) >= 0 && standardAnswers[0].desc.ToUpper().Equals(SimpleCorrectAnswer);
             // Correct only when the student's value falls in the same list as the standard desc
             // ("T" or "F"); any other desc makes both judges false.
-            bool faultJudge = StandardAnswerTextIsFalse.Contains(studentAnswers[0].value.ToUpper()) && standardAnswers[0].desc.ToUpper().Equals(SimpleFaultAnswer);
+            bool faultJudge = Array.IndexOf(StandardAnswerTextIsFalse.Split(','), studentAnswers[0].value.ToUpper()) >= 0 && standardAnswers[0].desc.ToUpper().Equals(SimpleFaultAnswer);
             // Neither judge true covers a wrong side, an unrecognised value and a standard desc
             // outside T/F alike.
             if (!(correctJudge || faultJudge))
