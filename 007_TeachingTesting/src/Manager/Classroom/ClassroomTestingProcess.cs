@@ -169,7 +169,7 @@ namespace Teaching.Testing.Manager.Classroom
                     {
                         var answers = new JArray();
                         // Keeps just the first answer of each question for course "12".
-                        answers.Add(item["answers"]?.AsEnumerable().First());
+                        answers.Add(item["answers"]?.AsEnumerable().FirstOrDefault());
                         item["answers"] = answers;
                     }
                 }

@@ -40,8 +40,11 @@ namespace Teaching.Testing.Service.Classroom
                 // QuestionNo, and the id above already points at that child's row.
                 question = question.children.FirstOrDefault(c => c.questionNo.ToString().Equals(dto.QuestionNo));
             }
-            // A question id missing from the cache, or no matching child, leaves question null and
-            // throws here.
+            // A question id missing from the cache, or no matching child, leaves question null.
+            if (question == null)
+            {
+                return;
+            }
             CheckResult checkResult = QuestionFactory.BuildQuestion(question.questionTag, dto.IsAIAnswer, dto.ReviewType)
                 .CheckAnswer(studentAnswer, question, studentAnswers);
             StudentAnswerRepository.UpdateStudentNormalAnswer(id,
