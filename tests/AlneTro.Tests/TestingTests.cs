@@ -116,6 +116,7 @@ namespace AlneTro.Tests
         [InlineData("multiple choice, partly right", "q2", "2", 1, new[] { "AB" }, AnswerStatus.PARTIAL, 1)]
         [InlineData("multiple choice, wrong", "q2", "2", 2, new[] { "AC" }, AnswerStatus.FAULT, 0)]
         [InlineData("judgement", "q3", "3", 0, new[] { "T" }, AnswerStatus.PERFECT, 1)]
+        [InlineData("judgement, a fragment of the accepted words", "q3", "3", 1, new[] { "," }, AnswerStatus.FAULT, 0)]
         [InlineData("blank fill, marked by the review service", "q4", "4", 0, new[] { "3", "y" }, AnswerStatus.PARTIAL, 1)]
         [InlineData("subjective", "q5", "5", 0, new[] { "因为 a>b" }, AnswerStatus.ANSWER, 0)]
         public async Task EachQuestionTypeIsScoredWhenTheAnswerComesIn(string type, string questionId, string questionNo, int student,
@@ -203,6 +204,19 @@ namespace AlneTro.Tests
         }
 
         [Fact]
+        public async Task ReportsComeWhenNobodyIsOnlineOrAnAnswerHoldsNoValue()
+        {
+            var (process, report, testingId) = await Publish(ClassTestPaper);
+            process.StudentSubmitAnswer(new SubmitAnswerDto { TestingId = testingId, QuestionId = "s1", QuestionNo = "1", StudentId = Zhang, StudentAnswerText = Answers(new string[] { null }) });
+            Assert.Equal(3, report.GetQuestionReport("s1", 1).submitTestCount);
+
+            // A paper published before any student's device is online.
+            students.ForEach(s => s.Online = false);
+            (_, report, testingId) = await Publish(ClassTestPaper);
+            Assert.Equal(0, report.GetPaperReport(testingId).avgScore);
+        }
+
+        [Fact]
         public async Task TheLatestReportIsSavedToTheServerOrKeptLocallyWhenTheUploadFails()
         {
             var (process, _, testingId) = await Publish(ClassTestPaper);
@@ -267,6 +281,32 @@ namespace AlneTro.Tests
             // Most right or partly right first, then by initial (Li before Zhang).
             Assert.Equal(new[] { Li, Zhang, Wang }, behavior.Students.Select(s => s.Id));
             Assert.Equal(ClassQuestionAnswerStatus.CORRECT, behavior.Students[0].AnswerState);
+        }
+
+        [Fact]
+        public async Task TheOldVersionUploadOfAClassQuestionSortsTheOfflineAndTheUnansweredApart()
+        {
+            students[2].Online = false;
+            LocalCacheHelper.SetCache(CacheKey.StudentsCacheKey, students);
+            TestingManager.ResetTestingCategory();
+            var process = TestingManager.BuildTestingFactory().BuildTesting();
+            var classQuestion = new ClassQuestion
+            {
+                Id = "cq" + DateTime.Now.Ticks, ClassId = 301, AnswerMethod = AnswerType.Class,
+                Questions = new List<Question> { new Question { Id = "cq1", QuestionNo = 1, QuestionTag = QuestionTag.MULTI_CHOICE, ChoiceCount = 4 } }
+            };
+            TestingService.SetCacheClassQuestion(classQuestion);
+            await process.PublishTestingAsync(new PublishTestingDto { TestingSource = TestingSource.ClassQuestion, Students = students });
+            process.StudentSubmitAnswer(new SubmitClassQuestionAnswerDto { IsClassQuestion = true, QuestionId = "cq1", StudentId = Zhang, StudentAnswerText = "ABD" });
+            process.StudentSubmitTesting(classQuestion.Id, Zhang);
+            ClassQuestionReport.GetAvgCorrectRate("cq1", "ABD");
+            Assert.True(SpinWait.SpinUntil(() => ClassQuestionReport.GetStudentAnswers(classQuestion.Id, "cq1").Single(a => a.StudentId == Zhang).AnswerStatus != AnswerStatus.UNANSWER, 5000));
+
+            var upload = (List<UploadQuestionData>)ClassQuestionReport.GetReport(true, "http://question.png");
+            var chosen = upload.Single().StatisticData.OptionChosenStudents.ToDictionary(o => o.OptionName, o => o.Students.Select(s => s.StudentId).ToList());
+            Assert.Equal(new[] { Zhang }, chosen["正确"]);
+            Assert.Equal(new[] { Li }, chosen["未作答"]);
+            Assert.Equal(new[] { Wang }, chosen["离线"]);
         }
     }
 }
