@@ -78,7 +78,7 @@ namespace Lecture.Update.Service
 
                 Version latest_version = new Version(versionModel.Code);
                 Version min_version = new Version(versionModel.MinVersion);
-                if (ignore_version == latest_version)
+                if (ignore_version == latest_version && cur_version >= min_version)
                 {
                     Messenger.Default.Send(new System.Collections.Generic.KeyValuePair<bool, string>(false, "已选择跳过此版本，当前版本不会再次更新！"), "ChangeDescMessage");
                     return;
