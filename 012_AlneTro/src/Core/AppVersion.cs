@@ -74,9 +74,9 @@ namespace AlneTro.Core
                 if (App.GetCurrentApp().UseUpdateClient && AppUpgradeHelper.IsExistConfig)
                 {
                     var ignoreVersion = AppUpgradeHelper.UpdateConfig.IgnoredVersion;
-                    // A version the user chose to ignore turns the update prompt off and also
-                    // skips the force-update check.
-                    if (!string.IsNullOrEmpty(ignoreVersion) && ignoreVersion.Equals(latestVersion.ToString()))
+                    // A version the user chose to ignore turns the update prompt off, unless the
+                    // running version is below the minimum and must be updated.
+                    if (!string.IsNullOrEmpty(ignoreVersion) && ignoreVersion.Equals(latestVersion.ToString()) && currentVersion >= minVersion)
                     {
                         // 此处是我们版本判断逻辑出现了分叉
                         // 方案1：我们的客户端更新方案
