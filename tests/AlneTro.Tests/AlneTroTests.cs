@@ -253,6 +253,8 @@ namespace AlneTro.Tests
 
             Assert.Null(run.CheckUpdate("1.0.0"));
             Assert.False(run.IsUpdate);
+            // Below the minimum, the ignored version is still forced.
+            Assert.Equal($"1.0.1 {server.BaseUrl}ibook/update/package/AlneTro_1.0.1.zip True", run.CheckUpdate("0.9.9"));
         }
 
         [Fact]

@@ -147,6 +147,60 @@ namespace AlneTro.Tests
             Assert.Equal("AlneTro 1.0.0\n", File.ReadAllText(AppFile("AlneTro.exe")));
         }
 
+        [Fact]
+        public void AVersionBelowTheMinimumIsUpdatedThoughTheUserIgnoredTheLatest()
+        {
+            WriteUpdateYaml("0.9.0", "1.0.1", false, server.BaseUrl + "ibook/version");
+            var downloads = PackageDownloads();
+
+            var message = InUpdater(run =>
+            {
+                Assert.True(run.Start(appFolder));
+                SpinWait.SpinUntil(() => UpdateYaml().Contains("CurVersion: 1.0.1"), 30000);
+                return run.DescMessage;
+            });
+
+            Assert.Equal("更新完成", message);
+            Assert.Equal(downloads + 1, PackageDownloads());
+        }
+
+        [Theory]
+        [InlineData("ibook/update/package/AlneTro_9.9.9.zip", "下载安装包失败，请联系系统管理员")]
+        // A file that is no zip archive, under a zip name.
+        [InlineData("preview/lecture/1/AlneTro_1.0.2.zip", "解压文件失败")]
+        public void APackageThatCannotBeDownloadedOrUnzippedIsReportedAndNothingIsApplied(string packageUrl, string expected)
+        {
+            WriteUpdateYaml("1.0.0", "", true, server.BaseUrl + "ibook/version");
+            string url;
+            lock (server.Gate)
+            {
+                url = server.Data.Version.Url;
+                server.Data.Version.Url = packageUrl;
+            }
+            try
+            {
+                var message = InUpdater(run =>
+                {
+                    Assert.True(run.Start(appFolder));
+                    SpinWait.SpinUntil(() => run.DescMessage == expected, 10000);
+                    // Nothing may follow the failure.
+                    Thread.Sleep(1000);
+                    return run.DescMessage;
+                });
+
+                Assert.Equal(expected, message);
+                Assert.Contains("CurVersion: 1.0.0\n", UpdateYaml());
+                Assert.Equal("AlneTro 1.0.0\n", File.ReadAllText(AppFile("AlneTro.exe")));
+            }
+            finally
+            {
+                lock (server.Gate)
+                {
+                    server.Data.Version.Url = url;
+                }
+            }
+        }
+
         [Theory]
         [InlineData("", true, false, "未能获取到相关更新配置信息！")]
         // A mistyped RequestInfo.Url: the server answers 404 with a body, which is no version.
