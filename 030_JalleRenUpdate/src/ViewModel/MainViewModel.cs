@@ -231,6 +231,7 @@ namespace JalleRen.Update.ViewModel
                     }
                     Processes = Processes;
                 });
+                process.WaitForExit();
                 ProgressVal = ProgressMax - Processes.Count;
             }
             DescMessage = "相关进程结束完毕......";
