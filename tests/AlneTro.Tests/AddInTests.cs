@@ -369,6 +369,28 @@ namespace AlneTro.Tests
             Assert.False(HttpClientHelper.Get<QuestionAnswerDto>("/ibook/bk/api/lecture-question-client/question/answer", new { questionId = 3003L, courseId = Maths }, needAuth: true).Success);
         }
 
+        /// <summary>MainUCViewModel's save of the last-used subject (a PUT) after the session ended on the server: sent again with the new token.</summary>
+        [Fact]
+        public void ThePutOfTheLastUsedSubjectIsSentAgainWhenTheSessionEnded()
+        {
+            SignIn();
+            string userId;
+            lock (server.Gate)
+            {
+                server.AccessTokens.Remove(ThreadCache.CurrToken.AccessToken);
+                userId = server.Data.Users.Single(u => u.Username == Teacher).Id;
+                server.LastCourses.Remove(userId);
+            }
+
+            var res = HttpClientHelper.Put<object>("/ibook/api/user-textbook/update-last-used", new { userId = Convert.ToInt64(userId), courseId = 28 }, DataFormat.Json, true, true);
+
+            Assert.True(res.Success, res.Message);
+            lock (server.Gate)
+            {
+                Assert.Equal(28, server.LastCourses[userId]);
+            }
+        }
+
         /// <summary>UpdateUtil.CheckUpdate's check: the server's add-in version against the installed one (Addin_Version).</summary>
         [Fact]
         public void AnUpdateIsOfferedOnlyWhenTheServersVersionIsNewer()
