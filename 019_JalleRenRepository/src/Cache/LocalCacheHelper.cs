@@ -21,15 +21,10 @@ namespace JalleRen.Repository.Cache
         
         public static T GetCache<T>(string key) where T:class
         {
-            // A fresh instance is always created, so a missing key or a value of another type
-            // returns a new T rather than null; T needs a public parameterless constructor.
-            var result = Activator.CreateInstance<T>();
+            // A missing key or a value of another type returns a new T rather than null; only
+            // then T needs a public parameterless constructor.
             var resultCache = GetCache(key);
-            if (resultCache is T)
-            {
-                result = resultCache as T;
-            }
-            return result;
+            return resultCache as T ?? Activator.CreateInstance<T>();
         }
 
         public static void RemoveCache(string key)
