@@ -684,8 +684,8 @@ namespace JalleRen.Service.DAO
                 return questionNo;
             }
             List<StudentAnswer> answers = GetStudentAnswers(question.Id, singleQuestion.Id);
-            // Only online students count in the divisor, while every row returned by
-            // GetStudentAnswers is graded below. With 4 online students scoring 1, 1, 0.5 and 0,
+            // Only online students count, in the divisor and in the total, while every row returned
+            // by GetStudentAnswers is graded below. With 4 online students scoring 1, 1, 0.5 and 0,
             // the result is 2.5 * 100 / 4 = 62.5.
             int stuCount = answers.Where((s) => { return s.Online; }).Count();
             
@@ -718,7 +718,7 @@ namespace JalleRen.Service.DAO
                 {
                     s.AnswerStatus = AnswerStatus.PERFECT;
                     s.CorrectItem = s.TotalItem;
-                    correctItem++;
+                    if (s.Online) correctItem++;
                 }
                 else if (answer.ToUpper().ToCharArray().Except(standardAnswer.ToUpper().ToCharArray()).Count() > 0)
                 {
@@ -730,7 +730,7 @@ namespace JalleRen.Service.DAO
                     s.AnswerStatus = AnswerStatus.PARTIAL;
                     s.CorrectItem = 1;
                     s.TotalItem = 2;
-                    correctItem +=0.5;
+                    if (s.Online) correctItem +=0.5;
                 }
 
                 // Each student adds one UPDATE with parameter names suffixed by its index, so the

@@ -113,7 +113,7 @@ namespace JalleRen.Service.Manager
 
         public static void Stop()
         {
-            var parameters = $" -c {ConfigPath} -s stop";
+            var parameters = $" -c \"{ConfigPath}\" -s stop";
             // Stop sends the signal through the same config path, so it only reaches the instance
             // started with that config.
             ProcessUtil.RunPorcess(BaseDirectory, Name, parameters);
@@ -176,7 +176,7 @@ namespace JalleRen.Service.Manager
             }
             //覆盖nginx配置文件
             OverrideNginxConfig(ConfigPath, LogsDirectory, webPageDirectory);
-            var parameters = $" -c {ConfigPath}";
+            var parameters = $" -c \"{ConfigPath}\"";
             return ProcessUtil.RunPorcess(directory, Name, parameters);
         }
 
