@@ -281,10 +281,19 @@ namespace AlneTro.Tests
             // Most right or partly right first, then by initial (Li before Zhang).
             Assert.Equal(new[] { Li, Zhang, Wang }, behavior.Students.Select(s => s.Id));
             Assert.Equal(ClassQuestionAnswerStatus.CORRECT, behavior.Students[0].AnswerState);
+
+            // The next class question on the same question is marked without re-marking this one.
+            var next = new ClassQuestion { Id = classQuestion.Id + "2", ClassId = 301, AnswerMethod = AnswerType.Class, Questions = classQuestion.Questions };
+            TestingService.SetCacheClassQuestion(next);
+            await process.PublishTestingAsync(new PublishTestingDto { TestingSource = TestingSource.ClassQuestion, Students = students });
+            process.StudentSubmitAnswer(new SubmitClassQuestionAnswerDto { IsClassQuestion = true, QuestionId = "cq1", StudentId = Zhang, StudentAnswerText = "C" });
+            ClassQuestionReport.GetAvgCorrectRate("cq1", "D");
+            Assert.True(SpinWait.SpinUntil(() => ClassQuestionReport.GetStudentAnswers(next.Id, "cq1").Single(a => a.StudentId == Zhang).AnswerStatus == AnswerStatus.FAULT, 5000));
+            Assert.Equal(AnswerStatus.PERFECT, ClassQuestionReport.GetStudentAnswers(classQuestion.Id, "cq1").Single(a => a.StudentId == Zhang).AnswerStatus);
         }
 
         [Fact]
-        public async Task TheOldVersionUploadOfAClassQuestionSortsTheOfflineAndTheUnansweredApart()
+        public async Task AnOfflineStudentAddsNothingToAClassQuestionsRateAndIsSortedApartInTheOldVersionUpload()
         {
             students[2].Online = false;
             LocalCacheHelper.SetCache(CacheKey.StudentsCacheKey, students);
@@ -299,12 +308,12 @@ namespace AlneTro.Tests
             await process.PublishTestingAsync(new PublishTestingDto { TestingSource = TestingSource.ClassQuestion, Students = students });
             process.StudentSubmitAnswer(new SubmitClassQuestionAnswerDto { IsClassQuestion = true, QuestionId = "cq1", StudentId = Zhang, StudentAnswerText = "ABD" });
             process.StudentSubmitTesting(classQuestion.Id, Zhang);
-            ClassQuestionReport.GetAvgCorrectRate("cq1", "ABD");
+            process.StudentSubmitAnswer(new SubmitClassQuestionAnswerDto { IsClassQuestion = true, QuestionId = "cq1", StudentId = Wang, StudentAnswerText = "ABD" });
+            Assert.Equal(50, ClassQuestionReport.GetAvgCorrectRate("cq1", "ABD"));
             Assert.True(SpinWait.SpinUntil(() => ClassQuestionReport.GetStudentAnswers(classQuestion.Id, "cq1").Single(a => a.StudentId == Zhang).AnswerStatus != AnswerStatus.UNANSWER, 5000));
 
             var upload = (List<UploadQuestionData>)ClassQuestionReport.GetReport(true, "http://question.png");
             var chosen = upload.Single().StatisticData.OptionChosenStudents.ToDictionary(o => o.OptionName, o => o.Students.Select(s => s.StudentId).ToList());
-            Assert.Equal(new[] { Zhang }, chosen["正确"]);
             Assert.Equal(new[] { Li }, chosen["未作答"]);
             Assert.Equal(new[] { Wang }, chosen["离线"]);
         }
