@@ -20,19 +20,19 @@ namespace JalleRen.FuncDraw
             //负数的分数次幂没有意义
             var rational = ConvertRotional(a);
 
-            var iRMath = rational.Numerator;
+            var iRNumerator = rational.Numerator;
             var iRDenominator = rational.Denominator;
 
             // Odd numerator over even denominator is an even root of a negative value, e.g.
             // (-8)^(1/2), so no real result exists.
-            if (iRMath % 2 != 0 && iRDenominator % 2 == 0)
+            if (iRNumerator % 2 != 0 && iRDenominator % 2 == 0)
             {
                 return double.NaN;
             }
 
             // Odd over odd keeps the sign of the base: (-8)^(1/3) gives magnitude 2 from the
             // complex power, returned as -2.
-            if (iRMath % 2 != 0 && iRDenominator % 2 == 1)
+            if (iRNumerator % 2 != 0 && iRDenominator % 2 == 1)
             {
                 return -1 * Complex.Pow(x, a).Magnitude;
             }
