@@ -25,7 +25,7 @@ namespace JalleRen.FuncDraw
         /// </summary>
         internal List<Point> AllPoints { get; private set; }= new List<Point>();
 
-        private double _lineWeight = 4;
+        private double _lineWeight = FuncContext.LineWeight;
         private Rect _bounds;
 
         /// <summary>
@@ -130,11 +130,11 @@ namespace JalleRen.FuncDraw
             {
                 if ((bool) e.NewValue)
                 {
-                    c._lineWeight = 6;
+                    c._lineWeight = FuncContext.ActiveLineWeight;
                 }
                 else
                 {
-                    c._lineWeight = 4;
+                    c._lineWeight = FuncContext.LineWeight;
                 }
                 c.InvalidateVisual();
                 c.RaiseEvent(new RoutedEventArgs(ActiveChangedEvent));
@@ -449,9 +449,9 @@ namespace JalleRen.FuncDraw
 
             // Large lists are cut down to about 40000 points. The predicate reads AllPoints.Count
             // while the list is being filled, which creates the stride.
-            if (linkedList.Count > 40000)
+            if (linkedList.Count > FuncContext.MaxFuncPointNum)
             {
-                var rate = linkedList.Count * 1.0 / 40000;
+                var rate = linkedList.Count * 1.0 / FuncContext.MaxFuncPointNum;
                 AllPoints.AddRange(linkedList.Where((point, i) => i > AllPoints.Count * rate));
             }
             else
@@ -475,7 +475,7 @@ namespace JalleRen.FuncDraw
         /// <param name="ytol"></param>
         /// <returns></returns>
         protected void CalcPointsBySegments(LinkedListNode<Point> left, LinkedListNode<Point> right, int segmentnum,
-            double mininterval = 0.01,double maxinterval=1, double ytol = 0.05)
+            double mininterval = FuncContext.MinInterval,double maxinterval=FuncContext.MaxInterval, double ytol = FuncContext.YTolerance)
         {
             var lPoint = left.Value;
             var rPoint = right.Value;
@@ -592,14 +592,14 @@ namespace JalleRen.FuncDraw
                 var b = points[i + 1];
                 // Y is clamped to the range from -1000 to 3000 so that huge values do not distort
                 // the path.
-                if (a.Y < -1000)
+                if (a.Y < FuncContext.MinValidY)
                 {
-                    a=new Point(a.X,-1000);
+                    a=new Point(a.X,FuncContext.MinValidY);
                 }
 
-                if (a.Y > 3000)
+                if (a.Y > FuncContext.MaxValidY)
                 {
-                    a = new Point(a.X, 3000);
+                    a = new Point(a.X, FuncContext.MaxValidY);
                 }
                 var p3 = FuncMeshExtensions.ConvertPixel2MathPoint(Mesh,a);
                 if (double.IsNaN(p3.Y))
@@ -631,14 +631,14 @@ namespace JalleRen.FuncDraw
                     if (double.IsInfinity(result.Item2))
                     {
                         p2.Points.Add(new Point(Mesh.ConvertMath2PixelX(result.Item1),
-                        double.IsPositiveInfinity(result.Item2)? -1000 : 3000));
+                        double.IsPositiveInfinity(result.Item2)? FuncContext.MinValidY : FuncContext.MaxValidY));
                     }
                     pathGeometry.Figures.Add(new PathFigure(p2.Points.First(), new PolyLineSegment[] { p2 }, false));
                     p2 = new PolyLineSegment();
                     if (double.IsInfinity(result.Item3))
                     {
                         p2.Points.Add(new Point(Mesh.ConvertMath2PixelX(result.Item1),
-                            double.IsPositiveInfinity(result.Item3) ? -1000 : 3000));
+                            double.IsPositiveInfinity(result.Item3) ? FuncContext.MinValidY : FuncContext.MaxValidY));
                     }
                     continue;
                 }

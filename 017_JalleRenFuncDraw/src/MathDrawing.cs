@@ -94,9 +94,9 @@ namespace JalleRen.FuncDraw
             Console.WriteLine($"得到函数与二个坐标轴的交点个数：{pointsCross.Count}");
             // Caps the labels near 400 by keeping points whose index exceeds the kept count times
             // the ratio, e.g. 800 points give ratio 2 and keep about every second one.
-            if (pointsCross.Count > 400)
+            if (pointsCross.Count > FuncContext.MaxCrossNum)
             {
-                var rate = pointsCross.Count * 1.0 / 400;
+                var rate = pointsCross.Count * 1.0 / FuncContext.MaxCrossNum;
                 var temp = new List<Point>();
                 temp.AddRange(pointsCross.Where((point, i) => i > temp.Count * rate));
                 pointsCross = temp;

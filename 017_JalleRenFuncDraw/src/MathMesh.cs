@@ -384,7 +384,7 @@ namespace JalleRen.FuncDraw {
 				// number of tag steps. The tolerance absorbs floating-point error from the
 				// division.
 				var offset = Math.Abs( ( lineX - BoardHalfSize.Width ) / this.BasicSize.Width / this.GraduationTagStep.Width );
-				if( Math.Abs( Math.Truncate( offset ) - offset ) < 1e-9 ) {
+				if( Math.Abs( Math.Truncate( offset ) - offset ) < FuncContext.Epsilon ) {
 					return this._graduationTagLinePen;
 				} else {
 					return this._meshPen;
@@ -409,7 +409,7 @@ namespace JalleRen.FuncDraw {
 				// Dividing by the negative height flips y to point upward. The sign is then
 				// dropped by Math.Abs anyway.
 				var offset = Math.Abs( ( lineY - BoardSize.Height / 2) / -BasicSize.Height / GraduationTagStep.Height);
-				if( Math.Abs( Math.Truncate( offset ) - offset ) < 1e-9 ) {
+				if( Math.Abs( Math.Truncate( offset ) - offset ) < FuncContext.Epsilon ) {
 					return this._graduationTagLinePen;
 				} else {
 					return this._meshPen;
@@ -537,7 +537,7 @@ namespace JalleRen.FuncDraw {
 		private double GetNextConfig( double currentTagValue, bool scale ) {
 			double newValue = 1;
 			var value = Math.Log10( currentTagValue / 5 );
-			if( Math.Abs( value - Math.Truncate( value ) ) < 1e-9 ) {
+			if( Math.Abs( value - Math.Truncate( value ) ) < FuncContext.Epsilon ) {
 				if( scale ) {
 					newValue = currentTagValue * 0.4;
 				} else {
@@ -545,7 +545,7 @@ namespace JalleRen.FuncDraw {
 				}
 			}
 			var value2 = Math.Log10( currentTagValue / 2 );
-			if( Math.Abs( value2 - Math.Truncate( value2 ) ) < 1e-9 ) {
+			if( Math.Abs( value2 - Math.Truncate( value2 ) ) < FuncContext.Epsilon ) {
 				if( scale ) {
 					newValue = currentTagValue * 0.5;
 				} else {
@@ -556,7 +556,7 @@ namespace JalleRen.FuncDraw {
 			// This check runs last, so it overrides the two earlier matches. A value of 1 matches
 			// only here, because log10(1) is 0.
 			var value1 = Math.Log10( currentTagValue );
-			if( Math.Abs( value1 - Math.Truncate( value1 ) ) < 1e-9 ) {
+			if( Math.Abs( value1 - Math.Truncate( value1 ) ) < FuncContext.Epsilon ) {
 				if( scale ) {
 					newValue = currentTagValue * 0.5;
 				} else {

@@ -97,7 +97,7 @@ namespace JalleRen.FuncDraw
             // animates back to the centre. Otherwise only the scale is reset, so a second call
             // after the animation ends also resets the zoom.
             var center = this.MathMesh.VisualBounds.Center();
-            if (Math.Abs(center.X - this.MathMesh.BoardSize.Width / 2) > 1e-9 || Math.Abs(center.Y - this.MathMesh.BoardSize.Height / 2) > 1e-9)
+            if (Math.Abs(center.X - this.MathMesh.BoardSize.Width / 2) > FuncContext.Epsilon || Math.Abs(center.Y - this.MathMesh.BoardSize.Height / 2) > FuncContext.Epsilon)
             {
                 // The vector is the view centre minus the board centre. With a board width of 2000
                 // and a centre X of 1300, Canvas.Left grows by 300 and the bounds X drops by 300,
