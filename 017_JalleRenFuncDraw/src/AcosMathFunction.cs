@@ -8,7 +8,7 @@ namespace JalleRen.FuncDraw
     [Function]
     internal class AcosMathFunction : FunctionBase
     {
-        public AcosMathFunction() : base("arccos")
+        public AcosMathFunction() : base(Acos)
         {
         }
 

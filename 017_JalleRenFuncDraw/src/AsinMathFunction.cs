@@ -8,7 +8,7 @@ namespace JalleRen.FuncDraw
     [Function]
     internal class AsinMathFunction : FunctionBase
     {
-        public AsinMathFunction() : base("arcsin")
+        public AsinMathFunction() : base(Asin)
         {
         }
 

@@ -8,7 +8,7 @@ namespace JalleRen.FuncDraw
     [Function]
     internal class AtanMathFunction : FunctionBase
     {
-        public AtanMathFunction() : base("arctan")
+        public AtanMathFunction() : base(Atan)
         {
         }
 

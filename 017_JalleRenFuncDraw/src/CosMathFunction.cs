@@ -8,7 +8,7 @@ namespace JalleRen.FuncDraw
     [Function]
     internal class CosMathFunction : FunctionBase
     {
-        public CosMathFunction() : base("cos")
+        public CosMathFunction() : base(Cos)
         {
         }
 

@@ -8,7 +8,7 @@ namespace JalleRen.FuncDraw
     [Function]
     internal class CotMathFunction : FunctionBase
     {
-        public CotMathFunction() : base("cot")
+        public CotMathFunction() : base(CotExpress)
         {
         }
 

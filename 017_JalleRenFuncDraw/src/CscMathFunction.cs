@@ -8,7 +8,7 @@ namespace JalleRen.FuncDraw
     [Function]
     internal class CscMathFunction : FunctionBase
     {
-        public CscMathFunction() : base("csc")
+        public CscMathFunction() : base(CscExpress)
         {
         }
 

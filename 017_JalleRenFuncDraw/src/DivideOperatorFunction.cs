@@ -24,7 +24,7 @@ namespace JalleRen.FuncDraw
         {
             return new BinocularFunction
             {
-                Priority = 100,
+                Priority = AnalyzerUtils.NormalPriority,
                 FunctionName = this.FunctionName,
                 Capability = new Func<double, double, double>(DivideMathOpt)
             };

@@ -90,15 +90,15 @@ namespace JalleRen.FuncDraw
             var right = BuildExpressionFromMathSubExpressions(binocular.SubExpression);
             switch (binocular.FunctionName)
             {
-                case "+":
+                case AddOperator:
                     return Expression.Add(left, right);
-                case "-":
+                case ReduceOperator:
                     return Expression.Subtract(left, right);
-                case "*":
+                case MulOperator:
                     return Expression.Multiply(left, right);
-                case "/":
+                case DivideOperator:
                     return Expression.Divide(left, right);
-                case "^":
+                case PowOperator:
                     // Power goes through Math.Pow because expression trees have no double exponent
                     // node for this use.
                     return Expression.Call(typeof(Math).GetMethod("Pow", new []{typeof(double),typeof(double)}),left,right);

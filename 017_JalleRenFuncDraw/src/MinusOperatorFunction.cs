@@ -6,7 +6,7 @@ namespace JalleRen.FuncDraw
     [Function]
     internal class MinusOperatorFunction : FunctionBase
     {
-        public MinusOperatorFunction() : base("-1*")
+        public MinusOperatorFunction() : base(Minus)
         {
         }
 
@@ -17,7 +17,7 @@ namespace JalleRen.FuncDraw
             var minusObj = new MonadicFunction();
             // Given a priority and made splittable so MathPriority can reorder it with
             // higher-priority operators.
-            minusObj.Priority = 100;
+            minusObj.Priority = AnalyzerUtils.NormalPriority;
             minusObj.CanSplit = true;
             minusObj.FunctionName = FunctionName;
             minusObj.ExecuteFunc = x => -1 * x;

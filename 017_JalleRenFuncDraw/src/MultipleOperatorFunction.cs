@@ -14,7 +14,7 @@ namespace JalleRen.FuncDraw
             // Priority 100 matches division, and power's 1000 binds tighter.
             return new BinocularFunction
             {
-                Priority = 100, 
+                Priority = AnalyzerUtils.NormalPriority, 
                 FunctionName = this.FunctionName, 
                 Capability = new Func<double, double, double>(MulMathOpt)
             };

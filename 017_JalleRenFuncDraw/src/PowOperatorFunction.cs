@@ -25,7 +25,7 @@ namespace JalleRen.FuncDraw
 
             public Pow(string optExpression)
             {
-                this.Priority = 1000;
+                this.Priority = AnalyzerUtils.HightPriority;
                 this.FunctionName = optExpression;
                 this.Capability = (x, a) => _pow.Pow(x, a);
                 this.Method = typeof(FunctionHelper).GetMethod(FunctionBase.ToMethodName(nameof(FunctionHelper.PowOpt)),

@@ -8,7 +8,7 @@ namespace JalleRen.FuncDraw
     [Function]
     internal class SecMathFunction : FunctionBase
     {
-        public SecMathFunction() : base("sec")
+        public SecMathFunction() : base(SecExpress)
         {
         }
 

@@ -8,7 +8,7 @@ namespace JalleRen.FuncDraw
     [Function]
     internal class SinMathFunction : FunctionBase
     {
-        public SinMathFunction() : base("sin")
+        public SinMathFunction() : base(Sin)
         {
         }
 

@@ -8,7 +8,7 @@ namespace JalleRen.FuncDraw
     [Function]
     internal class SqrtMathFunction : FunctionBase
     {
-        public SqrtMathFunction() : base("sqrt")
+        public SqrtMathFunction() : base(Sqrt)
         {
         }
 

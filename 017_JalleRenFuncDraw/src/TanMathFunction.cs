@@ -8,7 +8,7 @@ namespace JalleRen.FuncDraw
     [Function]
     internal class TanMathFunction : FunctionBase
     {
-        public TanMathFunction() : base("tan")
+        public TanMathFunction() : base(Tan)
         {
         }
 
