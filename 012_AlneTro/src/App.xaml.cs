@@ -194,7 +194,7 @@ public partial class App : Application, IDisposable
         this.Dispatcher.BeginInvoke((Action)(() =>
         {
             Account.Inst?.LogoutAsync().ConfigureAwait(false).GetAwaiter().GetResult(); //确保logout日志的打印
-            ProcessUtil.KillApplication("JalleRenServer");
+            ProcessUtil.KillApplication(Constant.TeachingProcessName);
             Application.Current.Shutdown();
         }));
     }

@@ -40,7 +40,7 @@ namespace AlneTro.Core.Helpers
                 if(response == null)
                 {
                     /// 杀掉服务进程
-                    ProcessUtil.KillApplication("JalleRenServer");
+                    ProcessUtil.KillApplication(JalleRen.IPC.Constant.TeachingProcessName);
                     return false;
                 }
                 return true;
