@@ -1229,7 +1229,7 @@ namespace AlneTro
                     if (win.downOk)
                     {
                         App.Log.Info("下载完成");
-                        var toast = new TipWindow(TipOptions.GetTipOption(TipType.SUCCESS, "下载完成", Sizes.Medium, Theme.LIGHT, (double)2500));
+                        var toast = new TipWindow(TipOptions.GetTipOption(TipType.SUCCESS, "下载完成", Sizes.Medium, Theme.LIGHT, 2500));
                         toast.Show(this);
                     }
                 }
@@ -1294,7 +1294,7 @@ namespace AlneTro
         {
             this.Dispatcher.Invoke(() =>
             {
-                TipWindow toast = new TipWindow(TipOptions.GetTipOption(TipType.WARNING, tipMessage, Sizes.Medium, Theme.LIGHT, (double)2500));
+                TipWindow toast = new TipWindow(TipOptions.GetTipOption(TipType.WARNING, tipMessage, Sizes.Medium, Theme.LIGHT, 2500));
                 toast.Show(this);
             });
         }

@@ -413,7 +413,7 @@ namespace AlneTro
             if (tabItem != null)
             {
                 if (model.IsRefreshTab)
-                    RefreshTabItemEvent?.Invoke(this, tabItem as TabItem);
+                    RefreshTabItemEvent?.Invoke(this, tabItem);
                 tabControl.SelectedItem = tabItem;
             }
             else

@@ -90,7 +90,7 @@ namespace AlneTro.View
 
             var personalWindow = new PersonalDataWindow();
             personalWindow.WindowStartupLocation = WindowStartupLocation.CenterOwner;
-            personalWindow.Owner = (Window)mainWindow;
+            personalWindow.Owner = mainWindow;
 
             personalWindow.ShowDialog();
         }
@@ -103,8 +103,7 @@ namespace AlneTro.View
 
         private void ChangeErrorFeedBackVisibility(string obj)
         {
-            var tempvisibility = HiddenPanel.Visibility;
-            HiddenPanel.Visibility = (Visibility)tempvisibility == Visibility.Visible ? Visibility.Collapsed : Visibility.Visible;
+            HiddenPanel.Visibility = HiddenPanel.Visibility == Visibility.Visible ? Visibility.Collapsed : Visibility.Visible;
         }
 
         private void Error_FeedBack_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)

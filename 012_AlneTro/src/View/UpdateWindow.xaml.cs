@@ -39,7 +39,7 @@ namespace AlneTro.View
         {
             Dispatcher.Invoke(() =>
             {
-                TipWindow toast = new TipWindow(TipOptions.GetTipOption(TipType.WARNING, tipMessage, Sizes.Medium, Theme.LIGHT, (double)2500));
+                TipWindow toast = new TipWindow(TipOptions.GetTipOption(TipType.WARNING, tipMessage, Sizes.Medium, Theme.LIGHT, 2500));
                 toast.Show(this);
             });
         }

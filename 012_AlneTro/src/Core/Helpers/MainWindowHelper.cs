@@ -655,8 +655,7 @@ namespace AlneTro.Core.Helpers
             {
                 result = false;
             }
-            bool update = (bool)response.Body;
-            result = update;
+            result = response.Body;
             if (!result)
             {
                 App.Log.Error("修改修改文件Hash值失败");

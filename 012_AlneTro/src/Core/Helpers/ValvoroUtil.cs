@@ -246,7 +246,7 @@ namespace AlneTro.Core.Helpers
         {
             long time;
             QueryPerformanceCounter(out time);
-            return (time * 1000.0) / (long)cpuFreq;
+            return (time * 1000.0) / cpuFreq;
         }
 
        
