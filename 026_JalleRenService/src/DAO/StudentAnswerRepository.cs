@@ -106,7 +106,7 @@ namespace JalleRen.Service.DAO
             dbParams.Add(new SQLiteParameter("@score", dto.Score));
             // A full score of zero or less is stored as 100, so the AI score bands always have a
             // positive base.
-            dbParams.Add(new SQLiteParameter("@fullScore", dto.FullScore > 0 ? dto.FullScore : 100));
+            dbParams.Add(new SQLiteParameter("@fullScore", dto.FullScore > 0 ? dto.FullScore : AIQuestionDefaultFullScore));
             dbParams.Add(new SQLiteParameter("@status", dto.Status.ToString()));
             dbParams.Add(new SQLiteParameter("@id", dto.Id));
             dbParams.Add(new SQLiteParameter("@storageId", dto.StorageId));
