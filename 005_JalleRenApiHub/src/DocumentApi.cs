@@ -83,10 +83,12 @@ namespace JalleRen.ApiHub
                     {
                         foreach (var previewFileInfo in resultTask.Result.Body.Document.PreviewInfo.PreviewFileInfos)
                         {
-                            // PreviewUnitList and FileUrl are not null-checked here, unlike in the
-                            // Word/PDF path.
+                            // Files without PreviewUnitList and units without FileUrl are left as
+                            // they are.
+                            if (previewFileInfo.PreviewUnitList == null) continue;
                             foreach (var previewUnit in previewFileInfo.PreviewUnitList)
                             {
+                                if (previewUnit.FileUrl == null) continue;
                                 previewUnit.FileUrl = previewUnit.FileUrl.Replace(@"http://vip.ow365.cn/cache",
                                     JalleRenUrl.LocalPageHost + @"/cache-365");
                                 JalleRenLogManager.DefaultLogger.Debug(previewUnit.FileUrl);

@@ -12,10 +12,10 @@ namespace JalleRen.Core.Util;
 public static class FileUtil
 {
     /// <summary>
-    /// Slash, colon, asterisk, question mark, double quote, angle brackets and pipe are not allowed
+    /// Slash, backslash, colon, asterisk, question mark, double quote, angle brackets and pipe are not allowed
     /// in Windows file names.
     /// </summary>
-    private const string ILLEGALITY_CHARACTER_REGEX = @"[/\:\*\?""<>|]";
+    private const string ILLEGALITY_CHARACTER_REGEX = @"[/\\:\*\?""<>|]";
 
     public static string TempFolder => Environment.GetEnvironmentVariable("TEMP");
 
