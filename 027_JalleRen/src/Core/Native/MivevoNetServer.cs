@@ -341,8 +341,8 @@ namespace JalleRen.Core.Native
                 userIdsBuilder.Append(id).Append(",");
             }
             // Ids are joined with commas and the trailing comma is removed. For example, "a","b"
-            // becomes "a,b". An empty dst throws, because Substring gets a length of -1.
-            IntPtr ntvDst = ToNative(userIdsBuilder.ToString().Substring(0, userIdsBuilder.Length - 1));
+            // becomes "a,b"; an empty dst gives an empty string.
+            IntPtr ntvDst = ToNative(userIdsBuilder.ToString().Substring(0, Math.Max(0, userIdsBuilder.Length - 1)));
             SendToMany(hSrv, ntvDst, ntvCmd, ntvMsg, ntvData, 0);
             Marshal.FreeHGlobal(ntvCmd);
             Marshal.FreeHGlobal(ntvMsg);
@@ -371,7 +371,7 @@ namespace JalleRen.Core.Native
             {
                 userIdsBuilder.Append(id).Append(",");
             }
-            IntPtr ntvDst = ToNative(userIdsBuilder.ToString().Substring(0, userIdsBuilder.Length - 1));
+            IntPtr ntvDst = ToNative(userIdsBuilder.ToString().Substring(0, Math.Max(0, userIdsBuilder.Length - 1)));
             // The length is 0 when data is null, matching the null data pointer.
             uint dataLen = Convert.ToUInt32(data == null?0:data.Length);
 

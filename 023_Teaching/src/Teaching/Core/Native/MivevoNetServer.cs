@@ -432,14 +432,14 @@ namespace Teaching.Core.Native
             IntPtr msgPtr = ToNative(JsonUtil.SerializeObject(PrepareVideoParams()));
             IntPtr dataPtr = IntPtr.Zero;
             // Ids are joined with commas and the trailing comma is removed. For example, a, b
-            // becomes "a,b". The source must not be empty, because Substring(0, -1) throws.
+            // becomes "a,b"; an empty source gives an empty string.
             var destinationString = new StringBuilder();
             foreach (var item in dst)
             {
                 destinationString.Append(item).Append(",");
 
             }
-            IntPtr destinationIdsPtr = ToNative(destinationString.ToString().Substring(0, destinationString.Length - 1));
+            IntPtr destinationIdsPtr = ToNative(destinationString.ToString().Substring(0, Math.Max(0, destinationString.Length - 1)));
 
 
             SendToMany(hSrv, destinationIdsPtr, cmdPtr, msgPtr, dataPtr, 0);
