@@ -16,6 +16,8 @@ namespace JalleRen.MivevoEvents
 
         public static readonly RoutedEvent CustomUpEvent;
 
+        private static InputEventArgs lastDownArgs;
+
 
         /// <summary>
         /// Registration runs once per process through the static constructor; registering the same
@@ -100,6 +102,10 @@ namespace JalleRen.MivevoEvents
             // raising twice.
             if (IsFromStylus(e))
                 return;
+            // The same device event reaching an ancestor that also registered raises nothing more.
+            if (ReferenceEquals(e, lastDownArgs))
+                return;
+            lastDownArgs = e;
 
             RaiseCustomEvent(sender, e, CustomDownEvent);
         }

@@ -95,6 +95,7 @@ namespace Teaching.MivevoEvents
         {
             if (element != null && handler != null)
             {
+                RemoveCustomMoveEvent(element);
                 AddCustomMoveEvent<T>(element);
                 element.AddHandler(CustomMoveEvent, handler);
             }
@@ -129,6 +130,7 @@ namespace Teaching.MivevoEvents
         {
             if (element != null && handler != null)
             {
+                RemoveCustomUpEvent(element);
                 AddCustomUpEvent<T>(element);
                 element.AddHandler(CustomUpEvent, handler);
             }
