@@ -175,8 +175,8 @@ namespace Teaching.Core.Configuration
         }
 
         /// <summary>
-        /// This writes any object to the file, but the shared tree is not reloaded, so reads keep
-        /// the old values until the next write or load.
+        /// This writes any object to the file and then loads the file again, so reads get the new
+        /// values.
         /// </summary>
         public static void UpdateYamlFile(object obj)
         {
@@ -185,6 +185,7 @@ namespace Teaching.Core.Configuration
                 var serializer = new SerializerBuilder().Build();
                 serializer.Serialize(sw, obj);
             }
+            LoadConfiguration();
         }
     }
 }
