@@ -147,9 +147,8 @@ namespace JalleRen.Core.Util
             {
                 foreach (var item in strKeys)
                 {
-                    // DeleteValue throws if a name does not exist, and the key is reopened for
-                    // each name.
-                    OpenDefaultSubKey().DeleteValue(item);
+                    // A name that does not exist is skipped, and the key is reopened for each name.
+                    OpenDefaultSubKey().DeleteValue(item, false);
                 }
             }
         }

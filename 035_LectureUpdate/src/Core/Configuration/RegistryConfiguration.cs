@@ -99,7 +99,7 @@ namespace Lecture.Update.Core.Configuration
             {
                 foreach (var name in names)
                 {
-                    BaseRegistryKey.DeleteValue(name);
+                    BaseRegistryKey.DeleteValue(name, false);
                 }
             }
         }
