@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Threading.Tasks;
 using ICSharpCode.SharpZipLib.Zip;
 using JalleRen.ApiHub;
@@ -97,6 +99,25 @@ namespace AlneTro.Tests
             Assert.Empty(statuses);
             Assert.Equal(uploadCount, ApiFixture.Server.Uploads.Count);
             Assert.Equal(feedbackCount, ApiFixture.Server.Feedbacks.Count);
+        }
+
+        [Fact]
+        public void AnUploadToAStorageHostThatDoesNotAnswerFailsWithItsError()
+        {
+            // A loopback port that nothing listens on.
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            var file = Path.GetTempFileName();
+            File.WriteAllText(file, "log");
+
+            using (var stream = File.OpenRead(file))
+            {
+                var oss = ApiClientFactory.BuildApiClient(ClientType.Jalleren).Default.OssApi;
+                Assert.False(oss.UploadFile(stream, $"http://127.0.0.1:{port}/oss", "id", "signature", "policy", "logs/feedback.zip", progress => { }, out _, out var error));
+                Assert.NotEmpty(error);
+            }
         }
     }
 }
