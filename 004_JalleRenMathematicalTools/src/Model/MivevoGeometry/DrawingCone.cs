@@ -11,13 +11,21 @@ namespace JalleRen.MathematicalTools.Model.MivevoGeometry
 	{
 		public override Geometry3D.Geometry3DElement ToDefaultElement3D(Point center)
 		{
-			// This assignment replaces the shared DefaultGeometrySize field before the base class
-			// reads it.
+			// The shared DefaultGeometrySize field is replaced while the base class reads it, and
+			// restored afterwards.
+			var originalSize = DefaultGeometrySize;
 			DefaultGeometrySize = new System.Windows.Media.Media3D.Size3D(
 				DefaultGeometrySize.X,
 				DefaultGeometrySize.Y * 2.5,
 				DefaultGeometrySize.Z);
-			return base.ToDefaultElement3D(center);
+			try
+			{
+				return base.ToDefaultElement3D(center);
+			}
+			finally
+			{
+				DefaultGeometrySize = originalSize;
+			}
 		}
     }
 }

@@ -285,6 +285,7 @@ namespace JalleRen.MathematicalTools.Windows.Input
 			{
 
 				AddPointerDragStartedEvent(Element);
+				AddPointerDragCompletedEvent(Element);
 				uiElement.AddHandler(PointerDragStartedEvent, handler);
 			}
 		}

@@ -133,6 +133,9 @@ namespace MathematicalTools.Windows.Input
         {
             if (uiElement == null)
                 return;
+            uiElement.RemoveHandler(UIElement.MouseMoveEvent, new MouseEventHandler(OnPointerDragDelta));
+            uiElement.RemoveHandler(UIElement.StylusMoveEvent, new StylusEventHandler(OnPointerDragDelta));
+            uiElement.RemoveHandler(UIElement.TouchMoveEvent, new System.EventHandler<TouchEventArgs>(OnPointerDragDelta));
             AddHandler(uiElement, UIElement.MouseMoveEvent, new MouseEventHandler(OnPointerDragDelta), false);
             AddHandler(uiElement, UIElement.StylusMoveEvent, new StylusEventHandler(OnPointerDragDelta), false);
             AddHandler(uiElement, UIElement.TouchMoveEvent, new System.EventHandler<TouchEventArgs>(OnPointerDragDelta), false);
@@ -323,8 +326,7 @@ namespace MathematicalTools.Windows.Input
 
 
         /// <summary>
-        /// Registers only the down listener. Without the completed handler as well, IsDraging is
-        /// never reset and later drags never start.
+        /// Registers the down and up listeners, so the drag flag set on press is cleared on release.
         /// </summary>
         public void AddPointerDragStartedHandler(DeviceDragEventHandler handler)
         {
@@ -334,6 +336,7 @@ namespace MathematicalTools.Windows.Input
             if (handler != null)
             {
                 AddPointerDragStartedEvent(Element);
+                AddPointerDragCompletedEvent(Element);
                 uiElement.AddHandler(PointerDragStartedEvent,
               handler);
             }

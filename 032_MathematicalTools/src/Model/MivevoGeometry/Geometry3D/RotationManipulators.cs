@@ -138,20 +138,12 @@ namespace MathematicalTools.Model.MivevoGeometry.Geometry3D
 
 	        var vp = Vector3D.CrossProduct(v1, v2);
 
-	        // Each nonzero component flips the sign and scales by Sensitivity. For a single-axis
-	        // ring only one component is nonzero after projection, so an angle of 0.5 becomes 15
-	        // or -15 degrees.
-	        if (!vp.X.Equals(0))
+	        // The component along Axis flips the sign and scales by Sensitivity once, so an angle
+	        // of 0.5 becomes 15 or -15 degrees.
+	        var turn = Vector3D.DotProduct(vp, Axis);
+	        if (!turn.Equals(0))
 	        {
-                angle *= -Sensitivity*vp.X/Math.Abs(vp.X);
-	        }
-	        if (!vp.Y.Equals(0))
-	        {
-	            angle *= -Sensitivity*vp.Y/Math.Abs(vp.Y);
-	        }
-	        if (!vp.Z.Equals(0))
-	        {
-	            angle *= -Sensitivity*vp.Z/Math.Abs(vp.Z);
+	            angle *= -Sensitivity*turn/Math.Abs(turn);
 	        }
 
             if (TargetTransform != null)

@@ -171,11 +171,11 @@ namespace JalleRen.MathematicalTools.Model.MivevoGeometry.Geometry3D.Builder
             for (var i = 0; i < count - 1; i++)
             {
                 leftIndices.Add(i);
+                leftIndices.Add(2 * count + i + 1);
                 leftIndices.Add(2 * count + i);
-                leftIndices.Add(2 * count + i + 1);
                 leftIndices.Add(i);
-                leftIndices.Add(2 * count + i + 1);
                 leftIndices.Add(i + 1);
+                leftIndices.Add(2 * count + i + 1);
             }
 
             // This is the outer wall, joining the outer top ring with the outer bottom ring.
