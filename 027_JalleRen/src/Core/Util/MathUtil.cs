@@ -74,11 +74,11 @@ public static class MathUtil
     /// </summary>
     public static Rect PutCenter(double w, double h, Rect dst) //缩放到中心
     {
-        double wFactory = dst.Width / w;
-        double hFactory = dst.Height / h;
-        double zoomIndex = Math.Min(wFactory, hFactory);
-        double wNew = zoomIndex * w;
-        double hNew = zoomIndex * h;
+        double wFactor = dst.Width / w;
+        double hFactor = dst.Height / h;
+        double factor = Math.Min(wFactor, hFactor);
+        double wNew = factor * w;
+        double hNew = factor * h;
         return new Rect(dst.Left + (dst.Width - wNew) / 2, dst.Top + (dst.Height - hNew) / 2, wNew, hNew);
     }
 

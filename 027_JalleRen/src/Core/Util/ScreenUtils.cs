@@ -124,22 +124,20 @@ namespace JalleRen.Core.Util
             dm.dmFormName = new string(new char[32]);
             dm.dmSize = (short)Marshal.SizeOf(dm);
 
-            int iModeNum = -1;
-
             // Mode -1 reads the current settings, so only width and height change while other
             // fields stay as they are.
-            if (NativeMethods.EnumDisplaySettings(null, iModeNum, ref dm) != 0)
+            if (NativeMethods.EnumDisplaySettings(null, NativeMethods.ENUM_CURRENT_SETTINGS, ref dm) != 0)
             {
                 dm.dmPelsWidth = width;
                 dm.dmPelsHeight = height;
 
                 // Flag 2 only tests the mode; flag 1 applies it and saves it to the registry, and
                 // only when the test returns anything other than -1.
-                int iRet = NativeMethods.ChangeDisplaySettings(ref dm, 2);
+                int iRet = NativeMethods.ChangeDisplaySettings(ref dm, NativeMethods.CDS_TEST);
 
-                if (iRet != -1)
+                if (iRet != NativeMethods.DISP_CHANGE_FAILED)
                 {
-                    iRet = NativeMethods.ChangeDisplaySettings(ref dm, 1);
+                    iRet = NativeMethods.ChangeDisplaySettings(ref dm, NativeMethods.CDS_UPDATEREGISTRY);
                 }
             }
         }

@@ -143,15 +143,13 @@ namespace JalleRen.Core.Core.Exceptions
         /// <returns>返回直线的表达式字符串。</returns>
         public override string ToString()
         {
-            // The same tolerance is also written out literally in the C check below; both values
-            // need to stay equal.
             double almostZero = 0.00001;
 
             if (!Nearly.Equals(A, 0, almostZero))
             {
                 if (!Nearly.Equals(B, 0, almostZero))
                 {
-                    if (Nearly.Equals(C, 0, 0.00001))
+                    if (Nearly.Equals(C, 0, almostZero))
                     {
                         return "y=" + FormatA(A) + "x";
                     }
