@@ -1140,14 +1140,14 @@ namespace AlneTro
             // The response headers are fetched on the calling thread, and only copying the body is
             // moved to the thread pool. A request failure therefore throws back into
             // OnITSJSEvent's catch.
-            var respone = web.GetResponse();
+            var response = web.GetResponse();
 
             System.Threading.ThreadPool.QueueUserWorkItem(o =>
             {
                 try
                 {
                     //创建文件
-                    using (System.IO.Stream resStream = respone.GetResponseStream())
+                    using (System.IO.Stream resStream = response.GetResponseStream())
                     using (System.IO.Stream fileStream = new System.IO.FileStream(filePath, System.IO.FileMode.Create))
                     {
                         byte[] bt = new byte[1024];

@@ -866,22 +866,22 @@ namespace AlneTro
         {
             // The request and the response headers are fetched on the calling thread. Only the
             // copy of the body runs on the thread pool.
-            WebRequest myre = WebRequest.Create(url);
-            WebResponse respone = myre.GetResponse();
+            WebRequest request = WebRequest.Create(url);
+            WebResponse response = request.GetResponse();
             ThreadPool.QueueUserWorkItem((obj) =>
             {
                 try
                 {
                     // FileMode.Create overwrites any partial file left earlier at the same path.
-                    using (Stream sm1 = respone.GetResponseStream())
-                    using (Stream sm2 = new FileStream(filePath, FileMode.Create))
+                    using (Stream responseStream = response.GetResponseStream())
+                    using (Stream fileStream = new FileStream(filePath, FileMode.Create))
                     {
-                        byte[] imgByte = new byte[1024];
-                        int reslong = sm1.Read(imgByte, 0, imgByte.Length);
-                        while (reslong > 0)
+                        byte[] buffer = new byte[1024];
+                        int readCount = responseStream.Read(buffer, 0, buffer.Length);
+                        while (readCount > 0)
                         {
-                            sm2.Write(imgByte, 0, reslong);
-                            reslong = sm1.Read(imgByte, 0, imgByte.Length);
+                            fileStream.Write(buffer, 0, readCount);
+                            readCount = responseStream.Read(buffer, 0, buffer.Length);
                         }
                     }
                     // OpenFile runs on the pool thread. Its tip windows and mask changes are
