@@ -11,21 +11,11 @@ namespace JalleRen.MathematicalTools.Model.MivevoGeometry
 	{
 		public override Geometry3D.Geometry3DElement ToDefaultElement3D(Point center)
 		{
-			// The shared DefaultGeometrySize field is replaced while the base class reads it, and
-			// restored afterwards.
-			var originalSize = DefaultGeometrySize;
-			DefaultGeometrySize = new System.Windows.Media.Media3D.Size3D(
+			// The shared DefaultGeometrySize field is not changed; only this element is stretched.
+			return ToDefaultElement3D(center, new System.Windows.Media.Media3D.Size3D(
 				DefaultGeometrySize.X,
 				DefaultGeometrySize.Y * 2.5,
-				DefaultGeometrySize.Z);
-			try
-			{
-				return base.ToDefaultElement3D(center);
-			}
-			finally
-			{
-				DefaultGeometrySize = originalSize;
-			}
+				DefaultGeometrySize.Z));
 		}
     }
 }

@@ -12,19 +12,10 @@ namespace JalleRen.MathematicalTools.Model.MivevoGeometry
 		private static readonly double Rate = 2.5;
 		public override Geometry3D.Geometry3DElement ToDefaultElement3D(Point center)
 		{
-			var originalSize = DefaultGeometrySize;
-			DefaultGeometrySize = new System.Windows.Media.Media3D.Size3D(
+			return ToDefaultElement3D(center, new System.Windows.Media.Media3D.Size3D(
 				DefaultGeometrySize.X * Rate,
 				DefaultGeometrySize.Y * Rate,
-				DefaultGeometrySize.Z * Rate);
-			try
-			{
-				return base.ToDefaultElement3D(center);
-			}
-			finally
-			{
-				DefaultGeometrySize = originalSize;
-			}
+				DefaultGeometrySize.Z * Rate));
 		}
 	}
 }

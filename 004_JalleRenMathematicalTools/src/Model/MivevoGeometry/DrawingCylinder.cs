@@ -10,19 +10,10 @@ namespace JalleRen.MathematicalTools.Model.MivevoGeometry
 	{
 		public override Geometry3D.Geometry3DElement ToDefaultElement3D(Point center)
 		{
-			var originalSize = DefaultGeometrySize;
-			DefaultGeometrySize = new System.Windows.Media.Media3D.Size3D(
+			return ToDefaultElement3D(center, new System.Windows.Media.Media3D.Size3D(
 				DefaultGeometrySize.X,
 				DefaultGeometrySize.Y *2.5,
-				DefaultGeometrySize.Z);
-			try
-			{
-				return base.ToDefaultElement3D(center);
-			}
-			finally
-			{
-				DefaultGeometrySize = originalSize;
-			}
+				DefaultGeometrySize.Z));
 		}
     }
 }

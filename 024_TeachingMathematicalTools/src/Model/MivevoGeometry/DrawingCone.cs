@@ -12,19 +12,10 @@ namespace Teaching.MathematicalTools.Model.MivevoGeometry
     {
         public override Geometry3DElement ToDefaultElement3D(Point center)
         {
-            // The base size is stretched for this call only. From the base (2,2,2) each call
+            // The base size is stretched for this element only. From the base (2,2,2) each call
             // gives (2,5,2).
-            var originalSize = DefaultGeometrySize;
-            DefaultGeometrySize = new System.Windows.Media.Media3D.Size3D(
-                    DefaultGeometrySize.X, DefaultGeometrySize.Y * 2.5, DefaultGeometrySize.Z);
-            try
-            {
-                return base.ToDefaultElement3D(center);
-            }
-            finally
-            {
-                DefaultGeometrySize = originalSize;
-            }
+            return ToDefaultElement3D(center, new System.Windows.Media.Media3D.Size3D(
+                    DefaultGeometrySize.X, DefaultGeometrySize.Y * 2.5, DefaultGeometrySize.Z));
         }
     }
 }

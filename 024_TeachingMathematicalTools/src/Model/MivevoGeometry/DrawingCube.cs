@@ -13,18 +13,9 @@ namespace Teaching.MathematicalTools.Model.MivevoGeometry
         
         public override Geometry3DElement ToDefaultElement3D(Point center)
         {
-            // From the base (2,2,2) each call gives (5,5,5); the stored field is restored after it.
-            var originalSize = DefaultGeometrySize;
-            DefaultGeometrySize = new System.Windows.Media.Media3D.Size3D(
-                    DefaultGeometrySize.X * Rate, DefaultGeometrySize.Y * Rate, DefaultGeometrySize.Z * Rate);
-            try
-            {
-                return base.ToDefaultElement3D(center);
-            }
-            finally
-            {
-                DefaultGeometrySize = originalSize;
-            }
+            // From the base (2,2,2) each call gives (5,5,5); the stored field is not changed.
+            return ToDefaultElement3D(center, new System.Windows.Media.Media3D.Size3D(
+                    DefaultGeometrySize.X * Rate, DefaultGeometrySize.Y * Rate, DefaultGeometrySize.Z * Rate));
         }
     }
 }

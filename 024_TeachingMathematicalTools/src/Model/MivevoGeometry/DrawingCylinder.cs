@@ -12,17 +12,8 @@ namespace Teaching.MathematicalTools.Model.MivevoGeometry
         public override Geometry3DElement ToDefaultElement3D(Point center)
         {
             // From the base (2,2,2) each call gives (2,5,2), the same ratio as the cone.
-            var originalSize = DefaultGeometrySize;
-            DefaultGeometrySize = new System.Windows.Media.Media3D.Size3D(
-                    DefaultGeometrySize.X, DefaultGeometrySize.Y * 2.5, DefaultGeometrySize.Z);
-            try
-            {
-                return base.ToDefaultElement3D(center);
-            }
-            finally
-            {
-                DefaultGeometrySize = originalSize;
-            }
+            return ToDefaultElement3D(center, new System.Windows.Media.Media3D.Size3D(
+                    DefaultGeometrySize.X, DefaultGeometrySize.Y * 2.5, DefaultGeometrySize.Z));
         }
     }
 }

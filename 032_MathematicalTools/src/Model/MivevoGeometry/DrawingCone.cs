@@ -13,17 +13,8 @@ namespace MathematicalTools.Model.MivevoGeometry
     {
         public override Geometry3DElement ToDefaultElement3D(Point center)
         {
-            // The shared size is stretched only for this call and restored afterwards.
-            var originalSize = DefaultGeometrySize;
-            DefaultGeometrySize = new Size3D(originalSize.X, originalSize.Y * 2.5, originalSize.Z);
-            try
-            {
-                return base.ToDefaultElement3D(center);
-            }
-            finally
-            {
-                DefaultGeometrySize = originalSize;
-            }
+            // The shared size is stretched only for this element and is not changed.
+            return ToDefaultElement3D(center, new Size3D(DefaultGeometrySize.X, DefaultGeometrySize.Y * 2.5, DefaultGeometrySize.Z));
         }
     }
 }

@@ -15,18 +15,9 @@ namespace MathematicalTools.Model.MivevoGeometry
 
         public override Geometry3DElement ToDefaultElement3D(Point center)
         {
-            // Scale the stored size for this placement only, then restore it so every
-            // placement starts from the same default.
-            Size3D originalSize = DefaultGeometrySize;
-            DefaultGeometrySize = new Size3D(originalSize.X * Rate, originalSize.Y * Rate, originalSize.Z * Rate);
-            try
-            {
-                return base.ToDefaultElement3D(center);
-            }
-            finally
-            {
-                DefaultGeometrySize = originalSize;
-            }
+            // Scale the stored size for this placement only, so every placement starts from the
+            // same default.
+            return ToDefaultElement3D(center, new Size3D(DefaultGeometrySize.X * Rate, DefaultGeometrySize.Y * Rate, DefaultGeometrySize.Z * Rate));
         }
     }
 }

@@ -12,17 +12,8 @@ namespace MathematicalTools.Model.MivevoGeometry
     {
         public override Geometry3DElement ToDefaultElement3D(Point center)
         {
-            // The scaled size is applied only for this call; the original size is restored afterwards.
-            var originalSize = DefaultGeometrySize;
-            DefaultGeometrySize = new Size3D(DefaultGeometrySize.X, DefaultGeometrySize.Y * 2.5, DefaultGeometrySize.Z);
-            try
-            {
-                return base.ToDefaultElement3D(center);
-            }
-            finally
-            {
-                DefaultGeometrySize = originalSize;
-            }
+            // The scaled size is applied only for this element; the stored size is not changed.
+            return ToDefaultElement3D(center, new Size3D(DefaultGeometrySize.X, DefaultGeometrySize.Y * 2.5, DefaultGeometrySize.Z));
         }
     }
 }

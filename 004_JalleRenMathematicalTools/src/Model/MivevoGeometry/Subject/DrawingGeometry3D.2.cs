@@ -15,10 +15,16 @@ namespace JalleRen.MathematicalTools.Model.MivevoGeometry.Subject
 		/// <param name="center"> 立体坐标系中模型的中心点。 </param>
 		public override Geometry3D.Geometry3DElement ToDefaultElement3D(Point center)
 		{
+			return ToDefaultElement3D(center, DefaultGeometrySize);
+		}
+
+		/// <summary> 返回指定大小<paramref name="geometrySize" />的模型对象, 不改变<see cref="DefaultGeometrySize" />。 </summary>
+		protected Geometry3D.Geometry3DElement ToDefaultElement3D(Point center, Size3D geometrySize)
+		{
 			// new() in the constraint lets each subclass create its own element type here.
 			var tValue = new TElement
 			{
-				Geometry3DSize = DefaultGeometrySize
+				Geometry3DSize = geometrySize
 			};
 			// The bounds are centred on the drop point. For example, a centre of (400,300) with a
 			// 240×240 size gives a top-left corner of (280,180).

@@ -31,10 +31,19 @@ namespace Teaching.MathematicalTools.Model.MivevoGeometry.Subject
         /// </summary>
         public override Geometry3DElement ToDefaultElement3D(Point center)
         {
+            return ToDefaultElement3D(center, DefaultGeometrySize);
+        }
+
+        /// <summary>
+        /// Builds a fresh element of the given type with the given model size, so a subclass can
+        /// change the size of one element without changing DefaultGeometrySize.
+        /// </summary>
+        protected Geometry3DElement ToDefaultElement3D(Point center, Size3D geometrySize)
+        {
             var element = new TElement();
 
             Geometry3DElement geometryElement = element;
-            geometryElement.Geometry3DSize = DefaultGeometrySize;
+            geometryElement.Geometry3DSize = geometrySize;
             // Centres the box on the point. A center of (300,200) gives a top-left of (180,80) and
             // the rect (180,80,240,240).
             var x = center.X - (DefaultSize.Width / 2);

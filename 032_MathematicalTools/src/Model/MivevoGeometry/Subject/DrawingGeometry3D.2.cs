@@ -13,7 +13,16 @@ namespace MathematicalTools.Model.MivevoGeometry.Subject
     {
         public override Geometry3DElement ToDefaultElement3D(Point center)
         {
-            var geo3DElement = new TElement {Geometry3DSize = DefaultGeometrySize};
+            return ToDefaultElement3D(center, DefaultGeometrySize);
+        }
+
+        /// <summary>
+        /// Creates the element with the given size, so a subclass can size one element without
+        /// changing DefaultGeometrySize.
+        /// </summary>
+        protected Geometry3DElement ToDefaultElement3D(Point center, System.Windows.Media.Media3D.Size3D geometrySize)
+        {
+            var geo3DElement = new TElement {Geometry3DSize = geometrySize};
 
             //画伏在正投影上的几何体
             var left = center.X - DefaultSize.Width / 2d;
