@@ -148,6 +148,17 @@ namespace JalleRen.Controls.Controls
             // Must run after InitializeComponent; TipPopup and ZoomOutButton are null before it.
             this.SetTipPopup();
 
+            this.CreateTimers();
+
+            this.Unloaded += this.ZoomButtonControl_Unloaded;
+            this.Loaded += this.ZoomButtonControl_Loaded;
+        }
+
+        /// <summary>
+        /// 创建计时器
+        /// </summary>
+        private void CreateTimers()
+        {
             this.TipPopupCloseTimer = new System.Windows.Threading.DispatcherTimer();
             this.TipPopupCloseTimer.Interval = TimeSpan.FromSeconds(TipPopupCloseIntervalSeconds);
             this.TipPopupCloseTimer.Tick += this.TipPopupCloseTimer_Tick;
@@ -157,9 +168,6 @@ namespace JalleRen.Controls.Controls
             this.TransparentizeTimer.Tick += this.TransparentizeTimer_Tick;
             // Starts at once, so the control fades to 0.3 after 3 s unless the mouse enters first.
             this.TransparentizeTimer.Start();
-
-            this.Unloaded += this.ZoomButtonControl_Unloaded;
-            this.Loaded += this.ZoomButtonControl_Loaded;
         }
 
         /// <summary>
@@ -174,14 +182,7 @@ namespace JalleRen.Controls.Controls
                 return;
             }
 
-            this.TipPopupCloseTimer = new System.Windows.Threading.DispatcherTimer();
-            this.TipPopupCloseTimer.Interval = TimeSpan.FromSeconds(TipPopupCloseIntervalSeconds);
-            this.TipPopupCloseTimer.Tick += this.TipPopupCloseTimer_Tick;
-
-            this.TransparentizeTimer = new System.Windows.Threading.DispatcherTimer();
-            this.TransparentizeTimer.Interval = TimeSpan.FromSeconds(TransparentizeIntervalSeconds);
-            this.TransparentizeTimer.Tick += this.TransparentizeTimer_Tick;
-            this.TransparentizeTimer.Start();
+            this.CreateTimers();
 
             this.Unloaded += this.ZoomButtonControl_Unloaded;
         }
