@@ -247,12 +247,11 @@ namespace AlneTro.Tests
             Assert.Equal(int.Parse(testingId), api.TestingApi.GetLocalLatestReport(ClassTestPaper).TestingReport.homeworkId);
         }
 
-        [Fact]
-        public async Task AClassQuestionWaitsForEveryOnlineStudentAndIsMarkedByTheTeachersAnswer()
+        /// <summary>A class question holding one multiple-choice question, "cq1", published to the class.</summary>
+        private async Task<(TestingProcess process, ClassQuestion classQuestion)> PublishClassQuestion()
         {
             TestingManager.ResetTestingCategory();
-            var factory = TestingManager.BuildTestingFactory();
-            var process = factory.BuildTesting();
+            var process = TestingManager.BuildTestingFactory().BuildTesting();
             var classQuestion = new ClassQuestion
             {
                 Id = "cq" + DateTime.Now.Ticks, ClassId = 301, AnswerMethod = AnswerType.Class,
@@ -260,6 +259,13 @@ namespace AlneTro.Tests
             };
             TestingService.SetCacheClassQuestion(classQuestion);
             await process.PublishTestingAsync(new PublishTestingDto { TestingSource = TestingSource.ClassQuestion, Students = students });
+            return (process, classQuestion);
+        }
+
+        [Fact]
+        public async Task AClassQuestionWaitsForEveryOnlineStudentAndIsMarkedByTheTeachersAnswer()
+        {
+            var (process, classQuestion) = await PublishClassQuestion();
 
             foreach (var (student, answer) in new[] { (Zhang, "ABD"), (Li, "AB"), (Wang, "C") })
             {
@@ -297,15 +303,7 @@ namespace AlneTro.Tests
         {
             students[2].Online = false;
             LocalCacheHelper.SetCache(CacheKey.StudentsCacheKey, students);
-            TestingManager.ResetTestingCategory();
-            var process = TestingManager.BuildTestingFactory().BuildTesting();
-            var classQuestion = new ClassQuestion
-            {
-                Id = "cq" + DateTime.Now.Ticks, ClassId = 301, AnswerMethod = AnswerType.Class,
-                Questions = new List<Question> { new Question { Id = "cq1", QuestionNo = 1, QuestionTag = QuestionTag.MULTI_CHOICE, ChoiceCount = 4 } }
-            };
-            TestingService.SetCacheClassQuestion(classQuestion);
-            await process.PublishTestingAsync(new PublishTestingDto { TestingSource = TestingSource.ClassQuestion, Students = students });
+            var (process, classQuestion) = await PublishClassQuestion();
             process.StudentSubmitAnswer(new SubmitClassQuestionAnswerDto { IsClassQuestion = true, QuestionId = "cq1", StudentId = Zhang, StudentAnswerText = "ABD" });
             process.StudentSubmitTesting(classQuestion.Id, Zhang);
             process.StudentSubmitAnswer(new SubmitClassQuestionAnswerDto { IsClassQuestion = true, QuestionId = "cq1", StudentId = Wang, StudentAnswerText = "ABD" });
