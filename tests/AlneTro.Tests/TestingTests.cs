@@ -214,6 +214,12 @@ namespace AlneTro.Tests
             students.ForEach(s => s.Online = false);
             (_, report, testingId) = await Publish(ClassTestPaper);
             Assert.Equal(0, report.GetPaperReport(testingId).avgScore);
+
+            // A class question ended while nobody is online ends all the same: each student's answer time ends then.
+            LocalCacheHelper.SetCache(CacheKey.StudentsCacheKey, students);
+            var (classQuestionProcess, classQuestion) = await PublishClassQuestion();
+            classQuestionProcess.EndTesting(classQuestion.Id);
+            Assert.Equal(3, ClassQuestionReport.GetStudentReport().Count(s => s.AnswerEndStamp > 0));
         }
 
         [Fact]

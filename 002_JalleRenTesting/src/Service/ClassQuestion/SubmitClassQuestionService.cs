@@ -61,16 +61,9 @@ namespace JalleRen.Testing.Service.ClassQuestion
 
         public void EndTesting(string classQuestionId)
         {
-            var students = LocalCacheHelper.GetCache<List<StudentDto>>(CacheKey.StudentsCacheKey);
-            students.ForEach(s =>
-            {
-                if (s.Online)
-                {
-                    // Called once per online student with the same id, so it runs as many times as
-                    // there are online students, and not at all when none are online.
-                    StudentAnswerRepository.EndClassQuestion(classQuestionId);
-                }
-            });
+            // EndClassQuestion hands in every online student at once, so it runs once, whoever is
+            // online.
+            StudentAnswerRepository.EndClassQuestion(classQuestionId);
         }
     }
 }

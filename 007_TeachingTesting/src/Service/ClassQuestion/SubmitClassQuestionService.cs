@@ -52,16 +52,9 @@ namespace Teaching.Testing.Service.ClassQuestion
 
         public void EndTesting(string classQuestionId)
         {
-            var students = LocalCacheHelper.GetCache<List<StudentDto>>(CacheKey.StudentsCacheKey);
-            // EndClassQuestion takes only the class question id, so it runs once for each online
-            // student and never when none are online.
-            students.ForEach(s =>
-            {
-                if (s.Online)
-                {
-                    StudentAnswerRepository.EndClassQuestion(classQuestionId);
-                }
-            });
+            // EndClassQuestion hands in every online student at once, so it runs once, whoever is
+            // online.
+            StudentAnswerRepository.EndClassQuestion(classQuestionId);
         }
     }
 }
