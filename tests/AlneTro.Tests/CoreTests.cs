@@ -12,6 +12,8 @@ using JalleRen.Core.Managers;
 using JalleRen.Core.Model.Account;
 using JalleRen.Core.Model.Result;
 using JalleRen.Core.Util;
+using Mivevo.Core.Aop;
+using Mivevo.Core.Attributes.Caching;
 using Xunit;
 
 namespace AlneTro.Tests
@@ -65,6 +67,11 @@ namespace AlneTro.Tests
         {
             public string Name { get; set; }
             public int Count { get; set; }
+        }
+
+        public class Target : MarshalByRefObject
+        {
+            public int Fail(int value) => throw new ArgumentOutOfRangeException(nameof(value));
         }
 
         private readonly LoopbackApi api;
@@ -151,6 +158,14 @@ namespace AlneTro.Tests
 
             Assert.Equal("kept", TokenManager.Inst.GetAccessToken());
             Assert.Equal("r-kept", TokenManager.Inst.GetRefreshToken());
+        }
+
+        [Fact]
+        public void AProxiedCallThrowsTheTargetsOwnException()
+        {
+            // Built as DatabaseTunnel.DataBaseInst is: a remoting proxy through the caching advice's interceptor.
+            var proxy = (Target)new DynamicProxy<Target>(new Target(), new Interceptor(new CacheableAttributeAspectAdvice())).GetTransparentProxy();
+            Assert.Throws<ArgumentOutOfRangeException>(() => proxy.Fail(1));
         }
     }
 }

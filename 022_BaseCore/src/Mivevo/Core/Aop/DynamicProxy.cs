@@ -46,8 +46,8 @@ namespace Mivevo.Core.Aop
         }
 
         /// <summary>
-        /// Non-method members (such as constructors) give null. Exceptions thrown here go back to
-        /// the caller of the proxy.
+        /// Non-method members (such as constructors) give null. Exceptions thrown here, or by the
+        /// method called, go back to the caller of the proxy.
         /// </summary>
         public override IMessage Invoke(IMessage msg)
         {
@@ -61,13 +61,21 @@ namespace Mivevo.Core.Aop
             //拦截器未设置时，直接调用方法
             object result;
             T obj = (T)GetUnwrappedServer();
-            if(_interceptor == null)
+            try
             {
-                result = method.Invoke(obj, callMessage.Args);
+                if(_interceptor == null)
+                {
+                    result = method.Invoke(obj, callMessage.Args);
+                }
+                else
+                {
+                    result = _interceptor.Intercept(obj, method, callMessage.Args);
+                }
             }
-            else
+            catch (TargetInvocationException e)
             {
-                result = _interceptor.Intercept(obj, method, callMessage.Args);
+                // The target's own exception goes back to the caller, not reflection's wrapper.
+                return new ReturnMessage(e.InnerException, callMessage);
             }
 
             //生成一个方法返回体消息对象IMessage

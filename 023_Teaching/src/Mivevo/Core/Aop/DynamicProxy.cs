@@ -46,17 +46,25 @@ namespace Mivevo.Core.Aop
             // Calls that are not MethodInfo, such as constructors, get a null reply message.
             if (!(methodMessage.MethodBase is MethodInfo methodInfo)) return null;
             var server = (T)GetUnwrappedServer();
-            if (this._interceptor == null)
+            try
             {
-                obj = methodInfo.Invoke(server, methodMessage.Args);
+                if (this._interceptor == null)
+                {
+                    obj = methodInfo.Invoke(server, methodMessage.Args);
+                }
+                else
+                {
+                    obj = _interceptor.Intercept(server, methodInfo, methodMessage.Args);
+                }
             }
-            else
+            catch (TargetInvocationException e)
             {
-                obj = _interceptor.Intercept(server, methodInfo, methodMessage.Args);
+                // The target's own exception goes back to the caller, not reflection's wrapper.
+                return new ReturnMessage(e.InnerException, methodMessage);
             }
 
             // Args are returned with the result so that ref and out parameters flow back to the
-            // caller. Exceptions from Intercept propagate out of Invoke.
+            // caller.
             return new ReturnMessage(obj, methodMessage.Args, methodMessage.ArgCount, methodMessage.LogicalCallContext, methodMessage);
         }
     }

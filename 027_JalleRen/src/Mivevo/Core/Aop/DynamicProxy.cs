@@ -50,14 +50,22 @@ namespace Mivevo.Core.Aop
 
             var myTarget = (T)GetUnwrappedServer();
             object result;
-            if (_interceptor == null)
+            try
             {
-                // With no interceptor the proxy calls the target directly.
-                result = targetMethod.Invoke(myTarget, methodCall.Args);
+                if (_interceptor == null)
+                {
+                    // With no interceptor the proxy calls the target directly.
+                    result = targetMethod.Invoke(myTarget, methodCall.Args);
+                }
+                else
+                {
+                    result = _interceptor.Intercept(myTarget, targetMethod, methodCall.Args);
+                }
             }
-            else
+            catch (TargetInvocationException e)
             {
-                result = _interceptor.Intercept(myTarget, targetMethod, methodCall.Args);
+                // The target's own exception goes back to the caller, not reflection's wrapper.
+                return new ReturnMessage(e.InnerException, methodCall);
             }
 
             var message = new ReturnMessage(result, methodCall.Args, methodCall.ArgCount, methodCall.LogicalCallContext, methodCall);
