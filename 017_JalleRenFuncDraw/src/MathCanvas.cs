@@ -134,8 +134,8 @@ namespace JalleRen.FuncDraw
             var target = this._MathDrawingsCrossPoints[math].First(x => FuncHelper.PointNearEquals(x.Position, point));
             target.Visibility = Visibility.Collapsed;
             this.Children.Remove(target);
-            this.RefreshCrossPointPositionTxtElement();
             this._MathDrawingsCrossPoints[math].Remove(target);
+            this.RefreshCrossPointPositionTxtElement();
 
             // Once the shown drawing has no points left, nothing counts as displayed.
             if (math.Equals(this._DispCrossPointMathDrawing) && !this._MathDrawingsCrossPoints[math].Any())
@@ -279,8 +279,7 @@ namespace JalleRen.FuncDraw
 
         private void AddMathCrossPoint(MathDrawing math, Point position)
         {
-            // Duplicates are checked only against active points, so a nearby inactive point does
-            // not block a new one.
+            // A point already stored near the position, active or not, is not added again.
             if (this.ContainsInActiveCps(math, position))
             {
                 return;
@@ -291,7 +290,7 @@ namespace JalleRen.FuncDraw
 
         private bool ContainsInActiveCps(MathDrawing math, Point point)
         {
-            return this._MathDrawingsCrossPoints[math].Where(cp => cp.IsActive).Any(x => FuncHelper.PointNearEquals(x.Position, point));
+            return this._MathDrawingsCrossPoints[math].Any(x => FuncHelper.PointNearEquals(x.Position, point));
         }
 
         /// <summary>
