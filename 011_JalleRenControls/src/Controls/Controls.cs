@@ -194,8 +194,12 @@ namespace JalleRen.Controls.Controls
             // 800-wide strip with 5 tabs gives 160 each; with 2 tabs 400 is clamped to 200; with
             // 50 tabs 16 is raised to 20. When the last tab is removed Count is 0 and the division
             // gives infinity, which the clamp turns into TabMaxWidth over an empty loop.
-            // scrollViewer is only set in OnApplyTemplate, so items changing before the template
-            // is applied reach this line with a null field.
+            // scrollViewer is only set in OnApplyTemplate; items changing before the template is
+            // applied keep their own width.
+            if (scrollViewer == null)
+            {
+                return;
+            }
             var value = scrollViewer.ActualWidth / this.Items.Count;
             if (value >= TabMaxWidth)
             {
@@ -550,11 +554,12 @@ namespace JalleRen.Controls.Controls
         }
 
         /// <summary>
-        /// Writes the new value back onto the same property each time it changes.
+        /// Writes the new value back onto the same property each time it changes, as its current
+        /// value, so a style, trigger or binding that set it stays in force.
         /// </summary>
         private static void OnPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            d.SetValue(e.Property, e.NewValue);
+            d.SetCurrentValue(e.Property, e.NewValue);
         }
 
         public override void OnApplyTemplate()
