@@ -318,8 +318,8 @@ namespace Teaching.MathematicalTools.Model.MivevoGeometry.Geometry3D
 
         public override Geometry3DElement Clone(object geometry)
         {
-            // This always returns a new default CylinderElement, whatever geometry is passed in.
-            return new CylinderElement();
+            // A new default element of this element's own kind; the geometry passed in is not used.
+            return (Geometry3DElement)Activator.CreateInstance(GetType());
         }
 
         private void OnGeometry3DElementLoaded(object sender, RoutedEventArgs e)
