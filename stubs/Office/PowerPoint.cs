@@ -60,9 +60,6 @@ namespace Microsoft.Office.Interop.PowerPoint
         object IServiceProvider.GetService(Type serviceType) => serviceType == typeof(Application) ? this : null;
 
         public Presentation ActivePresentation => ActiveWindow?.Presentation;
-
-        /// <summary>Height of the application window, in points.</summary>
-        public float Height { get; set; } = 540;
     }
 
     public class Presentations
@@ -109,6 +106,8 @@ namespace Microsoft.Office.Interop.PowerPoint
 
         public Slides Slides { get; }
 
+        public PageSetup PageSetup { get; } = new PageSetup();
+
         internal DocumentWindow Window { get; set; }
 
         public void Save()
@@ -129,6 +128,12 @@ namespace Microsoft.Office.Interop.PowerPoint
             }
             Saved = MsoTriState.msoTrue;
         }
+    }
+
+    public class PageSetup
+    {
+        /// <summary>Height of the slides, in points: 7.5 inches, the height PowerPoint gives a new deck.</summary>
+        public float SlideHeight { get; set; } = 540;
     }
 
     public class DocumentWindow

@@ -363,7 +363,7 @@ namespace AlneTro.Tests
                 lastBottom += slide.Shapes.AddPicture(path, MsoTriState.msoFalse, MsoTriState.msoTrue, 0, lastBottom + 10).Height + 10;
             }
             Assert.Equal(2, presentation.Slides.Count);
-            Assert.InRange(lastBottom, 60, host.Value.Height);
+            Assert.InRange(lastBottom, 60, presentation.PageSetup.SlideHeight);
 
             Assert.False(HttpClientHelper.Get<QuestionImageDto>("/gw/question/api/training/question/image", new { id = 3003L, size = 1000, imageTypes = "STEM" }, needAuth: true).Success);
             Assert.False(HttpClientHelper.Get<QuestionAnswerDto>("/ibook/bk/api/lecture-question-client/question/answer", new { questionId = 3003L, courseId = Maths }, needAuth: true).Success);

@@ -327,7 +327,7 @@ namespace PowerPointAddIn.ViewModel
                     GetQuestionTypeData(this.currSubject.CourseId);
                     // Vocational-stage subjects are forced onto tab 0. RefreshTabVisibility below
                     // hides the resource and question tabs for them.
-                    if (ThreadCache.CurrSubject.StageCode.Equals(StageCodeEnum.SECONDARY_VOCATIONAL.ToString()))
+                    if (ThreadCache.CurrSubject.StageCode == StageCodeEnum.SECONDARY_VOCATIONAL.ToString())
                     {
                         SetSelectedIndex("0");
                     }
@@ -1017,7 +1017,14 @@ namespace PowerPointAddIn.ViewModel
                     return new ResultWrapper(false, "抱歉,处理您的请求时出错。") { Success = res.Success, Message = res.Message };
                 }
                 DownloadDto download = res.Body;
-                wc.DownloadFile(download.Url, path);
+                try
+                {
+                    wc.DownloadFile(download.Url, path);
+                }
+                catch (Exception ex)
+                {
+                    return new ResultWrapper(false, ex.Message);
+                }
             }
             ShowLoadingVisibility = Visibility.Collapsed;
             ShowLoadingPreVisibility = Visibility.Collapsed;
@@ -1345,7 +1352,7 @@ namespace PowerPointAddIn.ViewModel
                 preview.UpdateTimeDt = resources.CreateTimeDt;
                 preview.IsDownLoad = isDownLoad;
                 // For zip-sourced lectures BizId picks the matching file out of the preview list.
-                if(resources.MaterialSourceEnum.ToUpper().Contains("ZIP"))
+                if(resources.MaterialSourceEnum != null && resources.MaterialSourceEnum.ToUpper().Contains("ZIP"))
                 {
                     bizId = resources.BizId ?? 0;
                 }
@@ -1539,7 +1546,14 @@ namespace PowerPointAddIn.ViewModel
                     {
                         return new ResultWrapper(false, "未能获取到下载地址");
                     }
-                    wc.DownloadFile(res.Body.Url, path);
+                    try
+                    {
+                        wc.DownloadFile(res.Body.Url, path);
+                    }
+                    catch (Exception ex)
+                    {
+                        return new ResultWrapper(false, ex.Message);
+                    }
                     PreviewInfo.IsShowInsertAllbBtn = true;
                     OpenFile(path);
                 }
@@ -1839,7 +1853,7 @@ namespace PowerPointAddIn.ViewModel
             {
                 // Vocational subjects and the subject with Id 22 get neither tab, whatever the
                 // permissions.
-                if (!ThreadCache.CurrSubject.StageCode.Equals(StageCodeEnum.SECONDARY_VOCATIONAL.ToString())&&CurrSubject.Id != 22)
+                if (ThreadCache.CurrSubject.StageCode != StageCodeEnum.SECONDARY_VOCATIONAL.ToString()&&CurrSubject.Id != 22)
                 {
                     isResource = ThreadCache.OrganizatioPermission.IsResource;
                     isQuestion = ThreadCache.OrganizatioPermission.IsQuestion;
@@ -3245,8 +3259,7 @@ namespace PowerPointAddIn.ViewModel
                     // Each new blank slide goes after the previous one, starting right after the
                     // current slide.
                     Slide addSlide = ThreadCache.ActivePresentation.Slides.Add(slideIndex + index, PpSlideLayout.ppLayoutBlank);
-                    // The height check uses the application window's height as the page height.
-                    var slideHeight = addSlide.Application.Height;
+                    var slideHeight = ThreadCache.ActivePresentation.PageSetup.SlideHeight;
                     // Images stack with 10-point gaps. A new slide starts once 100 points or less
                     // remain. Example: height 540 and two 200-point images leave bottoms of 210
                     // and 420. 120 remain, so a third image still goes on this slide.
