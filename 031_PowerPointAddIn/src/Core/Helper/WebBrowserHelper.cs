@@ -52,8 +52,8 @@ namespace PowerPointAddIn.Core.Helper
         }
 
         /// <summary>
-        /// Sends the answer to the page only on success; on failure a warning is shown and the
-        /// fallback text is built but not sent, so the loading form is not hidden on this path.
+        /// Sends the answer to the page; on failure a warning is shown and the fallback text is
+        /// sent in its place. Either way the loading form is hidden.
         /// </summary>
         public void GetQuestionAnswer_Implement(long questionId)
         {
@@ -88,20 +88,20 @@ namespace PowerPointAddIn.Core.Helper
                 {
                     result = Newtonsoft.Json.JsonConvert.SerializeObject(res.Body);
                 }
-
-                // The body is injected as a script literal and run through eval by the page's
-                // notifyWeb function.
-                string json = "{key: 'client',page: 'question',code: 1,desc: '客户端传递试题答案信息',body:"+ result + "}";
-                string jxCode = $"notifyWeb(" +json+ ");";
-                ThreadCache.LogInfo.Info("输入试题答案信息...");
-                window.Dispatcher.Invoke(() =>
-                {
-                    web.InvokeScript("eval", new object[] {
-                        jxCode
-                    });
-                    viewModel.HideQuestionLoading();
-                });
             }
+
+            // The body is injected as a script literal and run through eval by the page's
+            // notifyWeb function.
+            string json = "{key: 'client',page: 'question',code: 1,desc: '客户端传递试题答案信息',body:"+ result + "}";
+            string jxCode = $"notifyWeb(" +json+ ");";
+            ThreadCache.LogInfo.Info("输入试题答案信息...");
+            window.Dispatcher.Invoke(() =>
+            {
+                web.InvokeScript("eval", new object[] {
+                    jxCode
+                });
+                viewModel.HideQuestionLoading();
+            });
         }
     }
 }
