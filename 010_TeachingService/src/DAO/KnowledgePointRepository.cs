@@ -79,12 +79,11 @@ namespace Teaching.Service.DAO
         {
             var items = new List<object>();
 
-            // PartialCorrect/2 is integer division in SQLite, so 3 partial and 2 correct out of 5
-            // gives (2+1)*100.0/5 = 60, not 70. A zero ObjectiveQuestionCount yields NULL for
-            // level.
+            // 3 partial and 2 correct out of 5 give (2+1.5)*100.0/5 = 70. A zero
+            // ObjectiveQuestionCount yields NULL for level.
             var sql = string.Format(@"SELECT 
             KnowledgePointName,
-            (CorrectObjectiveQuestionCount + PartialCorrectObjectiveQuestionCount/2) *100.0/ObjectiveQuestionCount as level
+            (CorrectObjectiveQuestionCount + PartialCorrectObjectiveQuestionCount/2.0) *100.0/ObjectiveQuestionCount as level
             FROM student_knowledge_point
             WHERE HomeworkId = '{0}'  AND StudentId='{1}';",EscapeSql(homeworkId),EscapeSql(studentId));
 
@@ -115,7 +114,7 @@ namespace Teaching.Service.DAO
             var sql = string.Format(@"SELECT 
             KnowledgePointName,
             KnowledgePointId,
-            (CorrectObjectiveQuestionCount + PartialCorrectObjectiveQuestionCount/2) *100.0/ObjectiveQuestionCount as level,
+            (CorrectObjectiveQuestionCount + PartialCorrectObjectiveQuestionCount/2.0) *100.0/ObjectiveQuestionCount as level,
             ObjectiveQuestionCount,
             StudentId
             FROM student_knowledge_point

@@ -565,10 +565,9 @@ namespace Teaching.Service.DAO
                     // divided by.
                     if (s.Online) correctItem = correctItem + 0.5;
                 }
-                // TotalItem=2 for partial answers is set only on the objects in memory. This
-                // statement writes AnswerStatus and CorrectItem, not TotalItem. The WHERE clause
-                // includes HomeworkId, so only this test's rows change.
-                var sqlStr = $@"UPDATE student_answer SET StandardAnswerText={ToSqlText(standardAnswer)},AnswerStatus='{s.AnswerStatus.ToString()}',CorrectItem={s.CorrectItem} 
+                // This statement writes AnswerStatus, CorrectItem and TotalItem (2 for a partial
+                // answer). The WHERE clause includes HomeworkId, so only this test's rows change.
+                var sqlStr = $@"UPDATE student_answer SET StandardAnswerText={ToSqlText(standardAnswer)},AnswerStatus='{s.AnswerStatus.ToString()}',CorrectItem={s.CorrectItem},TotalItem={s.TotalItem} 
                                     WHERE QuestionId={ToSqlText(s.QuestionId)} AND StudentId={ToSqlText(s.StudentId)} AND HomeworkId={ToSqlText(s.HomeworkId)};";
                 sql.Append(sqlStr);
             });

@@ -174,7 +174,7 @@ namespace Teaching.Service.Manager
                 // could not be opened.
                 string content = new RestSharpUtil("http://127.0.0.1:" + port, true).Get().Content;
                 bool result = !string.IsNullOrEmpty(content);
-                type = result ? NginxStartFailedType.None : NginxStartFailedType.OpenUrlFailed;
+                type = result ? NginxStartFailedType.None : NginxStartFailedType.CommunicationFailure;
                 return result;
             }
             catch (Exception ex)
