@@ -216,7 +216,6 @@ namespace AlneTro.Tests
             Assert.Equal(0, report.GetPaperReport(testingId).avgScore);
 
             // A class question ended while nobody is online ends all the same: each student's answer time ends then.
-            LocalCacheHelper.SetCache(CacheKey.StudentsCacheKey, students);
             var (classQuestionProcess, classQuestion) = await PublishClassQuestion();
             classQuestionProcess.EndTesting(classQuestion.Id);
             Assert.Equal(3, ClassQuestionReport.GetStudentReport().Count(s => s.AnswerEndStamp > 0));
